@@ -1,0 +1,11 @@
+namespace Domain.Entities
+{
+    public class TourMeta
+    {
+        public readonly string Value;
+        public TourMeta(string value)
+        {
+            this.Value = value;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+namespace SharedGateways.TourLaunch
+{
+    using System;
+    using System.Threading;
+    using Core;
+    using Core.TourBuilder;
+    using Core.TourModules;
+    using Cysharp.Threading.Tasks;
+    using UniRx;
+
+    /// <summary>
+    /// Forwards every point move, immediate or not, to one stream; it owns no resources to release.
+    /// </summary>
+    public class PointHandlerModule : IMoveToPointModule
+    {
+        private readonly Subject<TourPoint> pointSubject = new Subject<TourPoint>();
+
+        public IObservable<TourPoint> AsObservable() => pointSubject;
+
+        public UniTask OnMoveToPoint(TourPoint point,
+            CancellationToken cancellationToken = default)
+        {
+            pointSubject.OnNext(point);
+            return UniTask.CompletedTask;
+        }
+
+        public void Dispose()
+        {
+        }
+
+        public void Bind(ITourComposition composition)
+        {
+        }
+
+        public UniTask OnMoveToPointImmediately(TourPoint point,
+            CancellationToken cancellationToken = new CancellationToken())
+        {
+            pointSubject.OnNext(point);
+            return UniTask.CompletedTask;
+        }
+    }
+}

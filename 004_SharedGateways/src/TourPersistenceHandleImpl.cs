@@ -1,0 +1,68 @@
+namespace SharedGateways
+{
+    using System;
+    using System.Linq;
+    using Cache;
+    using Core.Utils;
+    using Cysharp.Threading.Tasks;
+    using Domain.Contracts;
+    using Domain.Contracts.Cache;
+    using Domain.Entities;
+    using UnityEngine.Networking;
+
+    public class TourPersistenceHandleImpl : ITourPersistenceHandle
+    {
+        private readonly ICache<Uri, byte[]> binaryCache;
+        private readonly ICacheLinker linker;
+
+        public TourPersistenceHandleImpl(ICacheLinker linker,
+            ICache<Uri, byte[]> binaryCache)
+        {
+            this.linker = linker;
+            this.binaryCache = binaryCache;
+        }
+
+        /// <summary>
+        /// Stores the downloaded bytes under the file URL, then links that URL to the tour, so a
+        /// link is only made once the bytes are in the cache.
+        /// </summary>
+        public async UniTask DownloadForTour(int tourId, TourFile file)
+        {
+            var uri = ToUri(file);
+
+
+            UnityWebRequest request = UnityWebRequest.Get(uri);
+            UnityWebRequest unityWebRequest = await request.SendWebRequest();
+
+            // The third argument is true here, while preview textures pass false.
+            binaryCache.Put(uri, unityWebRequest.downloadHandler.data, true);
+            linker.Link(tourId, uri.AbsoluteUri);
+        }
+
+        public async UniTask DeleteForTour(int tourId, TourFile file)
+        {
+        }
+
+        /// <summary>
+        /// Only additions are computed: a file counts as new when its URL is not in the binary
+        /// cache; removal and update lists are always empty.
+        /// </summary>
+        public async UniTask<Diff> EvaluateDiff(int tourId, TourFiles tourFiles)
+        {
+            var forAdd = tourFiles.Files.Where(x =>
+                !binaryCache.Has(ToUri(x))).ToArray();
+            var forRemove = Array.Empty<TourFile>();
+            var forUpdate = Array.Empty<TourFile>();
+            var diff = new Diff(forAdd, forRemove, forUpdate);
+            return diff;
+        }
+
+        /// <summary>
+        /// Throws UriFormatException when the file URL is not an absolute URI.
+        /// </summary>
+        private static Uri ToUri(TourFile file)
+        {
+            return new Uri(file.Url);
+        }
+    }
+}

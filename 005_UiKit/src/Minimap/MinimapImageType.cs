@@ -1,0 +1,11 @@
+namespace UiKit.Minimap
+{
+    /// <summary>
+    /// Minimap display size.
+    /// </summary>
+    public enum MinimapImageType
+    {
+        Small = 0,
+        Large = 1
+    }
+}

@@ -1,0 +1,8 @@
+using UiKit.Base;
+
+namespace UiKit.OpenDownloadManager
+{
+    public abstract class OpenDownloadManagerIntent : IIntent
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace UiKit.Reticle
+{
+    /// <summary>
+    /// Click reported by the reticle.
+    /// </summary>
+    public interface IReticleChangeClick
+    {
+        void Click();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UiKit.Utils.DumbTransform
+{
+	/// <summary>
+	/// Empty marker component; it carries no data or behavior.
+	/// </summary>
+	public class DumbTransformAlignMarkerRotation : MonoBehaviour
+	{
+	}
+}
