@@ -103,7 +103,7 @@ namespace CompositionRoot
                 // language value in the settings does not stop startup.
                 try
                 {
-                    Localization.Load(Configuration.Value<string>(Cfg.Language));
+                    Localization.Load(Configuration.Value<string>(Cfg.Lang));
                 }
                 catch (Exception)
                 {
@@ -111,9 +111,9 @@ namespace CompositionRoot
                 }
                 // Only values above MinimalFrameRate are applied. For example, a configured 60
                 // sets the target to 60, while 30 or 20 leaves the engine default in place.
-                if (Configuration.Value<int>(Cfg.FrameRate) > MinimalFrameRate)
+                if (Configuration.Value<int>(Cfg.Fps) > MinimalFrameRate)
                 {
-                    Application.targetFrameRate = Configuration.Value<int>(Cfg.FrameRate);
+                    Application.targetFrameRate = Configuration.Value<int>(Cfg.Fps);
                 }
                 // The cache is migrated before the database below opens it, so the database always
                 // sees the layout it expects.
@@ -153,11 +153,11 @@ namespace CompositionRoot
                 // The configured language is passed to the server as well, so server content
                 // follows the UI language chosen in the settings.
                 var serverApi = new ServerApiImpl(
-                    Configuration.Value<string>(Cfg.Server),
+                    Configuration.Value<string>(Cfg.ApiDomain),
                     ApiClientType,
                     Application.version,
                     ApiVersion,
-                    Configuration.Value<string>(Cfg.Language));
+                    Configuration.Value<string>(Cfg.Lang));
                 var tourMetaRepository = new TourMetaRepository(imaginaryDatabase);
                 var tourPersistenceHandle = new TourPersistenceHandleImpl(database, binaryCache);
 

@@ -73,7 +73,7 @@ namespace SharedGateways.Migrator
                 Debug.Log($"Cache version is {finalVersion} now");
                 // Only reached on success; any exception is just logged and the cache path is not
                 // configured.
-                Configuration.Set(Cfg.CACHE, cachePath);
+                Configuration.Set(Cfg.FilesDomain, cachePath);
                 Debug.Log("### Migration finished ###");
             }
             catch (Exception exception)

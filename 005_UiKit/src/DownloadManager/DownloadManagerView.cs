@@ -222,7 +222,7 @@ namespace UiKit.DownloadManager
         {
             // Update and resume both pass the configured worker count so the download runs with
             // the same parallelism.
-            presenter.Dispatch(new DownloadManagerIntent.Update(tourId, Configuration.Value<int>(Cfg.DownloadingAndCachingTourMaxWorkers)));
+            presenter.Dispatch(new DownloadManagerIntent.Update(tourId, Configuration.Value<int>(Cfg.TargetCubemapFaceResolution)));
         }
         private void PauseTour(int tourId)
         {
@@ -231,7 +231,7 @@ namespace UiKit.DownloadManager
         
         private void ResumeTour(int tourId)
         {
-            presenter.Dispatch(new DownloadManagerIntent.Resume(tourId, Configuration.Value<int>(Cfg.DownloadingAndCachingTourMaxWorkers)));
+            presenter.Dispatch(new DownloadManagerIntent.Resume(tourId, Configuration.Value<int>(Cfg.TargetCubemapFaceResolution)));
         }
 
         public void ClickCancelDownloadAndDeleteTourAll()
@@ -253,7 +253,7 @@ namespace UiKit.DownloadManager
             var deprecatedTourIds = presenter.State.Value.GetTourDeprecated();
             // Nothing is dispatched when there is no outdated tour.
             if(deprecatedTourIds == null || deprecatedTourIds.Length == 0) return;
-            presenter.Dispatch(new DownloadManagerIntent.UpdateAll(deprecatedTourIds.Select(tour=>tour.Id).ToArray(), Configuration.Value<int>(Cfg.DownloadingAndCachingTourMaxWorkers)));
+            presenter.Dispatch(new DownloadManagerIntent.UpdateAll(deprecatedTourIds.Select(tour=>tour.Id).ToArray(), Configuration.Value<int>(Cfg.TargetCubemapFaceResolution)));
         }
 
         public void ClickReturnToSettings()

@@ -124,7 +124,7 @@ namespace UiKit.Folder
         {
             // The configured limit is passed on each call, so changing the setting applies to the
             // next download that starts.
-            downloadTour.Execute(tourId, Configuration.Value<int>(Cfg.MAX_NUMBER_OF_TOUR_DOWNLOADING_AT_SAME_TIME));
+            downloadTour.Execute(tourId, Configuration.Value<int>(Cfg.TargetCubemapFaceResolution));
         }
         
         /// <summary>

@@ -179,7 +179,7 @@ namespace UiKit.Folder
                 return;
             }
 
-            var baseUri = new Uri(Configuration.Value<string>(Cfg.BaseUri), UriKind.Absolute);
+            var baseUri = new Uri(Configuration.Value<string>(Cfg.AppDomain), UriKind.Absolute);
 
             if (estates == null || estates.Length == 0)
             {

@@ -24,7 +24,7 @@ namespace UiKit.Overlay
         {
             // The initial state has no overlays, is visible, and uses the configured default
             // language.
-            SetState(OverlayState.CreateEmptyState(Configuration.Value<string>(Cfg.defaultLanguageKey)));
+            SetState(OverlayState.CreateEmptyState(Configuration.Value<string>(Cfg.Lang)));
             intents.Where(intent => intent is OverlayIntent.Reset).Select(intent => intent as OverlayIntent.Reset).Subscribe(Reset);
             intents.Where(intent => intent is OverlayIntent.Action)
                  .Select(intent => intent as OverlayIntent.Action)
@@ -53,7 +53,7 @@ namespace UiKit.Overlay
         private void ChangedSettings(Unit obj)
         {
             // Settings changes re-read the default language; state is replaced only if it differs.
-            SetState(OverlayState.GetState(this.State.Value, Configuration.Value<string>(Cfg.defaultLanguageKey)));
+            SetState(OverlayState.GetState(this.State.Value, Configuration.Value<string>(Cfg.Lang)));
         }
 
         private void ChangeShow(bool isShow)

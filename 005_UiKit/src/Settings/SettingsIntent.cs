@@ -26,7 +26,7 @@ namespace UiKit.Settings
         
         public class ChangeLanguage : ChangeSettings<string>
         {
-            public ChangeLanguage(string value) : base(Cfg.Language, value) { }
+            public ChangeLanguage(string value) : base(Cfg.Lang, value) { }
         }
         
         public class ChangeUseAzimuth : ChangeSettings<bool>

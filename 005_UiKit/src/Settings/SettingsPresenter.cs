@@ -76,7 +76,7 @@ namespace UiKit.Settings
         {
             SetState(new SettingsState(
                 Localization.LangTable,
-                Configuration.Value<string>(Cfg.CurrentLanguage),
+                Configuration.Value<string>(Cfg.Lang),
                 Configuration.Value<bool>(Cfg.UseAzimuth),
                 Configuration.Value<bool>(Cfg.Teleport),
                 Configuration.Value<float>(Cfg.TeleportDistance).ToString(CultureInfo.InvariantCulture)

@@ -162,7 +162,7 @@ namespace Domain.UseCases.CachingCases
 
                 tourRepo.SetTour(badge.CopyWithChangedStatus(
                         new TourPersistenceStatus.Offline(
-                            downloadedBytes: totalSize,
+                            tourSizeInBytes: totalSize,
                             resolution
                         )
                     )

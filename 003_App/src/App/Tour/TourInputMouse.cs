@@ -84,7 +84,7 @@ namespace App.Tour
                     startExitTour = false;
                     // Azimuth rotation is enabled per tour launch from configuration, not once at
                     // startup.
-                    shouldCalculateAzimuth = Configuration.Value<bool>(Cfg.vr_helper_azimuth);
+                    shouldCalculateAzimuth = Configuration.Value<bool>(Cfg.UseAzimuth);
                     tourObject.SkipTransactionObservable.Subscribe(point =>
                     {
                         reticlePresenter.Dispatch(new ReticleTVIntent.ChangeType(ReticleType.BlueFree));

@@ -112,7 +112,7 @@ namespace App.VR
                         shouldUpdate = true;
                         showMinimapLeft = false;
                         showMinimapRight = false;
-                        shouldCalculateAzimuth = Configuration.Value<bool>(Cfg.NewAzimuthCalculate);
+                        shouldCalculateAzimuth = Configuration.Value<bool>(Cfg.UseAzimuth);
                         // Parents the rig under the tour spectator so the headset follows
                         // spectator moves.
                         tourObject.RealSpectator.AttachToMe(rig);

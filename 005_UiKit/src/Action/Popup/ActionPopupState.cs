@@ -71,7 +71,7 @@ namespace UiKit.Action.Popup
                 return new ActionPopupState(state.displayMode);
             
             // Without a culture or a value, the title and body become empty strings.
-            var culture = Configuration.Value<string>(Cfg.CURRENT_APP_CULTURE);
+            var culture = Configuration.Value<string>(Cfg.Lang);
             return new ActionPopupState(
                 state.displayMode,
                 position,

@@ -33,7 +33,7 @@ namespace UiKit.Action.Popup
         {
             // Uses the localized label only when a locale is configured. Otherwise it falls back
             // to the URL host.
-            var lang = Domain.Entities.Configuration.Value<string>(Domain.Entities.Cfg.Locale);
+            var lang = Domain.Entities.Configuration.Value<string>(Domain.Entities.Cfg.Lang);
             text.text = info.text.HasValue && !string.IsNullOrEmpty(lang)
                 ? info.text.Value.GetForLocaleOrDefault(lang)
                 : info.url.Host;
@@ -43,7 +43,7 @@ namespace UiKit.Action.Popup
 
         private void SetInfo(ButtonActionPopupTour info)
         {
-            var lobbyUrl = Domain.Entities.Configuration.Value<string>(Domain.Entities.Cfg.TourListEndpoint);
+            var lobbyUrl = Domain.Entities.Configuration.Value<string>(Domain.Entities.Cfg.AppDomain);
             var baseUri = new Uri(lobbyUrl, UriKind.Absolute);
             // A path starting with "/" replaces any path in the configured endpoint. Only the
             // scheme and host of the endpoint are kept.

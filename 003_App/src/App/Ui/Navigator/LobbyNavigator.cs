@@ -91,7 +91,7 @@ namespace App.Ui.Navigator
         /// </summary>
         public void LaunchTour(int tourId)
         {
-            var textureResolution = Configuration.Value<int>(Cfg.TextureResolution);
+            var textureResolution = Configuration.Value<int>(Cfg.TargetCubemapFaceResolution);
             
             launchTour.Execute(tourId, textureResolution, null);
         }
@@ -104,7 +104,7 @@ namespace App.Ui.Navigator
             {
                 TourPersistenceStatus.Offline persStat => persStat.TexturesResolution,
                 TourPersistenceStatus.Deprecated persStat => persStat.TexturesResolution,
-                _ => Configuration.Value<int>(Cfg.TextureResolution)
+                _ => Configuration.Value<int>(Cfg.TargetCubemapFaceResolution)
             };
             launchTour.Execute(tour.Id, textureResolution, null);
         }

@@ -61,7 +61,7 @@ namespace App.Ui.Update
         {
             either.Match(
                 problem => SetState(new UpdateState(problem)),
-                info => SetState(new UpdateState(info, Configuration.Value<string>(Cfg.Language))));
+                info => SetState(new UpdateState(info, Configuration.Value<string>(Cfg.Lang))));
         }
     }
 }

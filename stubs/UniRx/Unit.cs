@@ -1,0 +1,19 @@
+// Stand-in for UniRx (Unit), handing on to System.Reactive for the operators.
+using System;
+
+namespace UniRx
+{
+    [Serializable]
+    public struct Unit : IEquatable<Unit>
+    {
+        public static Unit Default => default;
+
+        public bool Equals(Unit other) => true;
+        public override bool Equals(object obj) => obj is Unit;
+        public override int GetHashCode() => 0;
+        public override string ToString() => "()";
+
+        public static bool operator ==(Unit first, Unit second) => true;
+        public static bool operator !=(Unit first, Unit second) => false;
+    }
+}
