@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using App.Analytics;
 using App.Gateways.Server;
 using Core;
 using Cysharp.Threading.Tasks;
@@ -70,6 +69,21 @@ namespace SharedGateways
 
         public IObservable<Either<Exception, Credentials>> ObserveLogin => observeLogin;
 
+        public async void Login(string login, string password, bool remember) =>
+            observeLogin.OnNext(await LoginAsync(login, password, remember));
+
+        public async void PullPortfolioEstates() =>
+            observePortfolioEstates.OnNext(await FetchPortfolioEstates());
+
+        public async void PullUserEstates(Credentials credentials) =>
+            observeUserEstatesSubject.OnNext(await FetchUserEstates(credentials));
+
+        public async void PullToursOfPortfolioEstate(int estateId) =>
+            observeChangeOfToursOfAnyPortfolioEstate.OnNext(await FetchToursOfPortfolioEstate(estateId));
+
+        public async void PullToursOfUserEstate(int estateId, Credentials credentials) =>
+            observeChangeOfToursOfAnyUserEstate.OnNext(await FetchToursOfUserEstate(estateId, credentials));
+
         /// <summary>
         /// A null credential adds nothing to the query, so the request goes out unauthenticated.
         /// </summary>
@@ -79,7 +93,7 @@ namespace SharedGateways
         }
 
         public async UniTask<Either<Exception, TourFiles>> GetFilesOfTour(
-            int tourId, int desiredTexturesResolution, Credentials? credentials)
+            int tourId, int desiredTexturesResolution, Credentials? credentials = null)
         {
             try
             {
@@ -98,7 +112,7 @@ namespace SharedGateways
             // Offline state is checked first so it is reported as its own error type rather than a
             // generic failure.
             if (Application.internetReachability == NetworkReachability.NotReachable)
-                return Either<UnableToGetMeta, TourMeta>.From(new UnableToGetMeta(ErrorType.NoInternetConnection));
+                return Either<UnableToGetMeta, TourMeta>.From(new UnableToGetMeta(UnableToGetMeta.Type.NoInternet));
             
             try
             {
@@ -111,7 +125,7 @@ namespace SharedGateways
             {
                 // Every failure other than being offline collapses to Unknown; the exception
                 // details are dropped.
-                return Either<UnableToGetMeta, TourMeta>.From(new UnableToGetMeta(ErrorType.Unknown));
+                return Either<UnableToGetMeta, TourMeta>.From(new UnableToGetMeta(UnableToGetMeta.Type.Unknown));
             }
         }
 
@@ -254,6 +268,16 @@ namespace SharedGateways
             public int resolution { get; set; }
             public TourFile[] files { get; set; }
             public long total_size { get; set; }
+        }
+
+        private struct EstateJson
+        {
+            public Estate[] result;
+        }
+
+        private struct TourBadgeJson
+        {
+            public TourBadge[] result;
         }
 
         private struct MediatorTourFilesJson

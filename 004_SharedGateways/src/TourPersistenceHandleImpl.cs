@@ -51,6 +51,10 @@ namespace SharedGateways
         {
             var forAdd = tourFiles.Files.Where(x =>
                 !binaryCache.Has(ToUri(x))).ToArray();
+            // Files already cached for another tour are linked to this one too, so deleting either
+            // tour keeps them.
+            foreach (var cached in tourFiles.Files.Except(forAdd))
+                linker.Link(tourId, ToUri(cached).AbsoluteUri);
             var forRemove = Array.Empty<TourFile>();
             var forUpdate = Array.Empty<TourFile>();
             var diff = new Diff(forAdd, forRemove, forUpdate);

@@ -1,11 +1,10 @@
 namespace SharedGateways
 {
     using System;
-    using Core.Utils;
+    using TourMetaDataDeserializing = Core.Utils.TourMetaDataDeserializing;
     using Cysharp.Threading.Tasks;
     using Domain.Contracts;
     using Domain.Contracts.Legacy;
-    using Domain.Core;
     using Domain.Entities;
     using Domain.Entities.Logger;
     using Domain.UseCases.Api;

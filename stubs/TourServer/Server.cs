@@ -264,7 +264,9 @@ namespace TourServer
         }
 
         /// <summary>
-        /// Every file under data/tours/{id}/, with its real size and its absolute URL on this server.
+        /// Every file under data/tours/{id}/ and data/tours/common/ (shared by all tours), with its
+        /// real size and its absolute URL on this server; the URL carries a hash of the content, so
+        /// a changed file gets a new URL.
         /// </summary>
         private Reply Assets(int tourId, NameValueCollection query, ServerData data)
         {
@@ -274,16 +276,24 @@ namespace TourServer
                 return Error(400, 400, "viewport_width is required");
 
             var id = tourId.ToString(CultureInfo.InvariantCulture);
-            var dir = Path.Combine(DataDir, "tours", id);
-            var paths = Directory.Exists(dir) ? Directory.GetFiles(dir, "*", SearchOption.AllDirectories) : Array.Empty<string>();
-            var files = paths
-                .Select(f => Path.GetRelativePath(dir, f).Replace(Path.DirectorySeparatorChar, '/'))
-                .OrderBy(f => f, StringComparer.Ordinal)
-                .Select((f, i) => new
+            var files = new[] {id, "common"}
+                .SelectMany(folder =>
                 {
-                    id = tourId * 1000 + i + 1,
-                    url = new Uri(BaseUri, $"tours/{id}/" + string.Join("/", f.Split('/').Select(Uri.EscapeDataString))).AbsoluteUri,
-                    size = (int)new FileInfo(Path.Combine(dir, f)).Length
+                    var dir = Path.Combine(DataDir, "tours", folder);
+                    return (Directory.Exists(dir) ? Directory.GetFiles(dir, "*", SearchOption.AllDirectories) : Array.Empty<string>())
+                        .Select(f => (dir, folder, path: Path.GetRelativePath(dir, f).Replace(Path.DirectorySeparatorChar, '/')))
+                        .OrderBy(f => f.path, StringComparer.Ordinal);
+                })
+                .Select((f, i) =>
+                {
+                    var bytes = File.ReadAllBytes(Path.Combine(f.dir, f.path));
+                    var version = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(bytes))[..8].ToLowerInvariant();
+                    return new
+                    {
+                        id = tourId * 1000 + i + 1,
+                        url = new Uri(BaseUri, $"tours/{f.folder}/" + string.Join("/", f.path.Split('/').Select(Uri.EscapeDataString)) + "?v=" + version).AbsoluteUri,
+                        size = bytes.Length
+                    };
                 })
                 .ToArray();
             return Json(200, new

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player loop: the host (or a test) calls RunFrame once per frame.
-// Work posted to the loop (async continuations, frame waits) runs on the loop thread, as in Unity.
+// Work posted to the loop (async continuations, frame waits) runs on the loop thread, as in Unity; then the scene's
+// Start, Update, Invoke, coroutines, LateUpdate, end-of-frame waits and destroys, in the engine's order.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -33,8 +34,15 @@ namespace UnityEngine
             for (var i = 0; i < count && posted.TryDequeue(out var action); i++)
                 Run(action);
             BeforeUpdate?.Invoke();
+            SceneLoop.RunStarts();
+            SceneLoop.RunUpdates("Update");
             Update?.Invoke();
+            SceneLoop.RunInvokes();
+            SceneLoop.RunCoroutines(false);
+            SceneLoop.RunUpdates("LateUpdate");
             LateUpdate?.Invoke();
+            SceneLoop.RunCoroutines(true);
+            SceneLoop.RunDestroys();
         }
 
         /// <summary>Runs frames until the condition holds or the wall-clock timeout passes.</summary>

@@ -1,9 +1,9 @@
 // Stand-in for UnityEngine.Object: a named engine object that can be destroyed.
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
-        public string name { get; set; }
+        public virtual string name { get; set; }
 
         internal bool destroyed;
 

@@ -12,6 +12,8 @@ namespace TourPlayer.Tests
     {
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "tourplayer-tests-" + Guid.NewGuid().ToString("N"));
 
+        public static readonly string RepoRoot = FindRepoRoot();
+
         [ModuleInitializer]
         internal static void Init()
         {
@@ -19,6 +21,14 @@ namespace TourPlayer.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "local"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "roaming"));
             UnityEngine.Debug.Quiet = true;
+        }
+
+        private static string FindRepoRoot()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "TourPlayer.csproj")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
         }
     }
 }

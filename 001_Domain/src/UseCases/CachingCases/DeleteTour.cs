@@ -44,14 +44,14 @@ namespace Domain.UseCases.CachingCases
                     tourRepo.SetTour(badge.CopyWithChangedStatus(new TourPersistenceStatus.Online()));
                     var records = linker.GetLinkedRecords(tourId);
                     int n = 0;
-                    // Links are dropped before the loop, so a count of one or less below means no
-                    // other tour still uses that record.
+                    // Links are dropped before the loop, so a count of zero below means no other
+                    // tour still uses that record.
                     linker.UnlinkAll(tourId);
                     foreach (var record in records)
                     {
                         // Files shared with another tour are kept; only records left without a
                         // linked tour are deleted from disk and the database.
-                        if (linker.LinkCount(record.Id) <= 1)
+                        if (linker.LinkCount(record.Id) < 1)
                         {
                             File.Delete(Path.Combine(AppPath.Cache, record.Destination));
                             cacheDatabase.Remove(record.Id);

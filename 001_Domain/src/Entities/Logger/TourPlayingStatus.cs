@@ -1,0 +1,7 @@
+namespace Domain.Entities.Logger
+{
+    public enum TourPlayingStatus
+    {
+        NotStarted
+    }
+}

@@ -1,0 +1,111 @@
+using System.IO;
+using System.Linq;
+using Domain.Entities;
+using SharedGateways.Cache;
+using SharedGateways.Migrator;
+using Xunit;
+
+namespace TourPlayer.Tests.Gateways
+{
+    public class OfflineJobTests
+    {
+        private static string[] FilesOf(Program program, int tourId) =>
+            program.Database.GetLinkedRecords(tourId).Select(r => Path.Combine(AppPath.Cache, r.Destination)).ToArray();
+
+        [Fact]
+        public void DownloadStoresTheFilesAndMetaAndEndsOffline()
+        {
+            using var program = new Program();
+            Assert.True(Program.RunUntil(() => program.Badge(101).Id == 101));
+
+            program.Download.Execute(101, 1024);
+
+            Assert.True(Program.RunUntil(() => program.Badge(101).PersistenceStatus is TourPersistenceStatus.Offline));
+            var files = FilesOf(program, 101);
+            Assert.Equal(4, files.Length);
+            Assert.All(files, file => Assert.True(File.Exists(file)));
+            Assert.Equal(files.Sum(f => new FileInfo(f).Length), program.Badge(101).PersistenceStatus.DownloadedBytes);
+            Assert.NotNull(LobbyJobTests.Await(new TourMetaCache(program.Database).Get(101)));
+        }
+
+        [Fact]
+        public void CancelledDownloadGoesBackOnline()
+        {
+            using var program = new Program();
+            Assert.True(Program.RunUntil(() => program.Badge(102).Id == 102));
+            program.Download.Execute(102, 1024);
+            Assert.True(Program.RunUntil(() => program.Badge(102).PersistenceStatus is TourPersistenceStatus.Downloading));
+
+            program.Cancel.Execute(102);
+
+            Assert.IsType<TourPersistenceStatus.Online>(program.Badge(102).PersistenceStatus);
+            Program.RunUntil(() => false, 1000);
+            Assert.IsType<TourPersistenceStatus.Online>(program.Badge(102).PersistenceStatus);
+        }
+
+        [Fact]
+        public void DeleteRemovesTheToursFilesButKeepsTheOnesAnotherTourUses()
+        {
+            using var program = new Program();
+            Assert.True(Program.RunUntil(() => program.Badge(102).Id == 102));
+            program.Download.Execute(101, 1024);
+            program.Download.Execute(102, 1024);
+            Assert.True(Program.RunUntil(() => program.Badge(102).PersistenceStatus is TourPersistenceStatus.Offline));
+            var files = FilesOf(program, 101);
+            var shared = files.Intersect(FilesOf(program, 102)).Single();
+
+            LobbyJobTests.Await(DeleteAndWait(program, 101));
+
+            Assert.IsType<TourPersistenceStatus.Online>(program.Badge(101).PersistenceStatus);
+            Assert.All(files.Except(new[] {shared}), file => Assert.False(File.Exists(file)));
+            Assert.True(File.Exists(shared));
+            Assert.Null(LobbyJobTests.Await(new TourMetaCache(program.Database).Get(101)));
+        }
+
+        [Fact]
+        public void DownloadResumesAfterARestart()
+        {
+            var cache = Path.Combine(TestEnvironment.Root, "cache-restart");
+            using (var program = new Program(cache))
+            {
+                Assert.True(Program.RunUntil(() => program.Badge(103).Id == 103));
+                program.Tours.SetTour(new TourBadge(103, "Harbour View, flat 3", "/previews/blank.png",
+                    new TourPersistenceStatus.Downloading(10, 100, 1024), System.DateTime.UtcNow));
+            }
+
+            using var restarted = new Program(cache, keepPrefs: true);
+            restarted.Download.RestoreDownloadingTours();
+
+            Assert.True(Program.RunUntil(() => restarted.Badge(103).PersistenceStatus is TourPersistenceStatus.Offline));
+        }
+
+        [Fact]
+        public void OldCacheFoldersAreMigrated()
+        {
+            var unversioned = Path.Combine(TestEnvironment.Root, "cache-unversioned");
+            Directory.CreateDirectory(unversioned);
+            File.WriteAllText(Path.Combine(unversioned, "stale.bin"), "old");
+            var at320 = Path.Combine(TestEnvironment.Root, "cache-320");
+            Directory.CreateDirectory(at320);
+            new Migration320().Execute(at320);
+            File.WriteAllText(Path.Combine(at320, "VERSION.txt"), "3.2.0");
+
+            using (new Program(unversioned))
+            {
+            }
+            using var program = new Program(at320);
+            new TourMetaCache(program.Database).Put(5, "{}");
+
+            Assert.False(File.Exists(Path.Combine(unversioned, "stale.bin")));
+            Assert.Equal("3.2.1", File.ReadAllText(Path.Combine(unversioned, "VERSION.txt")));
+            Assert.Equal("3.2.1", File.ReadAllText(Path.Combine(at320, "VERSION.txt")));
+            Assert.Equal("{}", LobbyJobTests.Await(new TourMetaCache(program.Database).Get(5)));
+        }
+
+        private static async Cysharp.Threading.Tasks.UniTask<bool> DeleteAndWait(Program program, int tourId)
+        {
+            await program.Delete.Execute(tourId);
+            return true;
+        }
+    }
+}
