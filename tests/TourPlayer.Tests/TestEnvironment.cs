@@ -17,9 +17,8 @@ namespace TourPlayer.Tests
         [ModuleInitializer]
         internal static void Init()
         {
-            Directory.CreateDirectory(Root);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "local"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "roaming"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Root, "local")).FullName);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Root, "roaming")).FullName);
             UnityEngine.Debug.Quiet = true;
         }
 
