@@ -265,8 +265,7 @@ namespace TourServer
 
         /// <summary>
         /// Every file under data/tours/{id}/ and data/tours/common/ (shared by all tours), with its
-        /// real size and its absolute URL on this server; the URL carries a hash of the content, so
-        /// a changed file gets a new URL.
+        /// real size and its absolute URL on this server.
         /// </summary>
         private Reply Assets(int tourId, NameValueCollection query, ServerData data)
         {
@@ -284,16 +283,11 @@ namespace TourServer
                         .Select(f => (dir, folder, path: Path.GetRelativePath(dir, f).Replace(Path.DirectorySeparatorChar, '/')))
                         .OrderBy(f => f.path, StringComparer.Ordinal);
                 })
-                .Select((f, i) =>
+                .Select((f, i) => new
                 {
-                    var bytes = File.ReadAllBytes(Path.Combine(f.dir, f.path));
-                    var version = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(bytes))[..8].ToLowerInvariant();
-                    return new
-                    {
-                        id = tourId * 1000 + i + 1,
-                        url = new Uri(BaseUri, $"tours/{f.folder}/" + string.Join("/", f.path.Split('/').Select(Uri.EscapeDataString)) + "?v=" + version).AbsoluteUri,
-                        size = bytes.Length
-                    };
+                    id = tourId * 1000 + i + 1,
+                    url = new Uri(BaseUri, $"tours/{f.folder}/" + string.Join("/", f.path.Split('/').Select(Uri.EscapeDataString))).AbsoluteUri,
+                    size = (int) new FileInfo(Path.Combine(f.dir, f.path)).Length
                 })
                 .ToArray();
             return Json(200, new

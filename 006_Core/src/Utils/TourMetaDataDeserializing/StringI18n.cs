@@ -30,14 +30,24 @@ namespace Core.Utils.TourMetaDataDeserializing
             return texts.TryGetValue(DefaultLocale, out var fallback) ? fallback : texts.Values.First();
         }
 
-        private class Converter : JsonConverter<StringI18n>
+        /// <summary>
+        /// Reads null as no text: null for StringI18n?, an empty text for StringI18n.
+        /// </summary>
+        private class Converter : JsonConverter
         {
-            public override StringI18n ReadJson(JsonReader reader, Type objectType, StringI18n existingValue,
-                bool hasExistingValue, JsonSerializer serializer) =>
-                new StringI18n(serializer.Deserialize<Dictionary<string, string>>(reader));
+            public override bool CanConvert(Type objectType) =>
+                objectType == typeof(StringI18n) || objectType == typeof(StringI18n?);
 
-            public override void WriteJson(JsonWriter writer, StringI18n value, JsonSerializer serializer) =>
-                serializer.Serialize(writer, value.texts);
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue,
+                JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null)
+                    return objectType == typeof(StringI18n) ? new StringI18n() : (object)null;
+                return new StringI18n(serializer.Deserialize<Dictionary<string, string>>(reader));
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) =>
+                serializer.Serialize(writer, ((StringI18n)value).texts);
         }
     }
 }
