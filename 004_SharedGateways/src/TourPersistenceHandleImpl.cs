@@ -3,7 +3,7 @@ namespace SharedGateways
     using System;
     using System.Linq;
     using Cache;
-    using Core.Utils;
+    using global::Core.Utils;
     using Cysharp.Threading.Tasks;
     using Domain.Contracts;
     using Domain.Contracts.Cache;

@@ -1,7 +1,7 @@
 namespace SharedGateways
 {
     using System;
-    using TourMetaDataDeserializing = Core.Utils.TourMetaDataDeserializing;
+    using TourMetaDataDeserializing = global::Core.Utils.TourMetaDataDeserializing;
     using Cysharp.Threading.Tasks;
     using Domain.Contracts;
     using Domain.Contracts.Legacy;

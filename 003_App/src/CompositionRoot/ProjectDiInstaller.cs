@@ -394,7 +394,7 @@ namespace CompositionRoot
 
                 var minimapUseCase = new MinimapUseCase(
                     getLaunchedTourUseCase,
-                    new MinimapImageTypeUseCase(MinimapImageType.Additionalimage),
+                    new MinimapImageTypeUseCase(MinimapImageType.Small),
                     new MinimapFloorUseCase(),
                     new MinimapTextureUriUseCase()
                 );

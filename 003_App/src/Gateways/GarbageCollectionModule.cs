@@ -4,7 +4,6 @@ using Core.TourBuilder;
 using Core.TourModules;
 using Cysharp.Threading.Tasks;
 using Domain.Entities;
-using UiKit.Popup;
 using UnityEngine;
 
 namespace Gateways

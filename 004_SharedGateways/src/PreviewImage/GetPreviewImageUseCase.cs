@@ -2,8 +2,8 @@ namespace SharedGateways.PreviewImage
 {
     using System;
     using Cache;
-    using Core;
-    using Core.DefaultBehaviours;
+    using global::Core;
+    using global::Core.DefaultBehaviours;
     using Cysharp.Threading.Tasks;
     using Domain.Contracts.Cache;
     using UnityEngine;

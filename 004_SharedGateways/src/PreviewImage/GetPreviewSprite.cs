@@ -2,7 +2,7 @@ namespace SharedGateways.PreviewImage
 {
     using System;
     using System.Threading;
-    using Core.DefaultBehaviours;
+    using global::Core.DefaultBehaviours;
     using Cysharp.Threading.Tasks;
     using UnityEngine;
 

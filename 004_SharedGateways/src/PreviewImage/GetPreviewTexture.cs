@@ -3,7 +3,7 @@ namespace SharedGateways.PreviewImage
     using System;
     using System.Threading;
     using Cache;
-    using Core.DefaultBehaviours;
+    using global::Core.DefaultBehaviours;
     using Cysharp.Threading.Tasks;
     using Domain.Contracts.Cache;
     using UnityEngine;

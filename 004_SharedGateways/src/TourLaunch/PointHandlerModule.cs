@@ -2,9 +2,9 @@ namespace SharedGateways.TourLaunch
 {
     using System;
     using System.Threading;
-    using Core;
-    using Core.TourBuilder;
-    using Core.TourModules;
+    using global::Core;
+    using global::Core.TourBuilder;
+    using global::Core.TourModules;
     using Cysharp.Threading.Tasks;
     using UniRx;
 

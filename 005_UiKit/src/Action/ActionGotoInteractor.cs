@@ -1,9 +1,7 @@
 using System;
 using Core.TourModules.ActionModule;
-using Domain.Contracts.UseCases.Api.Files.ValueObject;
 using Domain.Entities;
 using Domain.UseCases.ActionCases;
-using Domain.UseCases.Api.Files;
 using Domain.UseCases.CoreCases;
 using UiKit.Base;
 using UiKit.VR;
@@ -50,7 +48,7 @@ namespace UiKit.Action
             if (tourObject == null) return;
             // In VR mode the rotation goes through ResetRightAxis before use; otherwise action.q
             // is used as given.
-            var skyboxRotation = displayModeRepository.Get() == DisplayMode.VR ? Core.TourModules.RegularModule.RegularModule.ResetRightAxis(action.q) : action.q;
+            var skyboxRotation = displayModeRepository.Get() == DisplayMode.VrMode ? Core.TourModules.RegularModule.RegularModule.ResetRightAxis(action.q) : action.q;
             if (action.skybox.HasValue)
             {
                 // Duration arrives in milliseconds and TimePoint takes seconds: 1500 becomes 1.5.

@@ -61,7 +61,7 @@ namespace UiKit.BadgesComponents
 
         public event Action<int> OnPageIndexChanged;
 
-        public event Action OnDataRefreshed;
+        public event System.Action OnDataRefreshed;
 
         public void Clear()
         {

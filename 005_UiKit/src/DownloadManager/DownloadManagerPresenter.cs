@@ -3,7 +3,6 @@ using Domain.Entities;
 using Domain.UseCases.CachingCases;
 using Domain.UseCases.TourCases;
 using UiKit.Base;
-using UiKit.ChoosingTourToDownload;
 using UniRx;
 using Zenject;
 

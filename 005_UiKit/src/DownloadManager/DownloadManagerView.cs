@@ -100,6 +100,7 @@ namespace UiKit.DownloadManager
                 var toursBadge = state.downloadingNowTours.Values.ToArray();
                 for (var i = 0; i < toursBadge.Length; i++)
                 {
+                    downloadingNowElementsList[i].gameObject.SetActive(true);
                     // Every row but the last shows a separator border.
                     downloadingNowElementsList[i].SetActiveBorder(i != toursBadge.Length-1);
                     downloadingNowElementsList[i].SetDownloadingTour(toursBadge[i]);
@@ -157,6 +158,7 @@ namespace UiKit.DownloadManager
                 CreatePrefabs(availableForUpdateElementsList, prefab, parentAvailableForUpdate, deprecatedToursBadge.Length);
                 for (var i = 0; i < deprecatedToursBadge.Length; i++)
                 {
+                    availableForUpdateElementsList[i].gameObject.SetActive(true);
                     availableForUpdateElementsList[i].SetUpdateTour(deprecatedToursBadge[i]);
                     availableForUpdateElementsList[i].SetActiveBorder(i != deprecatedToursBadge.Length-1);
                     availableForUpdateElementsList[i].MainObserve().Subscribe(UpdateTour)
@@ -185,6 +187,7 @@ namespace UiKit.DownloadManager
                 var toursBadge = state.offlineTours.Values.ToArray();
                 for (var i = 0; i < toursBadge.Length; i++)
                 {
+                    offlineElementsList[i].gameObject.SetActive(true);
                     offlineElementsList[i].SetOfflineTour(toursBadge[i]);
                     offlineElementsList[i].SetActiveBorder(i != toursBadge.Length - 1);
                     offlineElementsList[i].MainObserve().Subscribe(DeleteTour).AddTo(disposableViewElement);
@@ -220,8 +223,8 @@ namespace UiKit.DownloadManager
         
         private void UpdateTour(int tourId)
         {
-            // Update and resume both pass the configured worker count so the download runs with
-            // the same parallelism.
+            // Update and resume both pass the configured texture resolution, so the download
+            // fetches the quality the settings ask for.
             presenter.Dispatch(new DownloadManagerIntent.Update(tourId, Configuration.Value<int>(Cfg.TargetCubemapFaceResolution)));
         }
         private void PauseTour(int tourId)

@@ -1,14 +1,12 @@
 using System;
 using Domain.Contracts;
 using Domain.Entities;
-using Domain.Gateways;
 using Domain.UseCases;
 using Domain.UseCases.AuthCases;
 using Domain.UseCases.CachingCases;
 using Domain.UseCases.EstateCases;
 using Domain.UseCases.TourCases;
 using UiKit.Base;
-using UiKit.Base.Events;
 using UiKit.TabEstates;
 using UniRx;
 using UnityEngine;
@@ -24,7 +22,7 @@ namespace UiKit.Folder
         private readonly GetUserEstates getUserEstates;
         private readonly RefreshDataRenameMePlease refreshDataRenameMePlease;
         private readonly GetPortfolioEstates getPortfolioEstates;
-        private readonly Logout logout;
+        private readonly Domain.UseCases.AuthCases.Logout logout;
         private readonly TabEstatesUseCase tabEstatesGateway;
         private readonly GetToursOfEstate getToursOfEstate;
         private readonly DeleteTour deleteTour;
@@ -36,7 +34,7 @@ namespace UiKit.Folder
             GetUserEstates getUserEstates,
             GetPortfolioEstates getPortfolioEstates,
             RefreshDataRenameMePlease refreshDataRenameMePlease,
-            Logout logout,
+            Domain.UseCases.AuthCases.Logout logout,
             TabEstatesUseCase tabEstatesGateway,
             GetToursOfEstate getToursOfEstate,
             GetTourBadgeChanges getTourBadgeChanges,
@@ -122,8 +120,8 @@ namespace UiKit.Folder
 
         public void DownloadTour(int tourId)
         {
-            // The configured limit is passed on each call, so changing the setting applies to the
-            // next download that starts.
+            // The configured resolution is read on each call, so changing the setting applies to
+            // the next download that starts.
             downloadTour.Execute(tourId, Configuration.Value<int>(Cfg.TargetCubemapFaceResolution));
         }
         

@@ -1,5 +1,4 @@
 using System;
-using CoreAssembly.Domain.Entities;
 using Domain.Contracts;
 using Domain.Entities;
 using Domain.UseCases.EstateCases;

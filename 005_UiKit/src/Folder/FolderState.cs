@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CoreAssembly.Domain.Entities;
 using Domain.Entities;
 using Domain.UseCases.TourCases;
 using UiKit.Base;

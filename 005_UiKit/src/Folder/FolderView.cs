@@ -12,7 +12,6 @@ using UiKit.Toast;
 using UniRx;
 using UnityEngine;
 using Zenject;
-using Domain.Repository;
 using UnityEngine.UI;
 
 namespace UiKit.Folder
@@ -161,7 +160,8 @@ namespace UiKit.Folder
                         // their badge positions. With 3 estates and 2 tours the array is [null,
                         // null, null, t0, t1].
                         var updateTour = new TourBadge?[len + tours.Length];
-                        tours.CopyTo(updateTour, len);
+                        for (var i = 0; i < tours.Length; i++)
+                            updateTour[len + i] = tours[i];
                         badgesController.RefreshOnlyTourStatus(updateTour);
                     }
                 }

@@ -1,4 +1,4 @@
-using Core.TourModules.OverlayModule.Overlay;
+using static Core.TourModules.OverlayModule.Overlay;
 using UiKit.Overlay.Action;
 using UiKit.Overlay.Ellipse;
 using UiKit.Overlay.Mesh;

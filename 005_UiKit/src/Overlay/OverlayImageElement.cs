@@ -1,5 +1,5 @@
 using System;
-using Core.TourModules.OverlayModule.Overlay;
+using static Core.TourModules.OverlayModule.Overlay;
 using Cysharp.Threading.Tasks;
 using UiKit.Overlay.Action;
 using UiKit.Reticle;

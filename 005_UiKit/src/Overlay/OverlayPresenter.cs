@@ -5,7 +5,6 @@ using Zenject;
 using Core.TourModules.OverlayModule;
 using Domain.Entities;
 using System.Collections.Generic;
-using Core.Utils.GeoTranslator;
 using Core.Utils;
 
 namespace UiKit.Overlay

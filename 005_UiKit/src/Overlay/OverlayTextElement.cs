@@ -30,7 +30,7 @@ namespace UiKit.Overlay
         [SerializeField]
         private UnityEngine.UI.ProceduralImage.ProceduralImage borderImage;
         [SerializeField]
-        private UniformModifier borderRounded;
+        private UnityEngine.UI.ProceduralImage.UniformModifier borderRounded;
         [SerializeField]
         private FontSize[] fontSize;
         [SerializeField]

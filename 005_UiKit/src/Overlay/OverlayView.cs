@@ -5,7 +5,7 @@ namespace UiKit.Overlay
     using UniRx;
     using UiKit.Base;
     using UnityEngine;
-    using Zenject;
+    using global::Zenject;
     using Core.TourModules.OverlayModule;
     using UiKit.Action.ToggleOverlay;
     using SharedGateways.PreviewImage;

@@ -4,7 +4,7 @@ namespace UiKit.Overlay
     using UiKit.Utils;
     using UiKit.Zenject;
     using UnityEngine;
-    using Zenject;
+    using global::Zenject;
 
     /// <summary>
     /// Scales a target between fixed limits by its distance from the camera.

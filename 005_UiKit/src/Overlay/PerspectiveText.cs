@@ -4,7 +4,7 @@ namespace UiKit.Overlay
     using UiKit.Utils;
     using UiKit.Zenject;
     using UnityEngine;
-    using Zenject;
+    using global::Zenject;
 
     /// <summary>
     /// Drives a label's font size from camera distance when perspective is on.

@@ -51,7 +51,7 @@ namespace UiKit.Reticle {
             
             state.Position.SetPosition(worldReticle);
             
-            if (state.Type == ReticleType.Regular) {
+            if (state.Type == ReticleType.regular) {
                 // For the regular marker the world marker and the system cursor are mutually
                 // exclusive, chosen by ShowMouse.
                 worldReticle.gameObject.SetActive(!state.ReticleInfo.ShowMouse);
@@ -69,7 +69,7 @@ namespace UiKit.Reticle {
 
             SetTexture(state.Type);
             
-            if (state.Type == ReticleType.Regular)
+            if (state.Type == ReticleType.regular)
                 SetInfo(state.ReticleInfo);
             else 
                 SetInfo(ReticleInfoCross.ReticleDefault);
@@ -79,7 +79,7 @@ namespace UiKit.Reticle {
         }
 
         private void SetTexture(ReticleType type) {
-            if (type == ReticleType.Regular)
+            if (type == ReticleType.regular)
                 reticleMaterial.SetTexture(MainTexHandle, regularIcon);
             else 
                 reticleMaterial.SetTexture(MainTexHandle, crossIcon);

@@ -1,5 +1,4 @@
 using System.Globalization;
-using Domain.Contracts.Configuration;
 using Domain.Entities;
 using UiKit.Base;
 using UniRx;

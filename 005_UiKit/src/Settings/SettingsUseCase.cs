@@ -18,7 +18,7 @@ namespace UiKit.Settings
         public void SettingsSave<T>(Cfg cfg, T value)
         {
             Configuration.Set(cfg, value);
-            Configuration.Save(new JsonConverter<Dictionary<Cfg, string>>());
+            Configuration.Save(new CompositionRoot.JsonSerializer());
             subjectSettings.OnNext(Unit.Default);
         }
 

@@ -23,7 +23,7 @@ namespace  UiKit.Toast
 		/// <summary>
 		/// Receives a callback that hides the toast, so the handler decides when to dismiss it.
 		/// </summary>
-		public Action<Action> buttonAction;
+		public Action<System.Action> buttonAction;
 		public Type type;
 		public float durationInSeconds = Short;
 

@@ -68,7 +68,7 @@ namespace UiKit.Toast
 
 			buttonContainer.SetActive(
 				SetValueOrDisable<TextMeshProUGUI, string>(buttonTitle, toast.buttonText, (obj, val) => obj.text = val));
-			SetValueOrDisable<Button, Action<Action>>(button, toast.buttonAction,
+			SetValueOrDisable<Button, Action<System.Action>>(button, toast.buttonAction,
 				(obj, val) =>
 				{
 					// Take(1) means only the first click invokes the action.

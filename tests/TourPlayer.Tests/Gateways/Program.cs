@@ -29,6 +29,8 @@ namespace TourPlayer.Tests.Gateways
         public readonly CredentialsRepositoryImpl Credentials;
         public readonly ToursRepositoryImpl Tours;
         public readonly HierarchyRepositoryImpl Hierarchy = new HierarchyRepositoryImpl();
+        public readonly GetCredentials GetCredentials;
+        public readonly GetTourBadgeChanges BadgeChanges;
         public readonly Login Login;
         public readonly Logout Logout;
         public readonly GetPortfolioEstates PortfolioEstates;
@@ -48,6 +50,7 @@ namespace TourPlayer.Tests.Gateways
             Server.Log = null;
             if (!keepPrefs)
             {
+                Directory.CreateDirectory(AppPath.Local);
                 File.Delete(Path.Combine(AppPath.Local, "playerprefs.json"));
                 PlayerPrefs.Reload();
             }
@@ -66,15 +69,15 @@ namespace TourPlayer.Tests.Gateways
             var serverApi = new ServerApiImpl(Cfg.ApiDomain.Value<string>(), "windowsplayer", Application.version, "2.0", Cfg.Lang.Value<string>());
             Tours = new ToursRepositoryImpl(imaginaryDatabase);
             Credentials = new CredentialsRepositoryImpl();
-            var getCredentials = new GetCredentials(Credentials);
+            GetCredentials = new GetCredentials(Credentials);
             Refresh = new RefreshDataRenameMePlease(Tours, estates, hierarchy, serverApi, Credentials);
             Login = new Login(serverApi, Credentials);
             Logout = new Logout(Credentials, hierarchy, Tours);
-            var badgeChanges = new GetTourBadgeChanges(hierarchy, Tours);
+            BadgeChanges = new GetTourBadgeChanges(hierarchy, Tours);
             Cancel = new CancelTourDownloading(Tours);
             Delete = new DeleteTour(Tours, Database, Database, Database);
             var actualDownloading = new ActualDownloading(new TourPersistenceHandleImpl(Database, new BinaryCache(Database)),
-                serverApi, new TourMetaRepository(imaginaryDatabase), Tours, badgeChanges, getCredentials);
+                serverApi, new TourMetaRepository(imaginaryDatabase), Tours, BadgeChanges, GetCredentials);
             Download = new DownloadTour(new ScheduleSystemImpl(), Tours, actualDownloading, Delete);
             PortfolioEstates = new GetPortfolioEstates(estates, hierarchy);
             UserEstates = new GetUserEstates(estates, hierarchy, Credentials);

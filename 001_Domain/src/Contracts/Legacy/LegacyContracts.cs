@@ -1,3 +1,4 @@
+using System;
 using Cysharp.Threading.Tasks;
 using Domain.Entities;
 
@@ -16,5 +17,13 @@ namespace Domain.Contracts.Legacy
     public interface IUpdateInfoRepository
     {
         UniTask<UpdateInfo> Get();
+    }
+
+    /// <summary>
+    /// Tells when tour playback stalls (true) and goes on again (false).
+    /// </summary>
+    public interface IInterruptionNotificator
+    {
+        IObservable<bool> InterruptionObservable { get; }
     }
 }

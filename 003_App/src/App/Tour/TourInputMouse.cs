@@ -87,7 +87,7 @@ namespace App.Tour
                     shouldCalculateAzimuth = Configuration.Value<bool>(Cfg.UseAzimuth);
                     tourObject.SkipTransactionObservable.Subscribe(point =>
                     {
-                        reticlePresenter.Dispatch(new ReticleTVIntent.ChangeType(ReticleType.BlueFree));
+                        reticlePresenter.Dispatch(new ReticleTVIntent.ChangeType(ReticleType.cross));
                     });
                 }
                 else if (status is TourLaunchStatus.Stopping)
@@ -355,7 +355,7 @@ namespace App.Tour
                 {
                     dollModule.RotateSpectator.OnNext(drag.Value);
                 }
-                else if (displayMode == DisplayMode.Screen)
+                else if (displayMode == DisplayMode.TvMode)
                 {
                     regularModule.RotateSpectator.OnNext(drag.Value);
                 }
@@ -380,7 +380,7 @@ namespace App.Tour
                 {
                     dollModule.Pan.OnNext(drag.Value);
                 }
-                else if (displayMode == DisplayMode.Screen)
+                else if (displayMode == DisplayMode.TvMode)
                 {
                     regularModule.RotateSpectator.OnNext(drag.Value);
                 }
@@ -391,7 +391,7 @@ namespace App.Tour
             rightMouse.StopDrag();
         }
 
-        private DisplayMode displayMode = DisplayMode.Screen;
+        private DisplayMode displayMode = DisplayMode.TvMode;
     
         [Serializable]
         public class MouseButton

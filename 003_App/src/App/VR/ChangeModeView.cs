@@ -32,10 +32,10 @@ namespace App.VR
 		private void ChangeMode(UiKit.VR.DisplayMode displayMode)
 		{
 			foreach (var obj in vr)
-				obj.SetActive(displayMode == UiKit.VR.DisplayMode.VR);
+				obj.SetActive(displayMode == UiKit.VR.DisplayMode.VrMode);
 
 			foreach (var obj in tv)
-				obj.SetActive(displayMode == UiKit.VR.DisplayMode.TV);
+				obj.SetActive(displayMode == UiKit.VR.DisplayMode.TvMode);
 
 			// Reparenting runs after the activation pass, so a reparented object takes the state
 			// already set for its old list.
@@ -44,7 +44,7 @@ namespace App.VR
 
 			// Only in VR, and only while a tour is playing with a regular module, is the right
 			// axis rotation reset.
-			if (regularModule != null && displayMode == UiKit.VR.DisplayMode.VR)
+			if (regularModule != null && displayMode == UiKit.VR.DisplayMode.VrMode)
 				regularModule.ResetRightAxisLocalRotation();
 		}
 
@@ -69,7 +69,7 @@ namespace App.VR
 			{
 				// Pose is zeroed after reparenting so the object snaps onto the new parent instead
 				// of keeping its old offset.
-				obj.SetParent(displayMode == UiKit.VR.DisplayMode.TV ? tvParent : vrParent);
+				obj.SetParent(displayMode == UiKit.VR.DisplayMode.TvMode ? tvParent : vrParent);
 				obj.localPosition = Vector3.zero;
 				obj.localRotation = Quaternion.identity;
 			}

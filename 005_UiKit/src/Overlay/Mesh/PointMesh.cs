@@ -1,5 +1,4 @@
 using Domain.UseCases;
-using DomainAssembly.Facade;
 using UiKit.Reticle;
 using UniRx;
 using UnityEngine;
@@ -46,7 +45,7 @@ namespace UiKit.Overlay.Mesh
         /// Without faces, coords must be a convex polygon in order, fanned out from vertex 0. Fewer
         /// than 3 points gives an empty triangle list.
         /// </summary>
-        public void CreateMesh(Vector3[] coords, Color? usualColor, Color? activeColor, int[] faces = null)
+        public void CreateMesh(Vector3[] coords, Color? fill, Color? hover, int[] faces = null)
         {
             if (faces == null)
             {
@@ -65,7 +64,7 @@ namespace UiKit.Overlay.Mesh
             }
 
             // Both colours null hides the renderers, leaving only the collider for clicks.
-            SetColor(usualColor, activeColor);
+            SetColor(fill, hover);
 
             // Assigning sharedMesh again makes the collider pick up the new geometry.
             meshCollider.sharedMesh = mesh;

@@ -33,7 +33,7 @@ namespace App.Ui.Action
                 videoPlayer.texture.width,
                 videoPlayer.texture.height,
                 Mathf.CeilToInt(fullscreenResolution.rect.size.x),
-                Mathf.CeilToInt(fullscreenResolution.rect.size.y));
+                Mathf.CeilToInt(fullscreenResolution.rect.size.y), true);
             var rt = image.GetComponent<RectTransform>();
             rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, size.x);
             rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, size.y);

@@ -202,7 +202,7 @@ namespace App.Ui.Navigator
         /// </summary>
         private void ChangeMode(DisplayMode displayMode)
         {
-            tourEstateCanvas.gameObject.GetComponent<Canvas>().worldCamera = displayMode == DisplayMode.VR? cameraMarker.VRCamera : cameraMarker.Camera;
+            tourEstateCanvas.gameObject.GetComponent<Canvas>().worldCamera = displayMode == DisplayMode.VrMode? cameraMarker.VRCamera : cameraMarker.Camera;
         }
         
         

@@ -87,7 +87,7 @@ namespace App.Ui.Navigator
         
         private void ChangeMode(DisplayMode displayMode)
         {
-            overlayCanvas.gameObject.GetComponent<Canvas>().worldCamera = displayMode == DisplayMode.VR? cameraMarker.VRCamera : cameraMarker.Camera;
+            overlayCanvas.gameObject.GetComponent<Canvas>().worldCamera = displayMode == DisplayMode.VrMode? cameraMarker.VRCamera : cameraMarker.Camera;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace App.Ui.Notice
             // right after an href action can raise the notice again.
             executeActionUseCase.ExecuteAsObservable()
                 .CombineLatest(displayModeRepository.DisplayModeAsObservable(), 
-                    (action, mode)=> action.Item1 is ActionHref && mode==DisplayMode.VR)
+                    (action, mode)=> action.Item1 is ActionHref && mode==DisplayMode.VrMode)
                 .Where(value => value)
                 .Subscribe(value =>
                 {

@@ -1,7 +1,5 @@
 using System;
-using App.VR;
 using UiKit.Base;
-using UiKit.Extensions;
 using UiKit.Navigator;
 using UniRx;
 using UnityEngine;

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using App.Gateways.TourLauncher;
+using Core;
+using Core.TourBuilder;
+using Core.TourModules;
+using Core.TourModules.ActionModule;
+using Core.TourModules.OverlayModule;
+using Core.TourModules.RegularModule;
+using Core.TourModules.ShadowModule;
+using Cysharp.Threading.Tasks;
+using Domain.Entities;
+using Domain.UseCases.CoreCases;
+using SharedGateways;
+using SharedGateways.Cache;
+using SharedGateways.Core;
+using SharedGateways.TourLaunch;
+using TourPlayer.Tests.Gateways;
+using UiKit.VR;
+using UniRx;
+using UnityEngine;
+using Xunit;
+
+namespace TourPlayer.Tests.Core
+{
+    public class TourPlayerTests
+    {
+        /// <summary>
+        /// The sample tour 501 launched through LaunchTour with the launcher the installer builds.
+        /// </summary>
+        private sealed class Player : IDisposable
+        {
+            public readonly Program Program = new Program();
+            public readonly TextureCache Textures;
+            public readonly OverlayController Overlays = new OverlayController();
+            public readonly ActionController Actions = new ActionController();
+            public readonly ShadowController Shadows = new ShadowController();
+            public readonly TourLaunchStatusHolder Status = new TourLaunchStatusHolder();
+            public readonly List<string> Statuses = new List<string>();
+            public readonly List<bool> Interruptions = new List<bool>();
+            public readonly Transform Root = new GameObject("Root").transform;
+            public readonly StopLaunchedTour Stop;
+            public ITourObject Tour;
+
+            public Player()
+            {
+                Cfg.Teleport.Set(true);
+                Cfg.TeleportDistance.Set(8f);
+                Textures = new TextureCache(Program.Database);
+                var launcher = new CacheSupportTourLauncher(
+                    new CacheSupportAssetAccessor(Textures, new BinaryCache(Program.Database), new StringCache(Program.Database)),
+                    Root, new GameObject("Left eye").transform, new GameObject("Right eye").transform, 40f,
+                    new DisplayModeRepository(), new DisplayModeRepository(), Overlays, Actions, Shadows);
+                var serverApi = new ServerApiImpl(Cfg.ApiDomain.Value<string>(), "windowsplayer", Application.version, "2.0", "en");
+                var metaRepository = new TourMetaRepository(new ImaginaryDatabase(new TourMetaCache(Program.Database), Program.Database));
+                var launch = new LaunchTour(launcher, metaRepository, Status, serverApi, Program.Credentials);
+                Stop = new StopLaunchedTour(launcher, Status);
+                Status.Observe().Subscribe(status => Statuses.Add(status.GetType().Name));
+                launcher.InterruptionObservable.Subscribe(Interruptions.Add);
+
+                launch.Execute(501, 1000);
+                Assert.True(Program.RunUntil(() => Status.Get() is TourLaunchStatus.Playing));
+                Tour = ((TourLaunchStatus.Playing) Status.Get()).TourObject;
+            }
+
+            public Vector3 Position(int pointId) => MetaTests.Sample().Points[pointId].Position;
+
+            public void Dispose() => Program.Dispose();
+        }
+
+        private static T Latest<T>(IObservable<T> source)
+        {
+            var value = default(T);
+            source.Subscribe(v => value = v).Dispose();
+            return value;
+        }
+
+        [Fact]
+        public void LaunchPlaysTheStartPointAndPublishesItsOverlaysActionsAndShadows()
+        {
+            using var player = new Player();
+
+            Assert.Equal(new[] {"NothingIsHappening", "GettingMeta", "Launching", "Playing"}, player.Statuses);
+            Assert.Equal(1, player.Tour.CurrentTourPoint.Id);
+            Assert.Equal(player.Position(1), player.Tour.RealSpectator.Position);
+            Assert.Equal(40f, player.Tour.RealSpectator.Rotation.eulerAngles.y, 3);
+            Assert.Equal(new[] {"label", "stairs"}, Latest(player.Overlays.OverlaysAsObservable()).Keys.OrderBy(k => k));
+            Assert.Equal(new[] {"site", "upstairs"}, Latest(player.Actions.ActionsAsObservable()).Keys.OrderBy(k => k));
+            Assert.Contains("oak", Latest(player.Shadows.ShadowsAsObservable()).shadows.Keys);
+            Assert.Equal(new[] {"oak"}, Latest(player.Shadows.AvailableShadowsAsObservable()));
+            Assert.Equal("default", Latest(player.Shadows.CompelledCurrentShadowAsObservable()).id);
+            Assert.Equal(new[] {false, true, false}, player.Interruptions);
+            Assert.NotNull(player.Tour.GetModule<PointHandlerModule>());
+            Assert.True(player.Tour.TryGetModule<global::Gateways.GarbageCollectionModule>(out _));
+        }
+
+        [Fact]
+        public void MovesGoToTheTargetTheClickedPointOrTheNearestOnTheMinimapFloor()
+        {
+            using var player = new Player();
+            var tour = player.Tour;
+            var regular = tour.GetModule<RegularModule>();
+            var smooth = new List<bool>();
+            var fades = new List<bool>();
+            var skipped = new List<int>();
+            regular.MoveSmoothlyAsObservable().Subscribe(smooth.Add);
+            regular.FadeRequestEvent += request => fades.Add(request.IsFadeIn);
+            tour.SkipTransactionObservable.Subscribe(point => skipped.Add(point.Id));
+
+            tour.TargetPoint.OnNext(new TimePoint(2, Quaternion.Euler(0f, 90f, 0f), 0.2f));
+            Assert.True(Program.RunUntil(() => tour.CurrentTourPoint.Id == 2 && smooth.Count == 3));
+            Assert.Equal(player.Position(2), tour.RealSpectator.Position);
+            Assert.Equal(90f, tour.RealSpectator.Rotation.eulerAngles.y, 3);
+            Assert.Equal(new[] {false, true, false}, smooth);
+            Assert.Equal(new[] {"hide", "lamp", "rug", "tv"}, Latest(player.Overlays.OverlaysAsObservable()).Keys.OrderBy(k => k));
+
+            tour.RawPoint.OnNext(new Vector3(4.2f, 0f, 0.3f));
+            tour.RawPoint.OnNext(new Vector3(0.4f, 0f, -0.2f));
+            Assert.True(Program.RunUntil(() => tour.CurrentTourPoint.Id == 1 && smooth.Count == 5));
+            tour.RawPoint.OnNext(new Vector3(0.4f, 0f, -0.2f));
+            Assert.Equal(new[] {2, 1}, skipped);
+
+            tour.RawPoint2D.OnNext(new IndirectPoint {position = new Vector2(2.5f, 1.5f), floorId = 2});
+            Assert.True(Program.RunUntil(() => tour.CurrentTourPoint.Id == 4 && fades.Count == 2, 15000));
+            Assert.Equal(new[] {true, false}, fades);
+            Assert.Equal(player.Position(4), tour.RealSpectator.Position);
+
+            tour.MoveTowards.OnNext(Vector3.left);
+            Assert.True(Program.RunUntil(() => tour.CurrentTourPoint.Id == 3));
+            tour.MoveTowards.OnNext(Vector3.left);
+            Assert.Equal(new[] {2, 1, 3}, skipped);
+        }
+
+        [Fact]
+        public void AShadowClickRedrawsThePointWithItsFaces()
+        {
+            using var player = new Player();
+            var oakFace = new Uri(player.Program.Server.BaseUri, "tours/501/1024/p1_oak_f0.png");
+            Assert.False(player.Textures.Has(oakFace));
+
+            player.Shadows.ClickShadow("floor", "oak");
+            player.Tour.TourPointImmediately.OnNext(player.Tour.CurrentTourPoint);
+
+            Assert.Equal("oak", player.Shadows.Current.id);
+            Assert.True(Program.RunUntil(() => player.Textures.Has(oakFace)));
+        }
+
+        [Fact]
+        public void EachMoveRunsTheInterruptionsThenTheMoveHooksInOrder()
+        {
+            var calls = new List<string>();
+            using var tour = new TourObject(MetaTests.Sample(), new GameObject("Root").transform, float.PositiveInfinity);
+            tour.AddModule(new Recorder("a", calls));
+            tour.AddModule(new Recorder("b", calls));
+
+            LobbyJobTests.Await(Started(tour));
+            tour.TargetPoint.OnNext(new TimePoint(3, Quaternion.identity, 1f));
+            Assert.True(Program.RunUntil(() => calls.Count == 8));
+
+            Assert.Equal(new[]
+            {
+                "a waits 1", "b waits 1", "a shows 1", "b shows 1",
+                "a waits 3", "b waits 3", "a moves to 3", "b moves to 3"
+            }, calls);
+        }
+
+        [Fact]
+        public void StopTearsTheTourDownAndClearsTheControllers()
+        {
+            using var player = new Player();
+
+            player.Stop.Execute();
+
+            Assert.True(Program.RunUntil(() => player.Status.Get() is TourLaunchStatus.NothingIsHappening && player.Root.childCount == 0));
+            Assert.Equal(new[] {"Stopping", "NothingIsHappening"}, player.Statuses.Skip(4));
+            Assert.Empty(Latest(player.Overlays.OverlaysAsObservable()));
+            Assert.Empty(Latest(player.Actions.ActionsAsObservable()));
+            Assert.Null(Latest(player.Shadows.ShadowsAsObservable()));
+        }
+
+        private static async UniTask<bool> Started(TourObject tour)
+        {
+            await tour.Start(null);
+            return true;
+        }
+
+        private sealed class Recorder : IInterruptorModule, IMoveToPointModule
+        {
+            private readonly string name;
+            private readonly List<string> calls;
+
+            public Recorder(string name, List<string> calls)
+            {
+                this.name = name;
+                this.calls = calls;
+            }
+
+            public void Bind(ITourComposition composition)
+            {
+            }
+
+            public async UniTask GetInterruption(TourPoint point, CancellationToken cancellationToken)
+            {
+                await UniTask.Yield();
+                calls.Add($"{name} waits {point.Id}");
+            }
+
+            public UniTask OnMoveToPoint(TourPoint point, CancellationToken cancellationToken = default)
+            {
+                calls.Add($"{name} moves to {point.Id}");
+                return UniTask.CompletedTask;
+            }
+
+            public UniTask OnMoveToPointImmediately(TourPoint point, CancellationToken cancellationToken = default)
+            {
+                calls.Add($"{name} shows {point.Id}");
+                return UniTask.CompletedTask;
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}
