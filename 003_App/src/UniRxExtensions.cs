@@ -2,7 +2,6 @@ using System;
 using UnityEngine.Networking;
 using UniRx;
 using UnityEngine;
-using DomainImage = Domain.Image;
 
 public static class UniRxExtensions
 {

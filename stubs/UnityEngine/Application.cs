@@ -12,6 +12,9 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static string dataPath => AppContext.BaseDirectory;
 
+        /// <summary>The code the player exits with, once Quit was called.</summary>
+        public static int? ExitCode { get; private set; }
+
         public static event Action quitting;
         public static event Action<string> urlOpened;
 
@@ -30,6 +33,7 @@ namespace UnityEngine
 
         public static void Quit(int exitCode)
         {
+            ExitCode ??= exitCode;
             PlayerPrefs.Save();
             quitting?.Invoke();
         }

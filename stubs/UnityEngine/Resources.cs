@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: loads text assets from the Resources folder beside the build output.
+// Stand-in for UnityEngine.Resources: loads text assets and PNG/JPEG textures from the Resources folder beside the build output.
 using System;
 using System.IO;
 using System.Linq;
@@ -18,6 +18,11 @@ namespace UnityEngine
             if (file == null) return null;
             if (typeof(T) == typeof(TextAsset) || typeof(T) == typeof(Object))
                 return new TextAsset(File.ReadAllBytes(file)) {name = Path.GetFileName(path)} as T;
+            if (typeof(T) == typeof(Texture2D))
+            {
+                var texture = new Texture2D(2, 2) {name = Path.GetFileName(path)};
+                return texture.LoadImage(File.ReadAllBytes(file)) ? texture as T : null;
+            }
             return null;
         }
 

@@ -48,7 +48,6 @@ using UiKit.Loading;
 using UiKit.Logout;
 using UiKit.Minimap;
 using UiKit.MinimapMarker;
-using UiKit.Notice;
 using UiKit.OpenDownloadManager;
 using UiKit.Overlay;
 using UiKit.Overlay.OverlayTooltip.UI;

@@ -6,6 +6,7 @@ namespace UiKit.Overlay
     using UiKit.Base;
     using UnityEngine;
     using global::Zenject;
+    using UiKit.Zenject;
     using Core.TourModules.OverlayModule;
     using UiKit.Action.ToggleOverlay;
     using SharedGateways.PreviewImage;

@@ -1,4 +1,4 @@
-// Stand-in for the engine's audio: clips hold their samples, sources hold their settings and play by the frame clock (nothing is heard).
+// Stand-in for the engine's audio: clips hold their samples, sources hold their settings and play by the frame clock, the listener holds the master volume (nothing is heard).
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -54,5 +54,11 @@ namespace UnityEngine
             playing = true;
             startedAt = Time.time - pausedTime;
         }
+    }
+
+    /// <summary>The listener's master volume, held (nothing is heard).</summary>
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
     }
 }

@@ -24,14 +24,19 @@ namespace UnityEngine.EventSystems
     /// <summary>A UI object under the pointer; screen-space canvases report zero distance.</summary>
     public struct RaycastResult
     {
+        public GameObject gameObject;
         public float distance;
         public Vector3 worldPosition;
+        public Vector3 worldNormal;
     }
 
     /// <summary>The scene's event system, current once enabled; with no graphic raycaster in the stand-in, nothing is hit.</summary>
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
+
+        /// <summary>The object with the focus, set by Selectable.Select.</summary>
+        public GameObject currentSelectedGameObject { get; internal set; }
 
         protected override void OnEnable() => current = this;
 

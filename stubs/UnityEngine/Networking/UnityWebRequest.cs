@@ -11,6 +11,12 @@ namespace UnityEngine.Networking
         private static readonly HttpClient client = new HttpClient();
 
         public Uri uri { get; set; }
+
+        public string url
+        {
+            get => uri?.OriginalString;
+            set => uri = new Uri(value, UriKind.RelativeOrAbsolute);
+        }
         public string method { get; set; } = "GET";
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandlerBuffer();
         public long responseCode { get; private set; }

@@ -16,6 +16,7 @@ namespace UnityEngine
         public Vector3 normal { get; }
         public float distance { get; }
         public Collider collider { get; }
+        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Collider : Component

@@ -31,6 +31,7 @@ namespace UnityEngine
         }
 
         public void SetFloat(int id, float value) => properties[id] = value;
+        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetInt(string name, int value) => properties[Shader.PropertyToID(name)] = value;
         public void SetColor(int id, Color value) => properties[id] = value;
         public void SetVector(int id, Vector4 value) => properties[id] = value;

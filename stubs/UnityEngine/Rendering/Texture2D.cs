@@ -9,6 +9,8 @@ namespace UnityEngine
         public int width { get; protected set; }
         public int height { get; protected set; }
         public TextureWrapMode wrapMode { get; set; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public int anisoLevel { get; set; } = 1;
     }
 
     public class Texture2D : Texture
@@ -80,6 +82,13 @@ namespace UnityEngine
     {
         RGBA32 = 4,
         RGB24 = 3
+    }
+
+    public enum FilterMode
+    {
+        Point,
+        Bilinear,
+        Trilinear
     }
 
     public enum TextureWrapMode

@@ -33,6 +33,7 @@ namespace TMPro
         [SerializeField] private TextAlignmentOptions m_textAlignment = TextAlignmentOptions.Left;
         [SerializeField] private Color32 m_outlineColor = new Color32(0, 0, 0, 255);
         [SerializeField] private float m_outlineWidth;
+        private Material m_fontMaterial;
 
         public virtual string text
         {
@@ -75,6 +76,9 @@ namespace TMPro
             get => m_outlineWidth;
             set => m_outlineWidth = value;
         }
+
+        /// <summary>The text's own copy of its font material, made when first read.</summary>
+        public Material fontMaterial => m_fontMaterial ??= new Material(Shader.Find("TextMeshPro/Distance Field"));
     }
 
     public class TextMeshProUGUI : TMP_Text

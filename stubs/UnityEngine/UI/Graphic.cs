@@ -21,8 +21,25 @@ namespace UnityEngine.UI
             set => m_Material = value;
         }
 
+        public RectTransform rectTransform => transform as RectTransform;
+
         public virtual void SetVerticesDirty()
         {
+        }
+
+        public Rect GetPixelAdjustedRect() => rectTransform.rect;
+
+        /// <summary>Builds the graphic's mesh: a quad over its rect in its colour.</summary>
+        protected virtual void OnPopulateMesh(VertexHelper vh)
+        {
+            var r = GetPixelAdjustedRect();
+            vh.Clear();
+            vh.AddVert(new Vector3(r.xMin, r.yMin), color, new Vector2(0f, 0f));
+            vh.AddVert(new Vector3(r.xMin, r.yMax), color, new Vector2(0f, 1f));
+            vh.AddVert(new Vector3(r.xMax, r.yMax), color, new Vector2(1f, 1f));
+            vh.AddVert(new Vector3(r.xMax, r.yMin), color, new Vector2(1f, 0f));
+            vh.AddTriangle(0, 1, 2);
+            vh.AddTriangle(2, 3, 0);
         }
     }
 
@@ -32,7 +49,17 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled
+        }
+
         [SerializeField] private Sprite m_Sprite;
+        [SerializeField] private Type m_Type;
+        [SerializeField] private bool m_FillCenter = true;
         [NonSerialized] private Sprite m_OverrideSprite;
         [SerializeField] private float m_FillAmount = 1f;
 
@@ -56,6 +83,23 @@ namespace UnityEngine.UI
                 SetVerticesDirty();
             }
         }
+
+        public Type type
+        {
+            get => m_Type;
+            set => m_Type = value;
+        }
+
+        public bool fillCenter
+        {
+            get => m_FillCenter;
+            set => m_FillCenter = value;
+        }
+
+        public bool hasBorder => overrideSprite != null && overrideSprite.border.sqrMagnitude > 0f;
+
+        /// <summary>Sprite pixels per canvas unit: sprites and canvases both count 100 pixels per unit.</summary>
+        public float pixelsPerUnit => 1f;
 
         public float fillAmount
         {

@@ -17,6 +17,12 @@ namespace UnityEngine.UI
 
         /// <summary>Whether the pointer reaches it: enabled, active and interactable.</summary>
         protected bool IsInteractable() => isActiveAndEnabled && m_Interactable;
+
+        /// <summary>Gives it the focus of the scene's event system, where the host's typing goes.</summary>
+        public virtual void Select()
+        {
+            if (EventSystem.current != null) EventSystem.current.currentSelectedGameObject = gameObject;
+        }
     }
 
     public class Button : Selectable, IPointerClickHandler

@@ -2,23 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using App.Gateways.TourLauncher;
 using Core;
 using Core.TourBuilder;
 using Core.TourModules;
-using Core.TourModules.ActionModule;
-using Core.TourModules.OverlayModule;
 using Core.TourModules.RegularModule;
-using Core.TourModules.ShadowModule;
 using Cysharp.Threading.Tasks;
 using Domain.Entities;
-using Domain.UseCases.CoreCases;
-using SharedGateways;
-using SharedGateways.Cache;
-using SharedGateways.Core;
 using SharedGateways.TourLaunch;
 using TourPlayer.Tests.Gateways;
-using UiKit.VR;
 using UniRx;
 using UnityEngine;
 using Xunit;
@@ -27,49 +18,6 @@ namespace TourPlayer.Tests.Core
 {
     public class TourPlayerTests
     {
-        /// <summary>
-        /// The sample tour 501 launched through LaunchTour with the launcher the installer builds.
-        /// </summary>
-        private sealed class Player : IDisposable
-        {
-            public readonly Program Program = new Program();
-            public readonly TextureCache Textures;
-            public readonly OverlayController Overlays = new OverlayController();
-            public readonly ActionController Actions = new ActionController();
-            public readonly ShadowController Shadows = new ShadowController();
-            public readonly TourLaunchStatusHolder Status = new TourLaunchStatusHolder();
-            public readonly List<string> Statuses = new List<string>();
-            public readonly List<bool> Interruptions = new List<bool>();
-            public readonly Transform Root = new GameObject("Root").transform;
-            public readonly StopLaunchedTour Stop;
-            public ITourObject Tour;
-
-            public Player()
-            {
-                Cfg.Teleport.Set(true);
-                Cfg.TeleportDistance.Set(8f);
-                Textures = new TextureCache(Program.Database);
-                var launcher = new CacheSupportTourLauncher(
-                    new CacheSupportAssetAccessor(Textures, new BinaryCache(Program.Database), new StringCache(Program.Database)),
-                    Root, new GameObject("Left eye").transform, new GameObject("Right eye").transform, 40f,
-                    new DisplayModeRepository(), new DisplayModeRepository(), Overlays, Actions, Shadows);
-                var serverApi = new ServerApiImpl(Cfg.ApiDomain.Value<string>(), "windowsplayer", Application.version, "2.0", "en");
-                var metaRepository = new TourMetaRepository(new ImaginaryDatabase(new TourMetaCache(Program.Database), Program.Database));
-                var launch = new LaunchTour(launcher, metaRepository, Status, serverApi, Program.Credentials);
-                Stop = new StopLaunchedTour(launcher, Status);
-                Status.Observe().Subscribe(status => Statuses.Add(status.GetType().Name));
-                launcher.InterruptionObservable.Subscribe(Interruptions.Add);
-
-                launch.Execute(501, 1000);
-                Assert.True(Program.RunUntil(() => Status.Get() is TourLaunchStatus.Playing));
-                Tour = ((TourLaunchStatus.Playing) Status.Get()).TourObject;
-            }
-
-            public Vector3 Position(int pointId) => MetaTests.Sample().Points[pointId].Position;
-
-            public void Dispose() => Program.Dispose();
-        }
-
         private static T Latest<T>(IObservable<T> source)
         {
             var value = default(T);

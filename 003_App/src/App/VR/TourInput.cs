@@ -12,7 +12,6 @@ using UiKit.MinimapMarker;
 using UiKit.Reticle;
 using UniRx;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using Zenject;

@@ -1,4 +1,3 @@
-using Core.Media;
 using UiKit.Action.Video;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using App.VR;
 using UiKit.Base;
-using UiKit.Extensions;
 using UiKit.Utils;
 using UniRx;
 using UnityEngine;
@@ -11,7 +10,7 @@ namespace App.Ui.Minimap
 {
     /// <summary>
     /// Moves the minimap between its home parent and a parent given by tour input, choosing
-    /// alignment by dollhouse presence.
+    /// alignment by the hand it goes to.
     /// </summary>
     public class MinimapAttacher:BaseView
     {
@@ -47,14 +46,14 @@ namespace App.Ui.Minimap
 
         private void AttachMinimap((Transform, bool) info)
         {
-            var (parent, hasDollhouse) = info;
+            var (parent, isRight) = info;
             
             // A null parent means "go home".
             if (parent != null)
             {
                 attacher.AttachTo(parent, false);
-                // With a dollhouse the minimap goes bottom right, otherwise bottom left.
-                if (hasDollhouse)
+                // On the right hand the minimap goes bottom right, on the left bottom left.
+                if (isRight)
                 {
                     bottomAlign.BottomRightAlign2();        
                 }

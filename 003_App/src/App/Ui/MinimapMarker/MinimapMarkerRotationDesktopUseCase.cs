@@ -2,7 +2,6 @@ using System;
 using Core.TourModules.RegularModule;
 using Domain.Entities;
 using Domain.UseCases.CoreCases;
-using Domain.UseCases.VrModeUseCase;
 using UiKit.MinimapMarker;
 using UniRx;
 

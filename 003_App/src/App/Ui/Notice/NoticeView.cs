@@ -1,5 +1,4 @@
 using UiKit.Base;
-using UiKit.Extensions;
 using UiKit.Utils;
 using UniRx;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System;
 using UiKit.Base;
-using UiKit.Popup;
 using Domain.Entities;
-using Core.Navigation;
 using UniRx;
 
 namespace UiKit.Action.Video

@@ -5,7 +5,6 @@ using UiKit.Overlay.OverlayTooltip.World;
 using UiKit.WorldHighlighting;
 using UiKit.Zenject;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Zenject;
 
 namespace UiKit.Overlay.OverlayTooltip
