@@ -31,6 +31,19 @@ namespace UniRx
         public bool IsRequiredSubscribeOnCurrentThread() => false;
     }
 
+    public sealed class ReplaySubject<T> : ISubject<T>, IDisposable
+    {
+        private readonly RxSubjects.ReplaySubject<T> inner;
+
+        public ReplaySubject(int bufferSize) => inner = new RxSubjects.ReplaySubject<T>(bufferSize);
+
+        public void OnNext(T value) => inner.OnNext(value);
+        public void OnError(Exception error) => inner.OnError(error);
+        public void OnCompleted() => inner.OnCompleted();
+        public IDisposable Subscribe(IObserver<T> observer) => inner.Subscribe(observer);
+        public void Dispose() => inner.Dispose();
+    }
+
     public sealed class BehaviorSubject<T> : ISubject<T>, IDisposable, IOptimizedObservable<T>
     {
         private readonly RxSubjects.BehaviorSubject<T> inner;

@@ -9,11 +9,12 @@ namespace SharedGateways.TourLaunch
     using UniRx;
 
     /// <summary>
-    /// Forwards every point move, immediate or not, to one stream; it owns no resources to release.
+    /// Forwards every point move, immediate or not, to one stream, which gives a late subscriber the
+    /// current point first; it owns no resources to release.
     /// </summary>
     public class PointHandlerModule : IMoveToPointModule
     {
-        private readonly Subject<TourPoint> pointSubject = new Subject<TourPoint>();
+        private readonly ReplaySubject<TourPoint> pointSubject = new ReplaySubject<TourPoint>(1);
 
         public IObservable<TourPoint> AsObservable() => pointSubject;
 

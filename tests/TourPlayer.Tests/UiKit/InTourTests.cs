@@ -39,6 +39,7 @@ namespace TourPlayer.Tests.UiKit
         public void AnOverlayActionOpensItsLinkOrMovesTheTourAndTheTitleFollows()
         {
             using var tour = new InTour();
+            Assert.True(tour.RunUntil(() => tour.ControlPlayer.State.Value?.Title == "Hall"));
             var opened = new List<string>();
             Action<string> onOpened = opened.Add;
             Application.urlOpened += onOpened;
