@@ -1,7 +1,6 @@
 // Stand-in for the tour server: HTTP on 127.0.0.1 serving the REST endpoints the client calls and
 // the static tour files and previews, from data/server.json and the files under data/.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
@@ -9,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 
@@ -23,7 +23,6 @@ namespace TourServer
 
         private readonly HttpListener listener;
         private readonly string dataFile;
-        private readonly ConcurrentDictionary<string, Session> sessions = new();
         private volatile ServerData data;
 
         public Uri BaseUri { get; }
@@ -193,10 +192,9 @@ namespace TourServer
             if (user.Banned)
                 return Json(403, new { errors = new[] { "User is banned" } });
 
-            var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(20)).ToLowerInvariant();
             var now = DateTime.UtcNow;
             var expires = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond)).AddSeconds(data.TokenLifetimeSeconds);
-            sessions[token] = new Session(user.Id, expires);
+            var token = Sign(data, $"{user.Id}.{new DateTimeOffset(expires).ToUnixTimeSeconds()}");
             return Json(200, new
             {
                 result = new
@@ -367,13 +365,29 @@ namespace TourServer
             (code, message) = (0, null);
             if (string.IsNullOrEmpty(token))
                 (code, message) = (TokenMissing, "Token is required");
-            else if (!sessions.TryGetValue(token, out var session) || (user = data.User(session.UserId)) == null)
+            else if (!TryReadToken(data, token, out var userId, out var expires) || (user = data.User(userId)) == null)
                 (code, message) = (TokenInvalid, "Token is invalid");
-            else if (session.Expires <= DateTime.UtcNow)
+            else if (expires <= DateTime.UtcNow)
                 (code, message) = (TokenExpired, "Token is invalid: expired");
             else if (user.Banned)
                 (code, message) = (UserBanned, "User is banned");
             return code == 0;
+        }
+
+        /// <summary>A token is "user.expiry.signature", signed with the data file's secret, so it stays valid across restarts.</summary>
+        private static string Sign(ServerData data, string payload) =>
+            payload + "." + Convert.ToHexString(HMACSHA256.HashData(Encoding.UTF8.GetBytes(data.TokenSecret), Encoding.UTF8.GetBytes(payload))).ToLowerInvariant();
+
+        private static bool TryReadToken(ServerData data, string token, out int userId, out DateTime expires)
+        {
+            var parts = token.Split('.');
+            userId = 0;
+            expires = default;
+            if (parts.Length != 3 || Sign(data, parts[0] + "." + parts[1]) != token
+                || !int.TryParse(parts[0], out userId) || !long.TryParse(parts[1], out var seconds))
+                return false;
+            expires = DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime;
+            return true;
         }
 
         private static Reply AuthError(int code, string message) => Error(code == UserBanned ? 403 : 401, code, message);
@@ -394,6 +408,5 @@ namespace TourServer
 
         private readonly record struct Reply(int Status, byte[] Body, string ContentType);
 
-        private readonly record struct Session(int UserId, DateTime Expires);
     }
 }

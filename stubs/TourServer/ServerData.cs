@@ -13,6 +13,7 @@ namespace TourServer
     internal sealed class ServerData
     {
         public long TokenLifetimeSeconds { get; set; } = 30L * 24 * 3600;
+        public string TokenSecret { get; set; }
         public List<UserData> Users { get; set; } = new();
         public List<EstateData> Portfolio { get; set; } = new();
         public List<EstateData> Folders { get; set; } = new();

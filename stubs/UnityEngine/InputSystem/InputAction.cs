@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.InputSystem: actions bound to no device, so they stay disabled, read their defaults and are never performed.
+// Stand-in for UnityEngine.InputSystem: an action reads what the host's keyboard and mouse give it
+// (Set, Perform); until then it is bound to no device, so it stays disabled and reads its default.
 using System;
 using System.Collections.Generic;
 
@@ -7,17 +8,36 @@ namespace UnityEngine.InputSystem
     public class InputControl
     {
         public Type valueType { get; }
+
+        public InputControl(Type valueType)
+        {
+            this.valueType = valueType;
+        }
     }
 
     public sealed class InputAction
     {
-        public bool enabled { get; }
-        public IReadOnlyList<InputControl> controls { get; } = Array.Empty<InputControl>();
-        public InputControl activeControl { get; }
+        private object value;
+
+        public bool enabled { get; private set; }
+        public IReadOnlyList<InputControl> controls { get; private set; } = Array.Empty<InputControl>();
+        public InputControl activeControl { get; private set; }
 
         public event Action<CallbackContext> performed;
 
-        public TValue ReadValue<TValue>() where TValue : struct => default;
+        public TValue ReadValue<TValue>() where TValue : struct => value is TValue typed ? typed : default;
+
+        /// <summary>For the host: the value the device's control now reads.</summary>
+        public void Set<TValue>(TValue newValue) where TValue : struct
+        {
+            value = newValue;
+            enabled = true;
+            activeControl = new InputControl(typeof(TValue));
+            controls = new[] {activeControl};
+        }
+
+        /// <summary>For the host: the device performed the action (a key was pressed).</summary>
+        public void Perform() => performed?.Invoke(default);
 
         /// <summary>What a handler learns about the input that performed the action.</summary>
         public struct CallbackContext

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The engine player's part: builds the scene, runs the frame loop and carries out the user's
+    /// typed commands between frames, printing what each one changed.
+    /// </summary>
+    internal static class Program
+    {
+        private static readonly BlockingCollection<string> Commands = new BlockingCollection<string>();
+
+        private static int Main(string[] args)
+        {
+            UnityEngine.Debug.Quiet = !args.Contains("--verbose");
+            EngineLoop.Install();
+            Scene.Build();
+            new Thread(ReadCommands) {IsBackground = true}.Start();
+            Settle(4000);
+            Print(Snapshot(), new List<string>());
+            Console.WriteLine("ready (type help)");
+            while (Application.ExitCode == null)
+            {
+                if (Commands.TryTake(out var line, 15))
+                    Execute(line);
+                EngineLoop.RunFrame();
+            }
+            return Application.ExitCode.Value;
+        }
+
+        private static void ReadCommands()
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+                Commands.Add(line);
+            Commands.Add("quit");
+        }
+
+        private static void Execute(string line)
+        {
+            var words = System.Text.RegularExpressions.Regex.Matches(line, "(\"[^\"]*\"|\\S)+").Select(m => m.Value.Replace("\"", "")).ToArray();
+            if (words.Length == 0) return;
+            var before = Snapshot();
+            try
+            {
+                Run(words[0].ToLowerInvariant(), words.Skip(1).ToArray());
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("? " + e.Message);
+                return;
+            }
+            Settle(1000);
+            Print(Snapshot(), before);
+        }
+
+        private static void Run(string command, string[] a)
+        {
+            switch (command)
+            {
+                case "help":
+                    Console.WriteLine(Help);
+                    break;
+                case "views":
+                    foreach (var view in Widgets.OpenViews()) Console.WriteLine(view.GetType().Name);
+                    break;
+                case "show":
+                    foreach (var text in Widgets.Describe(Widgets.View(a[0]))) Console.WriteLine(text);
+                    break;
+                case "click":
+                    Widgets.Click(Widgets.Find<Button>(Widgets.View(a[0]), a[1]));
+                    break;
+                case "type":
+                    Widgets.Find<TMP_InputField>(Widgets.View(a[0]), a[1]).text = string.Join(' ', a.Skip(2));
+                    break;
+                case "submit":
+                    var input = Widgets.Find<TMP_InputField>(Widgets.View(a[0]), a[1]);
+                    input.onSubmit.Invoke(input.text);
+                    break;
+                case "set":
+                    Set(Widgets.View(a[0]), a[1], a[2]);
+                    break;
+                case "call":
+                    Call(a[0], a[1], a.Skip(2).ToArray());
+                    break;
+                case "tree":
+                    Tree(Widgets.View(a[0]).transform, "");
+                    break;
+                case "wait":
+                    Settle((int) (float.Parse(a[0]) * 1000));
+                    break;
+                case "quit":
+                    Application.Quit(0);
+                    break;
+                default:
+                    TourInput.Run(command, a);
+                    break;
+            }
+        }
+
+        private static void Set(Component view, string name, string value)
+        {
+            var widget = view.GetComponentsInChildren<Selectable>().FirstOrDefault(w => w.gameObject.activeInHierarchy && w.name == name)
+                         ?? throw new ArgumentException($"no toggle, slider or dropdown '{name}'");
+            switch (widget)
+            {
+                case Toggle toggle:
+                    toggle.isOn = bool.Parse(value);
+                    break;
+                case Slider slider:
+                    slider.value = float.Parse(value);
+                    break;
+                case TMP_Dropdown dropdown:
+                    dropdown.value = int.TryParse(value, out var index) ? index : dropdown.options.FindIndex(o => o.text == value);
+                    break;
+                default:
+                    throw new ArgumentException($"'{name}' is a {widget.GetType().Name}");
+            }
+        }
+
+        /// <summary>
+        /// A public handler of the view, or of an object in it (VIEW:TARGET), as the inspector wires
+        /// one to a button.
+        /// </summary>
+        private static void Call(string where, string name, string[] args)
+        {
+            var parts = where.Split(':', 2);
+            var view = Widgets.View(parts[0]);
+            Func<Component, MethodInfo> method = c => c.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+            var target = parts.Length == 1 ? view : Widgets.Find<Component>(view, parts[1], c => method(c) != null);
+            var handler = method(target) ?? throw new ArgumentException($"{target.GetType().Name} has no public {name} taking {args.Length} arguments");
+            handler.Invoke(target, handler.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType)).ToArray());
+        }
+
+        private static void Tree(Transform t, string indent)
+        {
+            Console.WriteLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (inactive)") + " [" + string.Join(",", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name)) + "]");
+            foreach (Transform child in t) Tree(child, indent + "  ");
+        }
+
+        /// <summary>Runs frames for a while, so requests and animations started by a command finish.</summary>
+        private static void Settle(int milliseconds)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (DateTime.UtcNow < end && Application.ExitCode == null)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(15);
+            }
+        }
+
+        private static List<string> Snapshot() =>
+            Widgets.OpenViews().SelectMany(v => Widgets.Describe(v).Prepend("").Select(line => v.GetType().Name + (line == "" ? "" : ": " + line))).ToList();
+
+        private static void Print(List<string> after, List<string> before)
+        {
+            foreach (var line in before.Except(after)) Console.WriteLine("- " + line);
+            foreach (var line in after.Except(before)) Console.WriteLine("+ " + line);
+        }
+
+        private const string Help = @"views                          the open views
+show VIEW                      a view's texts and widgets
+click VIEW BUTTON[#n]          click a button, by its name or the text on it (the n-th such, from 0)
+type VIEW INPUT TEXT...        type into an input field
+submit VIEW INPUT              submit an input field (Enter)
+set VIEW WIDGET VALUE          set a toggle (true/false), slider (number) or dropdown (index or text)
+call VIEW[:TARGET] METHOD [ARGS...]
+                               call a public handler of the view, or of the object in it named or
+                               showing TARGET, as a button wired in the inspector does
+wait SECONDS                   let time pass
+drag DX DY                     in a tour: drag with the left mouse button to look around
+pan DX DY                      in a tour: drag with the right mouse button
+clickat X Y                    in a tour: click the screen at pixel X Y (1920x1080)
+wheel D                        in a tour: turn the mouse wheel
+key NAME [SECONDS]             in a tour: hold a key (exit, move-up/down/left/right, rotate-left/right)
+quit                           quit";
+    }
+}

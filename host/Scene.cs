@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using App.Presentation;
+using App.Ui.Auth;
+using App.Ui.Loading;
+using App.Ui.Navigator;
+using App.Ui.Toast;
+using App.Tour;
+using App.Violation;
+using App.VR;
+using CompositionRoot;
+using SharedGateways;
+using UiKit.Action.Video;
+using UiKit.ActionVideoConnected;
+using UiKit.BadgesComponents;
+using UiKit.Base;
+using UiKit.Connected;
+using UiKit.ControlPlayer;
+using UiKit.Loading;
+using UiKit.Logout;
+using UiKit.Minimap;
+using UiKit.MinimapMarker;
+using UiKit.OpenDownloadManager;
+using UiKit.Settings;
+using UiKit.SettingsConnected;
+using UiKit.Toast;
+using UiKit.Utils;
+using UiKit.Utils.DumbTransform;
+using UiKit.ViewController;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UniRx.Triggers;
+using Zenject;
+
+namespace Host
+{
+    /// <summary>
+    /// What the scene and prefab files held: the root objects with their references, and one blank
+    /// prefab per view (a connected view holding the views it shows together).
+    /// </summary>
+    public static class Scene
+    {
+        private static readonly Dictionary<Type, Type[]> ConnectedViews = new Dictionary<Type, Type[]>
+        {
+            [typeof(LoadingConnectedView)] = new[] {typeof(LoadingView)},
+            [typeof(ToastConnectedView)] = new[] {typeof(ToastView)},
+            [typeof(MinimapConnectedView)] = new[] {typeof(MinimapView), typeof(MinimapMarkerView), typeof(ControlPlayerView)},
+            [typeof(SettingsConnectedView)] = new[] {typeof(SettingsView), typeof(LogoutView), typeof(OpenDownloadManagerView)},
+            [typeof(ActionVideoConnectedView)] = new[] {typeof(ActionVideoView), typeof(VolumeSliderView)}
+        };
+
+        private static readonly List<GameObject> Roots = new List<GameObject>();
+
+        public static void Build()
+        {
+            var context = Root<SceneContext>("SceneContext");
+            var project = context.gameObject.AddComponent<ProjectDiInstaller>();
+            var scene = context.gameObject.AddComponent<SceneDiInstaller>();
+            context.Installers.Add(project);
+            context.Installers.Add(scene);
+
+            var panelCanvas = Root<Canvas>("PanelCanvas");
+            var lobby = Root<LobbyNavigator>("LobbyNavigator");
+            var loading = Root<LoadingNavigator>("LoadingNavigator");
+            var tourPlayer = Root<TourPlayerNavigator>("TourPlayerNavigator");
+            foreach (var navigator in new BaseView[] {lobby, tourPlayer})
+            {
+                Wire(navigator, "panelCanvas", panelCanvas.transform);
+                foreach (var canvas in Fields<Transform>(navigator).Where(t => t.name.EndsWith("Canvas") && t.GetComponent<Canvas>() == null))
+                    canvas.gameObject.AddComponent<Canvas>();
+            }
+            var root = Root<RootNavigator>("RootNavigator");
+            Wire(root, "lobby", lobby);
+            Wire(root, "loading", loading);
+            Wire(root, "tourPlayer", tourPlayer);
+
+            var views = ScriptableObject.CreateInstance<ViewProviderScriptableObject>();
+            views.view = ViewPrefabs();
+            Wire(scene, "views", views);
+            Wire(scene, "cameraMarker", Root<CameraMarker>("CameraMarker"));
+            Wire(scene, "lobbyNavigator", lobby);
+            Wire(scene, "tourPlayerNavigator", tourPlayer);
+            Wire(scene, "tourInput", Root<App.VR.TourInput>("TourInput"));
+            Wire(scene, "markerPosition", Root<DumbTransformAlignMarkerPosition>("MarkerPosition"));
+            Wire(scene, "markerRotation", Root<DumbTransformAlignMarkerRotation>("MarkerRotation"));
+            Wire(project, "rootTranfsormForTour", Root<Transform>("Tour").transform);
+            Wire(project, "ultUi", Root<UltimateUiController>("UltimateUiController"));
+
+            Root<EventSystem>("EventSystem");
+            Root<MonoDbCloser>("MonoDbCloser");
+            Root<TourInputMouse>("TourInputMouse");
+            Root<CamBoxController>("CamBox");
+
+            context.Run(Roots);
+            foreach (var gameObject in Roots.Where(r => r != lobby.gameObject && r != loading.gameObject && r != tourPlayer.gameObject))
+                gameObject.SetActive(true);
+        }
+
+        /// <summary>A root object of the scene, inactive until the scene is injected.</summary>
+        private static T Root<T>(string name) where T : Component
+        {
+            var gameObject = new GameObject(name);
+            gameObject.SetActive(false);
+            Roots.Add(gameObject);
+            return typeof(T) == typeof(Transform) ? (T) (Component) gameObject.transform : gameObject.AddComponent<T>();
+        }
+
+        private static BaseView[] ViewPrefabs()
+        {
+            var navigators = new[] {typeof(LobbyNavigator), typeof(LoadingNavigator), typeof(TourPlayerNavigator)};
+            return typeof(BaseView).Assembly.GetTypes()
+                .Where(t => typeof(BaseView).IsAssignableFrom(t) && !t.IsAbstract && !navigators.Contains(t))
+                .Select(type =>
+                {
+                    var prefab = SceneAssets.CreatePrefab(type.Name, typeof(RectTransform), type);
+                    if (ConnectedViews.TryGetValue(type, out var parts))
+                        foreach (var part in parts)
+                            new GameObject(part.Name, typeof(RectTransform), part).transform.SetParent(prefab.transform, false);
+                    Complete(prefab);
+                    var view = (BaseView) prefab.GetComponent(type);
+                    if (view is ConnectedView)
+                        Wire(view, "views", prefab.GetComponentsInChildren<BaseView>(true).Where(v => v != view).ToArray());
+                    return view;
+                })
+                .ToArray();
+        }
+
+        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, a page view's content, a paginator's pin.</summary>
+        private static void Complete(GameObject prefab)
+        {
+            foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => p.GetType().Assembly == typeof(BaseView).Assembly))
+            foreach (var field in FieldsOf(part.GetType()).Where(f => typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(SerializeField), false)))
+            {
+                Component owner = null;
+                for (var t = part.transform.parent; t != null && owner == null; t = t.parent)
+                    owner = t.GetComponent(field.FieldType);
+                var current = field.GetValue(part) as Component;
+                if (owner != null && (current == null || current.transform.parent == part.transform))
+                    Wire(part, field.Name, owner);
+            }
+            foreach (var part in prefab.GetComponentsInChildren<ConnectedView>(true))
+            foreach (var field in FieldsOf(part.GetType()).Where(f => typeof(Component).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(SerializeField), false)))
+            {
+                var same = prefab.GetComponentsInChildren<BaseView>(true).Where(v => v != part)
+                    .SelectMany(v => FieldsOf(v.GetType()).Where(f => f.Name == field.Name && f.FieldType == field.FieldType).Select(f => f.GetValue(v)))
+                    .FirstOrDefault();
+                if (same != null)
+                    Wire(part, field.Name, same);
+            }
+            foreach (var creator in prefab.GetComponentsInChildren<BadgesCreator>(true))
+            {
+                var badge = creator.name.StartsWith("estate") ? typeof(EstateBadgeView) : typeof(TourBadgeView);
+                var badgePrefab = SceneAssets.CreatePrefab(badge.Name, typeof(RectTransform), badge);
+                Complete(badgePrefab);
+                Wire(creator, "prefab", badgePrefab.GetComponent(badge));
+            }
+            foreach (var scroll in prefab.GetComponentsInChildren<ScrollRect>(true).Where(s => s.content == null))
+            {
+                var content = new GameObject("content", typeof(RectTransform), typeof(HorizontalLayoutGroup));
+                content.transform.SetParent(scroll.transform, false);
+                scroll.content = (RectTransform) content.transform;
+            }
+            foreach (var paginator in prefab.GetComponentsInChildren<Paginator>(true))
+            {
+                var pin = Fields<GameObject>(paginator).First();
+                pin.AddComponent<ObservablePointerDownTrigger>();
+                pin.AddComponent<Image>();
+            }
+        }
+
+        private static IEnumerable<T> Fields<T>(object target) where T : class =>
+            FieldsOf(target.GetType()).Select(f => f.GetValue(target) as T).Where(v => v != null);
+
+        /// <summary>Points the field at a scene object, dropping the blank object made in its place.</summary>
+        private static void Wire(object target, string field, object value)
+        {
+            var info = FieldsOf(target.GetType()).First(f => f.Name == field);
+            if (info.GetValue(target) is Component blank && !ReferenceEquals(blank, value))
+            {
+                blank.gameObject.SetActive(false);
+                UnityEngine.Object.Destroy(blank.gameObject);
+            }
+            info.SetValue(target, value);
+        }
+
+        private static IEnumerable<FieldInfo> FieldsOf(Type type)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return field;
+        }
+    }
+}
