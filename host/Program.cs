@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using TMPro;
+using UiKit.Base;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,9 +54,9 @@ namespace Host
             {
                 Run(words[0].ToLowerInvariant(), words.Skip(1).ToArray());
             }
-            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+            catch (Exception e)
             {
-                Console.WriteLine("? " + e.Message);
+                Console.WriteLine("? " + (e is TargetInvocationException ? e.InnerException : e).Message);
                 return;
             }
             Settle(1000);
@@ -134,7 +135,11 @@ namespace Host
         {
             var parts = where.Split(':', 2);
             var view = Widgets.View(parts[0]);
-            Func<Component, MethodInfo> method = c => c.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+            var generic = name.Split('<', '>');
+            Func<Component, MethodInfo> method = c => c.GetType().GetMethods()
+                .Where(m => m.Name == generic[0] && m.GetParameters().Length == args.Length && m.IsGenericMethodDefinition == generic.Length > 1)
+                .Select(m => generic.Length > 1 ? m.MakeGenericMethod(typeof(BaseView).Assembly.GetTypes().First(t => t.Name == generic[1])) : m)
+                .FirstOrDefault();
             var target = parts.Length == 1 ? view : Widgets.Find<Component>(view, parts[1], c => method(c) != null);
             var handler = method(target) ?? throw new ArgumentException($"{target.GetType().Name} has no public {name} taking {args.Length} arguments");
             handler.Invoke(target, handler.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType)).ToArray());
@@ -172,7 +177,7 @@ click VIEW BUTTON[#n]          click a button, by its name or the text on it (th
 type VIEW INPUT TEXT...        type into an input field
 submit VIEW INPUT              submit an input field (Enter)
 set VIEW WIDGET VALUE          set a toggle (true/false), slider (number) or dropdown (index or text)
-call VIEW[:TARGET] METHOD [ARGS...]
+call VIEW[:TARGET] METHOD[<VIEWTYPE>] [ARGS...]
                                call a public handler of the view, or of the object in it named or
                                showing TARGET, as a button wired in the inspector does
 wait SECONDS                   let time pass

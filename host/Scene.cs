@@ -48,8 +48,8 @@ namespace Host
             [typeof(LoadingConnectedView)] = new[] {typeof(LoadingView)},
             [typeof(ToastConnectedView)] = new[] {typeof(ToastView)},
             [typeof(MinimapConnectedView)] = new[] {typeof(MinimapView), typeof(MinimapMarkerView), typeof(ControlPlayerView)},
-            [typeof(SettingsConnectedView)] = new[] {typeof(SettingsView), typeof(LogoutView), typeof(OpenDownloadManagerView)},
-            [typeof(ActionVideoConnectedView)] = new[] {typeof(ActionVideoView), typeof(VolumeSliderView)}
+            [typeof(SettingsConnectedView)] = new[] {typeof(SettingsView), typeof(VolumeSliderView), typeof(LogoutView), typeof(OpenDownloadManagerView)},
+            [typeof(ActionVideoConnectedView)] = new[] {typeof(ActionVideoView)}
         };
 
         private static readonly List<GameObject> Roots = new List<GameObject>();
