@@ -167,7 +167,7 @@ namespace Host
             {
                 var pin = Fields<GameObject>(paginator).First();
                 pin.AddComponent<ObservablePointerDownTrigger>();
-                pin.AddComponent<Image>();
+                new GameObject("image", typeof(RectTransform), typeof(Image)).transform.SetParent(pin.transform, false);
             }
         }
 
