@@ -33,6 +33,26 @@ namespace TourPlayer.Tests.Gateways
         }
 
         [Fact]
+        public void ARememberedLoginStillWorksAfterTheServerRestarts()
+        {
+            using var program = new Program();
+            using var credentials = new Latest<Either<Exception, Credentials>>(program.Credentials.Observe());
+            program.Login.Execute("agent", "agent-pass", true);
+            Assert.True(Program.RunUntil(() => credentials.Value is RightEither<Exception, Credentials>));
+            program.Server.Stop();
+
+            using var restarted = TourServer.Server.Start(program.DataDir);
+            var api = new SharedGateways.ServerApiImpl(restarted.ApiUri.AbsoluteUri, "windowsplayer", "3.2.1", "2.0", "en");
+            using var estates = new Latest<Either<ObserveUserEstatesProblem, Estate[]>>(api.ObserveUserEstates);
+            credentials.Value.TryGetRight(out var remembered);
+            api.PullUserEstates(remembered);
+
+            Assert.True(Program.RunUntil(() => estates.Value != null));
+            Assert.True(estates.Value.TryGetRight(out var userEstates));
+            Assert.Equal(new[] {11, 12}, userEstates.Select(e => e.Id));
+        }
+
+        [Fact]
         public void WrongPasswordLeavesTheUserLoggedOutWithTheServersText()
         {
             using var program = new Program();
