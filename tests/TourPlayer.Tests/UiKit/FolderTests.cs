@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.Entities;
 using UiKit.Folder;
 using UiKit.TabEstates;
 using UniRx;
+using UnityEngine;
 using Xunit;
 
 namespace TourPlayer.Tests.UiKit
@@ -34,6 +36,20 @@ namespace TourPlayer.Tests.UiKit
             Assert.True(Lobby.RunUntil(() => Titles(lobby.Folder.State.Value)?.Length == 2));
             Assert.Equal(new[] {"Elm Street 12", "Birch Lane 3"}, Titles(lobby.Folder.State.Value));
             Assert.False(lobby.Folder.State.Value.Auth);
+        }
+
+        [Fact]
+        public void AnInvalidRememberedLoginLogsOutOnce()
+        {
+            using var lobby = new Lobby();
+            lobby.Tabs.Dispatch(new TabEstatesIntent.ChangeTab(false));
+            lobby.Program.Credentials.Set(Either<Exception, Credentials>.From(
+                new Credentials(7, "agent@example.com", "Alex Agent", "stale", DateTime.Now.AddDays(1), true)));
+
+            Assert.True(PlayerPrefs.HasKey("creds_token"));
+
+            Assert.True(Lobby.RunUntil(() => !PlayerPrefs.HasKey("creds_token")));
+            Assert.True(Lobby.RunUntil(() => lobby.Folder.State.Value.Auth));
         }
 
         [Fact]

@@ -69,7 +69,7 @@ namespace Domain.UseCases.EstateCases
 
         /// <summary>
         /// Missing auth data or a banned user yields NoAuth without touching the cache; other sync
-        /// problems fall back to cached ids.
+        /// problems come with the cached estates, or none.
         /// </summary>
         private static IObservable<Either<GetUserEstatesProblem, Estate[]>> UnsyncedToEitherEstates(
             UserEstateIdsResponse.Unsynced unsynced, IEstateRepository repo)
@@ -87,7 +87,8 @@ namespace Domain.UseCases.EstateCases
                                 Either<GetUserEstatesProblem, Estate[]>.From(
                                     new GetUserEstatesProblem.SyncProblem(unsynced.Problem, estates)))
                         : Observable.Return(
-                            Either<GetUserEstatesProblem, Estate[]>.From(new GetUserEstatesProblem.NotFound()))))
+                            Either<GetUserEstatesProblem, Estate[]>.From(
+                                new GetUserEstatesProblem.SyncProblem(unsynced.Problem, Array.Empty<Estate>())))))
             };
         }
     }
