@@ -56,6 +56,7 @@ namespace Host
 
         public static void Build()
         {
+            Roots.Clear();
             var context = Root<SceneContext>("SceneContext");
             var project = context.gameObject.AddComponent<ProjectDiInstaller>();
             var scene = context.gameObject.AddComponent<SceneDiInstaller>();
@@ -91,7 +92,7 @@ namespace Host
 
             Root<EventSystem>("EventSystem");
             Root<MonoDbCloser>("MonoDbCloser");
-            Root<TourInputMouse>("TourInputMouse");
+            Wire(Root<TourInputMouse>("TourInputMouse"), "actionExitTour", new[] {ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionReference>()});
             Root<CamBoxController>("CamBox");
 
             context.Run(Roots);
@@ -128,7 +129,7 @@ namespace Host
                 .ToArray();
         }
 
-        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, a page view's content, a paginator's pin.</summary>
+        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, overlay elements' parts, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin.</summary>
         private static void Complete(GameObject prefab)
         {
             foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => p.GetType().Assembly == typeof(BaseView).Assembly))
@@ -162,6 +163,55 @@ namespace Host
                 var content = new GameObject("content", typeof(RectTransform), typeof(HorizontalLayoutGroup));
                 content.transform.SetParent(scroll.transform, false);
                 scroll.content = (RectTransform) content.transform;
+            }
+            foreach (var overlay in prefab.GetComponentsInChildren<UiKit.Overlay.OverlayView>(true))
+            foreach (var element in Fields<MonoBehaviour>(overlay).Where(e => e is UiKit.Overlay.IOverlayElement))
+                Complete(element.gameObject);
+            foreach (var label in prefab.GetComponentsInChildren<UiKit.Overlay.OverlayTextElement>(true))
+            {
+                var parts = FieldsOf(label.GetType()).ToDictionary(f => f.Name, f => f.GetValue(label) as Component);
+                Wire(label, "barRounded", parts["barImage"].gameObject.AddComponent<UiKit.Rounded.RoundedControl>());
+                Wire(label, "borderRounded", parts["borderImage"].gameObject.AddComponent<UnityEngine.UI.ProceduralImage.UniformModifier>());
+                Wire(label, "buttonLayout", parts["button"].gameObject.AddComponent<HorizontalLayoutGroup>());
+                parts["button"].gameObject.AddComponent<LayoutElement>();
+                var size = ScriptableObject.CreateInstance<UiKit.Overlay.FontSize.FontSizeScriptableObject>();
+                size.curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1000f / 0.56f));
+                var font = new UiKit.Overlay.OverlayTextElement.FontSize {key = "", font = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>(), size = size};
+                Wire(label, "fontSize", new[] {font});
+            }
+            foreach (var image in prefab.GetComponentsInChildren<UiKit.Overlay.OverlayImageElement>(true))
+                Wire(image, "imagePreset", Enumerable.Range(1, 2).Select(id => new UiKit.Overlay.ImagePreset
+                    {id = id, image = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f))}).ToArray());
+            foreach (var marker in prefab.GetComponentsInChildren<MinimapMarkerView>(true))
+            {
+                var input = new GameObject("minimapInput", typeof(RectTransform), typeof(UiKit.MinimapMarker.Input.ScreenInput));
+                input.transform.SetParent(marker.transform, false);
+                Wire(marker, "minimapInput", input.GetComponent<UiKit.MinimapMarker.Input.ScreenInput>());
+            }
+            foreach (var exit in prefab.GetComponentsInChildren<UiKit.ExitTour.ExitTourView>(true))
+            {
+                var timer = new GameObject("loadingTimer", typeof(RectTransform), typeof(UiKit.ExitTour.LoadingTimer));
+                timer.transform.SetParent(exit.transform, false);
+                Wire(exit, "loadingTimer", new[] {timer.GetComponent<UiKit.ExitTour.LoadingTimer>()});
+            }
+            foreach (var popups in prefab.GetComponentsInChildren<UiKit.Action.Popup.ActionPopupView>(true))
+            {
+                var popup = new GameObject("popup", typeof(RectTransform), typeof(UiKit.Action.Popup.Popup));
+                popup.transform.SetParent(popups.transform, false);
+                var entry = new UiKit.Action.Popup.ActionPopupView.PopupObj();
+                Wire(entry, "playTvMode", true);
+                Wire(entry, "popup", popup.GetComponent<UiKit.Action.Popup.Popup>());
+                Wire(entry, "parent", popup);
+                Wire(popups, "popups", new[] {entry});
+            }
+            foreach (var video in prefab.GetComponentsInChildren<ActionVideoView>(true))
+            {
+                var screen = new GameObject("videoView", typeof(RectTransform), typeof(ActionVideoBase));
+                screen.transform.SetParent(video.transform, false);
+                screen.SetActive(false);
+                Wire(screen.GetComponent<ActionVideoBase>(), "playTvMmode", true);
+                Wire(screen.GetComponent<ActionVideoBase>(), "videoPlayer", Fields<UnityEngine.Video.VideoPlayer>(video).First());
+                Wire(video, "videoView", new[] {screen.GetComponent<ActionVideoBase>()});
             }
             foreach (var paginator in prefab.GetComponentsInChildren<Paginator>(true))
             {

@@ -82,7 +82,7 @@ namespace CompositionRoot
             Container.Bind<LoadingPresenter>().AsSingle();
             Container.Bind<MinimapPresenter>().AsSingle();
             Container.Bind<MinimapMarkerPresenter>().AsSingle();
-            Container.Bind<ControlPlayerPresenter>().AsSingle();
+            Container.Bind<ControlPlayerPresenter>().AsSingle().NonLazy();
             Container.Bind<ReticleTVPresenter>().AsSingle();
             Container.Bind<OverlayPresenter>().AsSingle();
             Container.Bind<OverlayTooltipUIPresenter>().AsSingle();

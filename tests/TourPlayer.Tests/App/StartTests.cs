@@ -3,6 +3,7 @@ using CompositionRoot;
 using Domain.Entities;
 using TMPro;
 using TourPlayer.Tests.Gateways;
+using UniRx;
 using UiKit.Base;
 using UnityEngine;
 using Xunit;
@@ -17,6 +18,56 @@ namespace TourPlayer.Tests.App
         private static string[] Texts(string view) =>
             Object.FindObjectsOfType<BaseView>().Where(v => v.GetType().Name == view && v.gameObject.activeInHierarchy)
                 .SelectMany(v => v.GetComponentsInChildren<TMP_Text>()).Select(t => t.text).ToArray();
+
+        [Fact]
+        public void ALaunchedTourShowsItsStartPointsTitle()
+        {
+            using var program = new Program();
+            Configuration.Save(new JsonSerializer());
+            Host.Scene.Build();
+            try
+            {
+                Assert.True(Program.RunUntil(() => Texts("FolderView").Contains("Maple Cottage")));
+                Object.FindObjectOfType<Zenject.SceneContext>().Container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
+                Object.FindObjectOfType<Zenject.SceneContext>().Container.Resolve<global::Domain.UseCases.CoreCases.StopLaunchedTour>().Execute();
+                Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
+            }
+            finally
+            {
+                foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+                    Object.Destroy(root.gameObject);
+                EngineLoop.RunFrame();
+            }
+        }
+
+        [Fact]
+        public void ATourActionStopsTheTourAndLaunchesItsTour()
+        {
+            using var program = new Program();
+            Configuration.Save(new JsonSerializer());
+            Host.Scene.Build();
+            try
+            {
+                var container = Object.FindObjectOfType<Zenject.SceneContext>().Container;
+                var statuses = new System.Collections.Generic.List<string>();
+                container.Resolve<global::Domain.UseCases.CoreCases.GetLaunchedTour>().Observe().Subscribe(s => statuses.Add(s.GetType().Name));
+                container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
+                var overlay = container.Resolve<global::UiKit.Overlay.OverlayPresenter>();
+                overlay.Dispatch(new global::UiKit.Overlay.OverlayIntent.Action(new[] {"upstairs"}, Vector3.zero));
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Bedroom")));
+                overlay.Dispatch(new global::UiKit.Overlay.OverlayIntent.Action(new[] {"flat2"}, Vector3.zero));
+                Assert.True(Program.RunUntil(() => statuses.Count(s => s == "GettingMeta") == 2));
+                Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
+            }
+            finally
+            {
+                foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+                    Object.Destroy(root.gameObject);
+                EngineLoop.RunFrame();
+            }
+        }
 
         [Fact]
         public void TheProgramStartsOnTheLobbyWithThePortfolioFromTheServer()

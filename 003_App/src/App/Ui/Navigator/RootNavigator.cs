@@ -1,5 +1,6 @@
 using Domain.Entities;
 using Domain.UseCases.CoreCases;
+using UiKit.Action;
 using UiKit.Base;
 using UniRx;
 using UnityEngine;
@@ -18,16 +19,29 @@ namespace App.Ui.Navigator
         [SerializeField] private TourPlayerNavigator tourPlayer;
 
         [Inject] private GetLaunchedTour getLaunchedTour;
+        [Inject] private LaunchTour launchTour;
+        [Inject] private IActionTourInteractor actionTour;
 
         private BaseView current;
+        private LaunchIntent pending;
 
         private void Start()
         {
+            actionTour.LauchTourAsObservable().Subscribe(intent => pending = intent).AddTo(this);
             getLaunchedTour.Observe().Subscribe(Navigate).AddTo(this);
         }
 
         private void Navigate(TourLaunchStatus status)
         {
+            // A tour action asks for its tour before stopping the current one; it launches once
+            // the stop is done, a frame later so every observer sees the stop first.
+            if (status is TourLaunchStatus.NothingIsHappening && pending != null)
+            {
+                var intent = pending;
+                pending = null;
+                Observable.NextFrame().Subscribe(_ => launchTour.Execute(intent.id,
+                    Configuration.Value<int>(Cfg.TargetCubemapFaceResolution), intent.startPoint)).AddTo(this);
+            }
             BaseView next = status switch
             {
                 TourLaunchStatus.GettingMeta or TourLaunchStatus.Launching => loading,
