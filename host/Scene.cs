@@ -17,6 +17,7 @@ using UiKit.ActionVideoConnected;
 using UiKit.BadgesComponents;
 using UiKit.Base;
 using UiKit.Connected;
+using UiKit.DownloadManager;
 using UiKit.ControlPlayer;
 using UiKit.Loading;
 using UiKit.Logout;
@@ -151,6 +152,12 @@ namespace Host
                 if (same != null)
                     Wire(part, field.Name, same);
             }
+            foreach (var manager in prefab.GetComponentsInChildren<DownloadManagerView>(true))
+            foreach (var (group, parts) in new[] {("downloadingNowGroup", new[] {"parentDownloadingNow", "downloadingSize"}),
+                         ("availableUpdateGroup", new[] {"parentAvailableForUpdate", "availableForUpdateSize"}),
+                         ("offlineGroup", new[] {"parentOffline", "offlineSize"})})
+            foreach (var part in parts)
+                Component(manager, part).transform.SetParent(((GameObject) Field(manager, group)).transform, false);
             foreach (var creator in prefab.GetComponentsInChildren<BadgesCreator>(true))
             {
                 var badge = creator.name.StartsWith("estate") ? typeof(EstateBadgeView) : typeof(TourBadgeView);
@@ -220,6 +227,10 @@ namespace Host
                 new GameObject("image", typeof(RectTransform), typeof(Image)).transform.SetParent(pin.transform, false);
             }
         }
+
+        private static object Field(object target, string name) => FieldsOf(target.GetType()).First(f => f.Name == name).GetValue(target);
+
+        private static Component Component(object target, string name) => (Component) Field(target, name);
 
         private static IEnumerable<T> Fields<T>(object target) where T : class =>
             FieldsOf(target.GetType()).Select(f => f.GetValue(target) as T).Where(v => v != null);
