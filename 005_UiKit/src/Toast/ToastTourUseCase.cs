@@ -6,7 +6,8 @@ using UniRx;
 namespace UiKit.Toast
 {
 	/// <summary>
-	/// Converts tour errors into error toasts for as long as a tour is playing.
+	/// Converts tour errors into error toasts for as long as a tour is playing, and a launch that
+	/// failed into one.
 	/// </summary>
 	public class ToastTourUseCase
 	{
@@ -32,13 +33,20 @@ namespace UiKit.Toast
 		{
 			switch (status)
 			{
-				// Status types other than these two leave the current error subscriptions
-				// untouched.
+				// Other status types leave the current error subscriptions untouched.
 				case TourLaunchStatus.Playing playing:
 					HandlePlayingTourStatus(playing);
 					break;
 				case TourLaunchStatus.NothingIsHappening nothingIsHappening:
 					HandleStoppingTourStatus();
+					break;
+				case TourLaunchStatus.MetaNotFound {errorMessage: TourLaunchStatus.MetaNotFound.ErrorMessage.BadInternet}:
+					toastSubject.OnNext(Toast.ErrorToast(Localization.Localized(R.CHECK_INTERNET)));
+					break;
+				case TourLaunchStatus.MetaNotFound _:
+				case TourLaunchStatus.UnableToReadMeta _:
+				case TourLaunchStatus.FailedToLaunchTour _:
+					toastSubject.OnNext(Toast.ErrorToast(Localization.Localized(R.SOMETHING_GOES_WRONG_FOR_DISPLAY_TOURS)));
 					break;
 			}
 		}
