@@ -23,7 +23,8 @@ namespace Host
         {
             UnityEngine.Debug.Quiet = !args.Contains("--verbose");
             EngineLoop.Install();
-            Scene.Build();
+            if (args.Contains("--scene=performance")) Scene.BuildPerformance();
+            else Scene.Build();
             new Thread(ReadCommands) {IsBackground = true}.Start();
             Settle(4000);
             Print(Snapshot(), new List<string>());
@@ -134,13 +135,15 @@ namespace Host
         private static void Call(string where, string name, string[] args)
         {
             var parts = where.Split(':', 2);
-            var view = Widgets.View(parts[0]);
+            var view = (Component) Widgets.OpenViews().FirstOrDefault(v => v.GetType().Name == parts[0])
+                       ?? UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.GetType().Name == parts[0])
+                       ?? throw new ArgumentException($"no open view or scene object '{parts[0]}' (try: views)");
             var generic = name.Split('<', '>');
             Func<Component, MethodInfo> method = c => c.GetType().GetMethods()
                 .Where(m => m.Name == generic[0] && m.GetParameters().Length == args.Length && m.IsGenericMethodDefinition == generic.Length > 1)
                 .Select(m => generic.Length > 1 ? m.MakeGenericMethod(typeof(BaseView).Assembly.GetTypes().First(t => t.Name == generic[1])) : m)
                 .FirstOrDefault();
-            var target = parts.Length == 1 ? view : Widgets.Find<Component>(view, parts[1], c => method(c) != null);
+            var target = parts.Length == 1 ? view : Widgets.Find<Component>((BaseView) view, parts[1], c => method(c) != null);
             var handler = method(target) ?? throw new ArgumentException($"{target.GetType().Name} has no public {name} taking {args.Length} arguments");
             handler.Invoke(target, handler.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType)).ToArray());
         }
@@ -178,8 +181,9 @@ type VIEW INPUT TEXT...        type into an input field
 submit VIEW INPUT              submit an input field (Enter)
 set VIEW WIDGET VALUE          set a toggle (true/false), slider (number) or dropdown (index or text)
 call VIEW[:TARGET] METHOD[<VIEWTYPE>] [ARGS...]
-                               call a public handler of the view, or of the object in it named or
-                               showing TARGET, as a button wired in the inspector does
+                               call a public handler of the view (or of a scene object, e.g. the
+                               XR helper 'test'), or of the object in it named or showing TARGET,
+                               as a button or context menu wired in the inspector does
 wait SECONDS                   let time pass
 drag DX DY                     in a tour: drag with the left mouse button to look around
 pan DX DY                      in a tour: drag with the right mouse button

@@ -95,10 +95,18 @@ namespace Host
             Root<MonoDbCloser>("MonoDbCloser");
             Wire(Root<TourInputMouse>("TourInputMouse"), "actionExitTour", new[] {ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionReference>()});
             Root<CamBoxController>("CamBox");
+            Root<test>("XRHelper");
 
             context.Run(Roots);
             foreach (var gameObject in Roots.Where(r => r != lobby.gameObject && r != loading.gameObject && r != tourPlayer.gameObject))
                 gameObject.SetActive(true);
+        }
+
+        /// <summary>The performance scene: the asset access measurement alone.</summary>
+        public static void BuildPerformance()
+        {
+            Roots.Clear();
+            Root<PerformanceTests.InScene.AssetAccessingInScene>("AssetAccessing").gameObject.SetActive(true);
         }
 
         /// <summary>A root object of the scene, inactive until the scene is injected.</summary>
