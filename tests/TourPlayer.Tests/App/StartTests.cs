@@ -19,19 +19,15 @@ namespace TourPlayer.Tests.App
             Object.FindObjectsOfType<BaseView>().Where(v => v.GetType().Name == view && v.gameObject.activeInHierarchy)
                 .SelectMany(v => v.GetComponentsInChildren<TMP_Text>()).Select(t => t.text).ToArray();
 
-        [Fact]
-        public void ALaunchedTourShowsItsStartPointsTitle()
+        /// <summary>Starts the program as the host does, against the server stand-in, and tears the scene down after.</summary>
+        private static void StartProgram(System.Action<Zenject.DiContainer> body)
         {
             using var program = new Program();
             Configuration.Save(new JsonSerializer());
             Host.Scene.Build();
             try
             {
-                Assert.True(Program.RunUntil(() => Texts("FolderView").Contains("Maple Cottage")));
-                Object.FindObjectOfType<Zenject.SceneContext>().Container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
-                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
-                Object.FindObjectOfType<Zenject.SceneContext>().Container.Resolve<global::Domain.UseCases.CoreCases.StopLaunchedTour>().Execute();
-                Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
+                body(Object.FindObjectOfType<Zenject.SceneContext>().Container);
             }
             finally
             {
@@ -42,14 +38,23 @@ namespace TourPlayer.Tests.App
         }
 
         [Fact]
+        public void ALaunchedTourShowsItsStartPointsTitle()
+        {
+            StartProgram(container =>
+            {
+                Assert.True(Program.RunUntil(() => Texts("FolderView").Contains("Maple Cottage")));
+                container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
+                container.Resolve<global::Domain.UseCases.CoreCases.StopLaunchedTour>().Execute();
+                Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
+            });
+        }
+
+        [Fact]
         public void ATourActionStopsTheTourAndLaunchesItsTour()
         {
-            using var program = new Program();
-            Configuration.Save(new JsonSerializer());
-            Host.Scene.Build();
-            try
+            StartProgram(container =>
             {
-                var container = Object.FindObjectOfType<Zenject.SceneContext>().Container;
                 var statuses = new System.Collections.Generic.List<string>();
                 container.Resolve<global::Domain.UseCases.CoreCases.GetLaunchedTour>().Observe().Subscribe(s => statuses.Add(s.GetType().Name));
                 container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
@@ -60,34 +65,19 @@ namespace TourPlayer.Tests.App
                 overlay.Dispatch(new global::UiKit.Overlay.OverlayIntent.Action(new[] {"flat2"}, Vector3.zero));
                 Assert.True(Program.RunUntil(() => statuses.Count(s => s == "GettingMeta") == 2));
                 Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
-            }
-            finally
-            {
-                foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-                    Object.Destroy(root.gameObject);
-                EngineLoop.RunFrame();
-            }
+            });
         }
 
         [Fact]
         public void TheProgramStartsOnTheLobbyWithThePortfolioFromTheServer()
         {
-            using var program = new Program();
-            Configuration.Save(new JsonSerializer());
-            Host.Scene.Build();
-            try
+            StartProgram(container =>
             {
                 Assert.True(Program.RunUntil(() => Texts("FolderView").Contains("Maple Cottage")));
                 Assert.Contains("Harbour View Residences", Texts("FolderView"));
                 Assert.Subset(OpenViews().ToHashSet(), new[] {"LobbyNavigator", "FolderView", "TabEstatesView", "ButtonsBarView"}.ToHashSet());
                 Assert.DoesNotContain("TourPlayerNavigator", OpenViews());
-            }
-            finally
-            {
-                foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-                    Object.Destroy(root.gameObject);
-                EngineLoop.RunFrame();
-            }
+            });
         }
     }
 }
