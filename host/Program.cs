@@ -170,8 +170,15 @@ namespace Host
 
         private static void Print(List<string> after, List<string> before)
         {
-            foreach (var line in before.Except(after)) Console.WriteLine("- " + line);
-            foreach (var line in after.Except(before)) Console.WriteLine("+ " + line);
+            foreach (var line in Minus(before, after)) Console.WriteLine("- " + line);
+            foreach (var line in Minus(after, before)) Console.WriteLine("+ " + line);
+        }
+
+        /// <summary>The lines of a not in b, counting repeats (two badges may show the same button).</summary>
+        private static IEnumerable<string> Minus(List<string> a, List<string> b)
+        {
+            var rest = b.ToList();
+            return a.Where(line => !rest.Remove(line)).ToList();
         }
 
         private const string Help = @"views                          the open views

@@ -138,7 +138,7 @@ namespace Host
                 .ToArray();
         }
 
-        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, overlay elements' parts, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin.</summary>
+        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, a tour badge's buttons and progress, overlay elements' parts, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin.</summary>
         private static void Complete(GameObject prefab)
         {
             foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => p.GetType().Assembly == typeof(BaseView).Assembly))
@@ -166,12 +166,25 @@ namespace Host
                          ("offlineGroup", new[] {"parentOffline", "offlineSize"})})
             foreach (var part in parts)
                 Component(manager, part).transform.SetParent(((GameObject) Field(manager, group)).transform, false);
+            foreach (var manager in prefab.GetComponentsInChildren<DownloadManagerView>(true))
+                Complete(Component(manager, "prefab").gameObject);
             foreach (var creator in prefab.GetComponentsInChildren<BadgesCreator>(true))
             {
                 var badge = creator.name.StartsWith("estate") ? typeof(EstateBadgeView) : typeof(TourBadgeView);
                 var badgePrefab = SceneAssets.CreatePrefab(badge.Name, typeof(RectTransform), badge);
                 Complete(badgePrefab);
                 Wire(creator, "prefab", badgePrefab.GetComponent(badge));
+            }
+            foreach (var row in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(r => RowButtons.ContainsKey(r.GetType())))
+            {
+                var (buttons, progress) = RowButtons[row.GetType()];
+                foreach (var (button, handler) in buttons)
+                    InspectorHandler.Add((GameObject) Field(row, button), row, handler);
+                foreach (var (image, button) in progress)
+                {
+                    Component(row, image).transform.SetParent(((GameObject) Field(row, button)).transform, false);
+                    ((Image) Field(row, image)).type = Image.Type.Filled;
+                }
             }
             foreach (var scroll in prefab.GetComponentsInChildren<ScrollRect>(true).Where(s => s.content == null))
             {
@@ -236,6 +249,15 @@ namespace Host
             }
         }
 
+        /// <summary>The buttons of a tour's badge and of a download manager row, their handlers, and the progress image in each.</summary>
+        private static readonly Dictionary<Type, ((string, string)[], (string, string)[])> RowButtons = new Dictionary<Type, ((string, string)[], (string, string)[])>
+        {
+            [typeof(TourStatusBadge)] = (new[] {("downloadButton", "DownloadClick"), ("resumeButton", "DownloadClick"), ("pauseButton", "PauseClick"), ("updateButton", "UpdateClick")},
+                new[] {("processPause", "pauseButton"), ("processResume", "resumeButton")}),
+            [typeof(DownloadManagerElementUI)] = (new[] {("deleteButton", "MainClick"), ("updateButton", "MainClick"), ("pauseButton", "AdditionalClick"), ("resumeButton", "AdditionalClick")},
+                new[] {("processImageOnPause", "pauseButton"), ("processImageOnResume", "resumeButton")})
+        };
+
         private static object Field(object target, string name) => FieldsOf(target.GetType()).First(f => f.Name == name).GetValue(target);
 
         private static Component Component(object target, string name) => (Component) Field(target, name);
@@ -261,5 +283,21 @@ namespace Host
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     yield return field;
         }
+    }
+
+    /// <summary>A button's handler as the inspector wires it: copies of the prefab call their own object.</summary>
+    internal sealed class InspectorHandler : MonoBehaviour
+    {
+        [SerializeField] private MonoBehaviour target;
+        [SerializeField] private string method;
+
+        public static void Add(GameObject button, MonoBehaviour target, string method)
+        {
+            var handler = button.AddComponent<InspectorHandler>();
+            (handler.target, handler.method) = (target, method);
+            button.AddComponent<Button>();
+        }
+
+        private void Awake() => GetComponent<Button>().onClick.AddListener(() => target.GetType().GetMethod(method).Invoke(target, null));
     }
 }

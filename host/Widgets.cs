@@ -62,6 +62,7 @@ namespace Host
                     TMP_Dropdown dropdown => $"dropdown {dropdown.name} = {dropdown.value} [{string.Join(", ", dropdown.options.Select(o => o.text))}]",
                     Toggle toggle => $"toggle {toggle.name} = {toggle.isOn}",
                     Slider slider => $"slider {slider.name} = {slider.value}",
+                    Image image when image.type == Image.Type.Filled => $"progress {image.name} = {image.fillAmount:P0}",
                     Button button => $"button {button.name}{(button.interactable ? "" : " (disabled)")}",
                     TMP_Text text when !string.IsNullOrEmpty(text.text) && !inputTexts.Contains(text) => $"text {text.name}: {text.text}",
                     _ => null

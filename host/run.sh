@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the tour server stand-in and the host (the program) against it. The program's local folder
 # (config.json, player prefs, cache) is .run/data; its config.json points ApiDomain and AppDomain
-# at the server. Arguments go to the host (e.g. --verbose).
+# at the server. Arguments go to the host (e.g. --verbose). FILE_DELAY=ms slows each tour file down.
 set -e
 cd "$(dirname "$0")/.."
 PORT=${PORT:-5080}
@@ -10,7 +10,7 @@ mkdir -p "$XDG_DATA_HOME" .run
 dotnet build host/Host.csproj -nologo -v q > .run/build.log || { cat .run/build.log; exit 1; }
 dotnet build stubs/TourServer/TourServer.csproj -nologo -v q >> .run/build.log || { cat .run/build.log; exit 1; }
 if [ -z "$NO_SERVER" ]; then
-    dotnet stubs/TourServer/bin/Debug/net10.0/TourServer.dll --port "$PORT" --data "${DATA:-stubs/TourServer/data}" > .run/server.log 2>&1 &
+    dotnet stubs/TourServer/bin/Debug/net10.0/TourServer.dll --port "$PORT" --data "${DATA:-stubs/TourServer/data}" --file-delay "${FILE_DELAY:-0}" > .run/server.log 2>&1 &
     trap 'kill $! 2>/dev/null' EXIT
     for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/"$PORT") 2>/dev/null && break; sleep 0.1; done
 fi

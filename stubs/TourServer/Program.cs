@@ -14,20 +14,24 @@ namespace TourServer
         {
             var port = 5080;
             var dataDir = Path.Combine("stubs", "TourServer", "data");
+            var fileDelay = 0;
             for (var i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length)
                     port = int.Parse(args[++i], CultureInfo.InvariantCulture);
                 else if (args[i] == "--data" && i + 1 < args.Length)
                     dataDir = args[++i];
+                else if (args[i] == "--file-delay" && i + 1 < args.Length)
+                    fileDelay = int.Parse(args[++i], CultureInfo.InvariantCulture);
                 else
                 {
-                    Console.Error.WriteLine("usage: TourServer [--port 5080] [--data stubs/TourServer/data]   (--port 0: any free port)");
+                    Console.Error.WriteLine("usage: TourServer [--port 5080] [--data stubs/TourServer/data] [--file-delay ms]   (--port 0: any free port)");
                     return 2;
                 }
             }
 
             using var server = Server.Start(dataDir, port);
+            server.FileDelayMilliseconds = fileDelay;
             Console.WriteLine(server.BaseUri);
             Console.WriteLine($"ApiDomain {server.ApiUri}  AppDomain {server.BaseUri}  data {server.DataDir}");
 

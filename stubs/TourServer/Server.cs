@@ -30,6 +30,9 @@ namespace TourServer
         public string DataDir { get; }
         public Action<string> Log { get; set; } = Console.WriteLine;
 
+        /// <summary>Each tour file is answered this much later, like a slow line (0: at once).</summary>
+        public int FileDelayMilliseconds { get; set; }
+
         private Server(HttpListener listener, string dataDir, ServerData data, int port)
         {
             this.listener = listener;
@@ -322,6 +325,8 @@ namespace TourServer
             var full = Path.GetFullPath(Path.Combine(area, parts[1]));
             if (!full.StartsWith(area, StringComparison.Ordinal) || !File.Exists(full))
                 return NotFound();
+            if (parts[0] == "tours")
+                System.Threading.Thread.Sleep(FileDelayMilliseconds);
             var type = Path.GetExtension(full).ToLowerInvariant() switch
             {
                 ".png" => "image/png",
