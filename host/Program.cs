@@ -57,7 +57,8 @@ namespace Host
             }
             catch (Exception e)
             {
-                Console.WriteLine("? " + (e is TargetInvocationException ? e.InnerException : e).Message);
+                var error = e is TargetInvocationException ? e.InnerException : e;
+                Console.WriteLine("? " + (UnityEngine.Debug.Quiet ? error.Message : error.ToString()));
                 return;
             }
             Settle(1000);

@@ -138,7 +138,7 @@ namespace Host
                 .ToArray();
         }
 
-        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, a tour badge's buttons and progress, overlay elements' parts, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin.</summary>
+        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, a tour badge's buttons and progress, overlay elements' parts, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin.</summary>
         private static void Complete(GameObject prefab)
         {
             foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => p.GetType().Assembly == typeof(BaseView).Assembly))
@@ -168,6 +168,15 @@ namespace Host
                 Component(manager, part).transform.SetParent(((GameObject) Field(manager, group)).transform, false);
             foreach (var manager in prefab.GetComponentsInChildren<DownloadManagerView>(true))
                 Complete(Component(manager, "prefab").gameObject);
+            foreach (var shadows in prefab.GetComponentsInChildren<UiKit.Shadow.ShadowView>(true))
+                Complete(Component(shadows, "shadowListPrefab").gameObject);
+            foreach (var list in prefab.GetComponentsInChildren<UiKit.Shadow.ShadowList>(true))
+                Complete(Component(list, "prefab").gameObject);
+            foreach (var button in prefab.GetComponentsInChildren<UiKit.Shadow.ShadowButton>(true))
+                Wire(button, "shadowUI", Enum.GetValues(typeof(UiKit.Shadow.ShadowButton.TypeShadowUI)).Cast<UiKit.Shadow.ShadowButton.TypeShadowUI>()
+                    .Select(type => new UiKit.Shadow.ShadowButton.ShadowUI {typeShadow = type}).ToArray());
+            foreach (var modifier in prefab.GetComponentsInChildren<UnityEngine.UI.ProceduralImage.ProceduralImageModifier>(true).Where(m => m.GetComponent<Graphic>() == null))
+                modifier.gameObject.AddComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>();
             foreach (var creator in prefab.GetComponentsInChildren<BadgesCreator>(true))
             {
                 var badge = creator.name.StartsWith("estate") ? typeof(EstateBadgeView) : typeof(TourBadgeView);

@@ -51,8 +51,24 @@ namespace SharedGateways
             defaultQueryV3 = $"client={clientType}&client_version={clientVersion}&lang={lang}";
         }
 
-        public void ShadowInvoice(ShadowInvoice invoice)
+        /// <summary>
+        /// Sends the price request (e-mail and chosen options); nothing waits for the answer, a
+        /// failure is only logged.
+        /// </summary>
+        public async void ShadowInvoice(ShadowInvoice invoice)
         {
+            var content = new StringContent(JsonConvert.SerializeObject(invoice), Encoding.UTF8, "application/json");
+            using var httpClient = new HttpClient {BaseAddress = new Uri(apiDomain + v3, UriKind.Absolute)};
+            try
+            {
+                var response = await httpClient.PostAsync("shadows/invoice?" + defaultQueryV3, content);
+                if (!response.IsSuccessStatusCode)
+                    Debug.Log($"Shadow invoice refused: {(int) response.StatusCode}");
+            }
+            catch (HttpRequestException e)
+            {
+                Debug.Log(e);
+            }
         }
 
         public IObservable<Either<ObserveUserEstatesProblem, Estate[]>> ObserveUserEstates =>

@@ -30,6 +30,9 @@ namespace TourServer
         public string DataDir { get; }
         public Action<string> Log { get; set; } = Console.WriteLine;
 
+        /// <summary>The price requests received, oldest first.</summary>
+        public System.Collections.Concurrent.ConcurrentQueue<ShadowInvoiceData> Invoices { get; } = new System.Collections.Concurrent.ConcurrentQueue<ShadowInvoiceData>();
+
         /// <summary>Each tour file is answered this much later, like a slow line (0: at once).</summary>
         public int FileDelayMilliseconds { get; set; }
 
@@ -146,6 +149,8 @@ namespace TourServer
             var method = request.HttpMethod;
             if (method == "POST" && path == "/api/v3/users/login")
                 return Login(request, data);
+            if (method == "POST" && path == "/api/v3/shadows/invoice")
+                return Invoice(request);
             if (method != "GET")
                 return NotFound();
             if (!path.StartsWith("/api/", StringComparison.Ordinal))
@@ -207,6 +212,28 @@ namespace TourServer
                     user = new { id = user.Id, email = user.Email, name = user.Name, timezone = user.Timezone }
                 }
             });
+        }
+
+        /// <summary>
+        /// A price request for finishing variants: kept in Invoices and logged as "invoice EMAIL {choices}".
+        /// </summary>
+        private Reply Invoice(HttpListenerRequest request)
+        {
+            ShadowInvoiceData invoice;
+            try
+            {
+                using var reader = new StreamReader(request.InputStream, request.ContentEncoding);
+                invoice = JsonSerializer.Deserialize<ShadowInvoiceData>(reader.ReadToEnd());
+            }
+            catch (Exception)
+            {
+                return Json(400, new { errors = new[] { "Expected a JSON body {email, choices}" } });
+            }
+            if (string.IsNullOrWhiteSpace(invoice?.Email) || invoice.Choices == null || invoice.Choices.Count == 0)
+                return Error(400, 400, "email and choices are required");
+            Invoices.Enqueue(invoice);
+            Log?.Invoke($"invoice {invoice.Email} {JsonSerializer.Serialize(invoice.Choices)}");
+            return Json(200, new { result = true });
         }
 
         /// <summary>

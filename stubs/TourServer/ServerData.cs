@@ -105,4 +105,11 @@ namespace TourServer
         [JsonPropertyName("message")] public JsonNode Message { get; set; }
         [JsonPropertyName("critical")] public bool Critical { get; set; }
     }
+
+    /// <summary>A price request: the e-mail to answer and the chosen option per multichoice key.</summary>
+    public sealed class ShadowInvoiceData
+    {
+        [JsonPropertyName("email")] public string Email { get; set; }
+        [JsonPropertyName("choices")] public Dictionary<string, string> Choices { get; set; }
+    }
 }

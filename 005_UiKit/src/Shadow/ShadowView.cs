@@ -60,6 +60,11 @@ namespace UiKit.Shadow
             // Subscribing replays the current state, so Show renders right away.
             shadowPresenter.State.Subscribe(Render).AddTo(disposable);
             dollhousePresenter.State.Subscribe(Render).AddTo(disposable);
+            // The signed-in user's e-mail fills the price request form.
+            logoutPresenter.State.Subscribe(state =>
+                    shadowPrice.SetDefaultEmail(state != null && state.EitherCredentials.TryGetRight(out var credentials) ? credentials.Email : null))
+                .AddTo(disposable);
+            shadowPrice.InvoiceAsObservable().Subscribe(InvoiceClick).AddTo(disposable);
         }
 
         private void Render(DollhouseState state)
@@ -77,9 +82,9 @@ namespace UiKit.Shadow
             }
             
             parent.gameObject.SetActive(true);
-            // When multimenus are present no plain list is kept (count 0). Otherwise one list is
+            // When multimenus are present one list is kept per multimenu. Otherwise one list is
             // kept.
-            var count = state.shadow.shadowsMultimenu !=null && state.shadow.shadowsMultimenu.Length>0 ? 0 : 1;
+            var count = state.shadow.shadowsMultimenu !=null && state.shadow.shadowsMultimenu.Length>0 ? state.shadow.shadowsMultimenu.Length : 1;
             if (shadowList.Count < count)
             {
                 for(var i=count- shadowList.Count; i>0; i--)
@@ -98,13 +103,28 @@ namespace UiKit.Shadow
                 }
             }
 
-            // Only plain mode is rendered here. With multimenus present, nothing else is drawn and
-            // the price panel is not hidden.
             if (state.shadow.shadowsMultimenu == null || state.shadow.shadowsMultimenu.Length == 0)
             {
                 shadowPrice.Hide();
                 shadowList[0].SetInfo(state.shadow.shadows, state.availableShadows, state.currentId);
+                return;
             }
+
+            // One list per multimenu; the price panel totals the current choices, shown only when
+            // the meta has a price section.
+            var price = 0;
+            var choices = new Dictionary<string, string>();
+            for (var i = 0; i < state.shadow.shadowsMultimenu.Length; i++)
+            {
+                var choice = shadowList[i].SetInfo(state.shadow, state.availableShadows, state.currentId, state.shadow.shadowsMultimenu[i]);
+                if (choice == null) continue;
+                price += choice.price;
+                choices[choice.key] = choice.value;
+            }
+            if (state.shadow.shadowsMultimenuPrice == null)
+                shadowPrice.Hide();
+            else
+                shadowPrice.SetInfo(price, choices, state.shadow.shadowsMultimenuPrice.total_format);
         }
         
         /// <summary>

@@ -20,14 +20,14 @@ namespace TourPlayer.Tests.App
                 .SelectMany(v => v.GetComponentsInChildren<TMP_Text>()).Select(t => t.text).ToArray();
 
         /// <summary>Starts the program as the host does, against the server stand-in, and tears the scene down after.</summary>
-        private static void StartProgram(System.Action<Zenject.DiContainer> body)
+        private static void StartProgram(System.Action<Zenject.DiContainer, Program> body)
         {
             using var program = new Program();
             Configuration.Save(new JsonSerializer());
             Host.Scene.Build();
             try
             {
-                body(Object.FindObjectOfType<Zenject.SceneContext>().Container);
+                body(Object.FindObjectOfType<Zenject.SceneContext>().Container, program);
             }
             finally
             {
@@ -40,7 +40,7 @@ namespace TourPlayer.Tests.App
         [Fact]
         public void ALaunchedTourShowsItsStartPointsTitle()
         {
-            StartProgram(container =>
+            StartProgram((container, _) =>
             {
                 Assert.True(Program.RunUntil(() => Texts("FolderView").Contains("Maple Cottage")));
                 container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
@@ -53,7 +53,7 @@ namespace TourPlayer.Tests.App
         [Fact]
         public void ATourActionStopsTheTourAndLaunchesItsTour()
         {
-            StartProgram(container =>
+            StartProgram((container, _) =>
             {
                 var statuses = new System.Collections.Generic.List<string>();
                 container.Resolve<global::Domain.UseCases.CoreCases.GetLaunchedTour>().Observe().Subscribe(s => statuses.Add(s.GetType().Name));
@@ -69,9 +69,27 @@ namespace TourPlayer.Tests.App
         }
 
         [Fact]
+        public void AFinishingVariantsPriceRequestReachesTheServerWithTheEmailAndChoices()
+        {
+            StartProgram((container, program) =>
+            {
+                container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
+                Assert.True(Program.RunUntil(() => Texts("ShadowView").Contains("Total: +0 EUR")));
+                var view = Object.FindObjectOfType<global::UiKit.Shadow.ShadowView>();
+                view.GetComponentInChildren<global::UiKit.Shadow.ShadowList>().ShowListOrChange();
+                Assert.True(Program.RunUntil(() => Texts("ShadowView").Contains("Total: +3200 EUR")));
+                var price = view.GetComponentInChildren<global::UiKit.Shadow.ShadowPrice>();
+                price.ShowInvoiceMenu();
+                view.GetComponentInChildren<TMP_InputField>().text = "buyer@example.com";
+                price.ClickInvoce();
+                Assert.True(Program.RunUntil(() => program.Server.Invoices.Any(i => i.Email == "buyer@example.com" && i.Choices["floor"] == "oak")));
+            });
+        }
+
+        [Fact]
         public void TheProgramStartsOnTheLobbyWithThePortfolioFromTheServer()
         {
-            StartProgram(container =>
+            StartProgram((container, _) =>
             {
                 Assert.True(Program.RunUntil(() => Texts("FolderView").Contains("Maple Cottage")));
                 Assert.Contains("Harbour View Residences", Texts("FolderView"));

@@ -83,11 +83,13 @@ namespace Core.Utils.TourMetaDataDeserializing
         }
 
         /// <summary>
-        /// item_format shows an option with a price: {0} the title, {1} the price.
+        /// item_format shows an option with a price: {0} the title, {1} the price; total_format the
+        /// total of the chosen options as {0}.
         /// </summary>
         public class ShadowMultimenuPrice
         {
             public string item_format;
+            public string total_format;
         }
 
         public class Audio
