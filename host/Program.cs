@@ -27,7 +27,6 @@ namespace Host
             else Scene.Build();
             new Thread(ReadCommands) {IsBackground = true}.Start();
             Settle(4000);
-            Print(Snapshot(), new List<string>());
             Console.WriteLine("ready (type help)");
             while (Application.ExitCode == null)
             {
@@ -50,7 +49,7 @@ namespace Host
         {
             var words = System.Text.RegularExpressions.Regex.Matches(line, "(\"[^\"]*\"|\\S)+").Select(m => m.Value.Replace("\"", "")).ToArray();
             if (words.Length == 0) return;
-            var before = Snapshot();
+            shown = Snapshot();
             try
             {
                 Run(words[0].ToLowerInvariant(), words.Skip(1).ToArray());
@@ -62,7 +61,6 @@ namespace Host
                 return;
             }
             Settle(1000);
-            Print(Snapshot(), before);
         }
 
         private static void Run(string command, string[] a)
@@ -155,16 +153,24 @@ namespace Host
             foreach (Transform child in t) Tree(child, indent + "  ");
         }
 
-        /// <summary>Runs frames for a while, so requests and animations started by a command finish.</summary>
+        /// <summary>
+        /// Runs frames for a while, so requests and animations started by a command finish, printing
+        /// what changes as it changes (a short-lived change, such as the refused cross, shows too).
+        /// </summary>
         private static void Settle(int milliseconds)
         {
             var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
             while (DateTime.UtcNow < end && Application.ExitCode == null)
             {
                 EngineLoop.RunFrame();
+                var now = Snapshot();
+                Print(now, shown);
+                shown = now;
                 Thread.Sleep(15);
             }
         }
+
+        private static List<string> shown = new List<string>();
 
         private static List<string> Snapshot() =>
             Widgets.OpenViews().SelectMany(v => Widgets.Describe(v).Prepend("").Select(line => v.GetType().Name + (line == "" ? "" : ": " + line))).ToList();
@@ -195,7 +201,8 @@ call VIEW[:TARGET] METHOD[<VIEWTYPE>] [ARGS...]
 wait SECONDS                   let time pass
 drag DX DY                     in a tour: drag with the left mouse button to look around
 pan DX DY                      in a tour: drag with the right mouse button
-clickat X Y                    in a tour: click the screen at pixel X Y (1920x1080)
+clickat X Y                    in a tour: click the screen at pixel X Y (1920x1080, from the bottom left)
+hover X Y                      in a tour: move the mouse there
 wheel D                        in a tour: turn the mouse wheel
 key NAME [SECONDS]             in a tour: hold a key (exit, move-up/down/left/right, rotate-left/right)
 quit                           quit";

@@ -82,10 +82,14 @@ namespace Host
             var views = ScriptableObject.CreateInstance<ViewProviderScriptableObject>();
             views.view = ViewPrefabs();
             Wire(scene, "views", views);
-            Wire(scene, "cameraMarker", Root<CameraMarker>("CameraMarker"));
+            var cameraMarker = Root<CameraMarker>("CameraMarker");
+            Wire(scene, "cameraMarker", cameraMarker);
             Wire(scene, "lobbyNavigator", lobby);
             Wire(scene, "tourPlayerNavigator", tourPlayer);
-            Wire(scene, "tourInput", Root<App.VR.TourInput>("TourInput"));
+            var tourInput = Root<App.VR.TourInput>("TourInput");
+            Wire(scene, "tourInput", tourInput);
+            // The cameras sit in the player's rig, which the tour input puts under the spectator.
+            cameraMarker.transform.SetParent(Component(tourInput, "rig").transform, false);
             Wire(scene, "markerPosition", Root<DumbTransformAlignMarkerPosition>("MarkerPosition"));
             Wire(scene, "markerRotation", Root<DumbTransformAlignMarkerRotation>("MarkerRotation"));
             Wire(project, "rootTranfsormForTour", Root<Transform>("Tour").transform);
@@ -138,7 +142,7 @@ namespace Host
                 .ToArray();
         }
 
-        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, a tour badge's buttons and progress, overlay elements' parts, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin.</summary>
+        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, a tour badge's buttons and progress, overlay elements' parts and click colliders, the tooltip's bubble, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin.</summary>
         private static void Complete(GameObject prefab)
         {
             foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => p.GetType().Assembly == typeof(BaseView).Assembly))
@@ -204,6 +208,21 @@ namespace Host
             foreach (var overlay in prefab.GetComponentsInChildren<UiKit.Overlay.OverlayView>(true))
             foreach (var element in Fields<MonoBehaviour>(overlay).Where(e => e is UiKit.Overlay.IOverlayElement))
                 Complete(element.gameObject);
+            foreach (var mesh in prefab.GetComponentsInChildren<UiKit.Overlay.Mesh.PointMesh>(true))
+            {
+                // A mesh's collider takes the clicks and the hover for the overlay element it draws.
+                var element = mesh.transform.parent.GetComponents<MonoBehaviour>().First(e => e is UiKit.Overlay.IOverlayElement);
+                var collider = Component(mesh, "meshCollider");
+                Wire(collider.gameObject.AddComponent<UiKit.Overlay.Action.Overlay3dClick>(), "overlayElement", element);
+                Wire(collider.gameObject.AddComponent<UiKit.Overlay.OverlayTooltip.TooltipOverlayController>(), "overlayElement", element);
+                if (FieldsOf(element.GetType()).Any(f => f.Name == "mainCollider"))
+                    Wire(element, "mainCollider", collider);
+            }
+            foreach (var tooltip in prefab.GetComponentsInChildren<UiKit.Overlay.OverlayTooltip.UI.OverlayTooltipUIView>(true))
+            {
+                Component(tooltip, "aligmentUI").transform.SetParent(Component(tooltip, "parentUI").transform, false);
+                Component(tooltip, "textUI").transform.SetParent(Component(tooltip, "aligmentUI").transform, false);
+            }
             foreach (var label in prefab.GetComponentsInChildren<UiKit.Overlay.OverlayTextElement>(true))
             {
                 var parts = FieldsOf(label.GetType()).ToDictionary(f => f.Name, f => f.GetValue(label) as Component);

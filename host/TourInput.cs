@@ -31,6 +31,10 @@ namespace Host
                     Action(input, "mousePositionReference").Set(mouse);
                     Hold(Mouse(input, "leftMouse"), true, 0.05f);
                     break;
+                case "hover":
+                    mouse = new Vector2(float.Parse(a[0]), float.Parse(a[1]));
+                    Action(input, "mousePositionReference").Set(mouse);
+                    break;
                 case "wheel":
                     Hold(Action(input, "mouseWheelReference"), new Vector2(0, float.Parse(a[0])), 0.05f);
                     break;

@@ -69,6 +69,10 @@ namespace Host
                 };
                 if (line != null) yield return line;
             }
+            // A world marker the view draws with its material (the reticle): the picture it shows.
+            foreach (var field in view.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Where(f => f.FieldType == typeof(Material)))
+                if (field.GetValue(view) is Material material && material.GetTexture(Shader.PropertyToID("_MainTex")) is Texture picture)
+                    yield return $"material {field.Name}: {picture.name}";
         }
 
         public static void Click(Button button) => button.OnPointerClick(new PointerEventData(EventSystem.current));

@@ -140,7 +140,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Stands in for the scene file: null serialized strings, lists and plain serializable classes get empty values,
-        /// ScriptableObjects a blank asset, GameObjects and concrete components a blank child named after the field
+        /// ScriptableObjects, materials and textures a blank asset, GameObjects and concrete components a blank child named after the field
         /// (a field named like a prefab gets a blank prefab asset instead). Abstract types, the bare Component/Behaviour/
         /// MonoBehaviour bases and a type already being filled up the chain stay null.
         /// </summary>
@@ -187,6 +187,8 @@ namespace UnityEngine
                     FillNested(nested, owner, label, depth, stack);
                 }
                 else if (owner == null || fieldType.IsAbstract || IsGeneralBase(fieldType) || stack.Contains(fieldType)) continue;
+                else if (fieldType == typeof(Material)) f.SetValue(target, new Material((Shader) null) {name = label});
+                else if (fieldType == typeof(Texture2D) || fieldType == typeof(Texture)) f.SetValue(target, new Texture2D(1, 1) {name = label});
                 else if (typeof(ScriptableObject).IsAssignableFrom(fieldType))
                 {
                     var asset = ScriptableObject.CreateInstance(fieldType);

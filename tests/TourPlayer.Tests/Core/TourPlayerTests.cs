@@ -65,7 +65,11 @@ namespace TourPlayer.Tests.Core
             Assert.Equal(new[] {"hide", "lamp", "rug", "tv"}, Latest(player.Overlays.OverlaysAsObservable()).Keys.OrderBy(k => k));
 
             tour.RawPoint.OnNext(new Vector3(4.2f, 0f, 0.3f));
-            tour.RawPoint.OnNext(new Vector3(0.4f, 0f, -0.2f));
+            // A click in the view lands on the model's floor, seen from inside as the regular view sees it.
+            Physics.queriesHitBackfaces = true;
+            var floor = Physics.RaycastAll(new Ray(tour.RealSpectator.Position, new Vector3(0.4f, 0f, -0.2f) - tour.RealSpectator.Position), 2500f).OrderBy(hit => hit.distance).First();
+            Assert.True((floor.point - new Vector3(0.4f, 0f, -0.2f)).magnitude < 1e-4f);
+            tour.RawPoint.OnNext(floor.point);
             Assert.True(Program.RunUntil(() => tour.CurrentTourPoint.Id == 1 && smooth.Count == 5));
             tour.RawPoint.OnNext(new Vector3(0.4f, 0f, -0.2f));
             Assert.Equal(new[] {2, 1}, skipped);
