@@ -77,7 +77,8 @@ namespace Host
                     foreach (var text in Widgets.Describe(Widgets.View(a[0]))) Console.WriteLine(text);
                     break;
                 case "click":
-                    Widgets.Click(Widgets.Find<Button>(Widgets.View(a[0]), a[1]));
+                    Widgets.Click(Widgets.Find<Component>(Widgets.View(a[0]), a[1], c => c is UnityEngine.EventSystems.IPointerClickHandler),
+                        a.Length > 3 ? new Vector2(float.Parse(a[2]), float.Parse(a[3])) : Vector2.zero);
                     break;
                 case "type":
                     Widgets.Find<TMP_InputField>(Widgets.View(a[0]), a[1]).text = string.Join(' ', a.Skip(2));
@@ -190,7 +191,8 @@ namespace Host
 
         private const string Help = @"views                          the open views
 show VIEW                      a view's texts and widgets
-click VIEW BUTTON[#n]          click a button, by its name or the text on it (the n-th such, from 0)
+click VIEW BUTTON[#n] [X Y]    click a button (or anything clickable), by its name or the text on it (the n-th such,
+                               from 0), at screen pixel X Y (the minimap's image: its 300 px square at the bottom right)
 type VIEW INPUT TEXT...        type into an input field
 submit VIEW INPUT              submit an input field (Enter)
 set VIEW WIDGET VALUE          set a toggle (true/false), slider (number) or dropdown (index or text)

@@ -142,7 +142,7 @@ namespace Host
                 .ToArray();
         }
 
-        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, a tour badge's buttons and progress, overlay elements' parts and click colliders, the tooltip's bubble, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin.</summary>
+        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, a tour badge's buttons and progress, overlay elements' parts and click colliders, the tooltip's bubble, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin, a floor button's label.</summary>
         private static void Complete(GameObject prefab)
         {
             foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => p.GetType().Assembly == typeof(BaseView).Assembly))
@@ -181,6 +181,8 @@ namespace Host
                     .Select(type => new UiKit.Shadow.ShadowButton.ShadowUI {typeShadow = type}).ToArray());
             foreach (var modifier in prefab.GetComponentsInChildren<UnityEngine.UI.ProceduralImage.ProceduralImageModifier>(true).Where(m => m.GetComponent<Graphic>() == null))
                 modifier.gameObject.AddComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>();
+            foreach (var selector in prefab.GetComponentsInChildren<UiKit.Minimap.FloorSelector>(true))
+                new GameObject("floor", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)).transform.SetParent(Component(selector, "itemPrefab").transform, false);
             foreach (var creator in prefab.GetComponentsInChildren<BadgesCreator>(true))
             {
                 var badge = creator.name.StartsWith("estate") ? typeof(EstateBadgeView) : typeof(TourBadgeView);
@@ -243,6 +245,8 @@ namespace Host
                 var input = new GameObject("minimapInput", typeof(RectTransform), typeof(UiKit.MinimapMarker.Input.ScreenInput));
                 input.transform.SetParent(marker.transform, false);
                 Wire(marker, "minimapInput", input.GetComponent<UiKit.MinimapMarker.Input.ScreenInput>());
+                var image = (RectTransform) Component(input.GetComponent<UiKit.MinimapMarker.Input.ScreenInput>(), "minimapImageTransform");
+                (image.sizeDelta, image.pivot) = (new Vector2(300f, 300f), Vector2.zero);
             }
             foreach (var exit in prefab.GetComponentsInChildren<UiKit.ExitTour.ExitTourView>(true))
             {

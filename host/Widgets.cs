@@ -62,6 +62,7 @@ namespace Host
                     TMP_Dropdown dropdown => $"dropdown {dropdown.name} = {dropdown.value} [{string.Join(", ", dropdown.options.Select(o => o.text))}]",
                     Toggle toggle => $"toggle {toggle.name} = {toggle.isOn}",
                     Slider slider => $"slider {slider.name} = {slider.value}",
+                    UiKit.MinimapMarker.Marker marker => $"marker {marker.name} at {((RectTransform) marker.transform).anchoredPosition} heading {(360f - marker.transform.localRotation.eulerAngles.z) % 360f:0}",
                     Image image when image.type == Image.Type.Filled => $"progress {image.name} = {image.fillAmount:P0}",
                     Button button => $"button {button.name}{(button.interactable ? "" : " (disabled)")}",
                     TMP_Text text when !string.IsNullOrEmpty(text.text) && !inputTexts.Contains(text) => $"text {text.name}: {text.text}",
@@ -75,6 +76,7 @@ namespace Host
                     yield return $"material {field.Name}: {picture.name}";
         }
 
-        public static void Click(Button button) => button.OnPointerClick(new PointerEventData(EventSystem.current));
+        public static void Click(Component clickable, Vector2 position = default) =>
+            ((IPointerClickHandler) clickable).OnPointerClick(new PointerEventData(EventSystem.current) {position = position});
     }
 }

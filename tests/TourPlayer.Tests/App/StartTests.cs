@@ -45,6 +45,7 @@ namespace TourPlayer.Tests.App
                 Assert.True(Program.RunUntil(() => Texts("FolderView").Contains("Maple Cottage")));
                 container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
                 Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
+                Assert.EndsWith("plan_1_small.png", container.Resolve<global::UiKit.Minimap.MinimapPresenter>().State.Value.ImageUri?.AbsoluteUri);
                 container.Resolve<global::Domain.UseCases.CoreCases.StopLaunchedTour>().Execute();
                 Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
             });
