@@ -161,12 +161,17 @@ namespace Host
         private static void Settle(int milliseconds)
         {
             var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            var look = DateTime.MinValue;
             while (DateTime.UtcNow < end && Application.ExitCode == null)
             {
                 EngineLoop.RunFrame();
-                var now = Snapshot();
-                Print(now, shown);
-                shown = now;
+                if (DateTime.UtcNow >= look || DateTime.UtcNow >= end)
+                {
+                    var now = Snapshot();
+                    Print(now, shown);
+                    shown = now;
+                    look = DateTime.UtcNow.AddMilliseconds(250);
+                }
                 Thread.Sleep(15);
             }
         }
@@ -174,7 +179,9 @@ namespace Host
         private static List<string> shown = new List<string>();
 
         private static List<string> Snapshot() =>
-            Widgets.OpenViews().SelectMany(v => Widgets.Describe(v).Prepend("").Select(line => v.GetType().Name + (line == "" ? "" : ": " + line))).ToList();
+            Widgets.OpenViews().SelectMany(v => Widgets.Describe(v).Prepend("").Select(line => v.GetType().Name + (line == "" ? "" : ": " + line)))
+                .Concat(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => $"sound: {s.clip.name}, volume {s.volume:0.##}"))
+                .ToList();
 
         private static void Print(List<string> after, List<string> before)
         {

@@ -272,6 +272,13 @@ namespace Host
                 Wire(screen.GetComponent<ActionVideoBase>(), "playTvMmode", true);
                 Wire(screen.GetComponent<ActionVideoBase>(), "videoPlayer", Fields<UnityEngine.Video.VideoPlayer>(video).First());
                 Wire(video, "videoView", new[] {screen.GetComponent<ActionVideoBase>()});
+                // The controls: one time slider (with its time and play/pause buttons) over the same player.
+                var controller = (UiKit.Action.Video.ActionVideoViewController) Component(video, "controller");
+                Wire(controller, "videoPlayer", Fields<UnityEngine.Video.VideoPlayer>(video).First());
+                var slider = new GameObject("videoSlider", typeof(RectTransform), typeof(Slider), typeof(UiKit.Action.Video.VideoSliderController));
+                slider.transform.SetParent(controller.transform, false);
+                Wire(slider.GetComponent<UiKit.Action.Video.VideoSliderController>(), "slider", slider.GetComponent<Slider>());
+                Wire(controller, "videoSliderControllers", new[] {slider.GetComponent<UiKit.Action.Video.VideoSliderController>()});
             }
             foreach (var paginator in prefab.GetComponentsInChildren<Paginator>(true))
             {
