@@ -23,6 +23,7 @@ namespace Host
         {
             UnityEngine.Debug.Quiet = !args.Contains("--verbose");
             EngineLoop.Install();
+            Application.urlOpened += url => Console.WriteLine("browser opens " + url);
             if (args.Contains("--scene=performance")) Scene.BuildPerformance();
             else Scene.Build();
             new Thread(ReadCommands) {IsBackground = true}.Start();
@@ -181,7 +182,16 @@ namespace Host
         private static List<string> Snapshot() =>
             Widgets.OpenViews().SelectMany(v => Widgets.Describe(v).Prepend("").Select(line => v.GetType().Name + (line == "" ? "" : ": " + line)))
                 .Concat(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => $"sound: {s.clip.name}, volume {s.volume:0.##}"))
+                .Concat(UnityEngine.Object.FindObjectsOfType<App.Violation.CamBox>().Select(box => $"background: {(box.IsCubemapReady ? "cubemap" : "none")}, black {box.Black:0.#}, alpha {box.Alpha:0.#}"))
+                .Concat(UnityEngine.Object.FindObjectsOfType<UiKit.Utils.CameraMarker>().Where(m => m.Camera != null).Select(m => Camera(m.Camera.transform)))
                 .ToList();
+
+        /// <summary>Where the view is: position, heading (0 along +z, clockwise) and pitch (up positive).</summary>
+        private static string Camera(Transform camera)
+        {
+            var angles = camera.rotation.eulerAngles;
+            return $"camera: at ({camera.position.x:0.0}, {camera.position.y:0.0}, {camera.position.z:0.0}) heading {(int) Math.Round(angles.y)} pitch {(int) Math.Round(-Mathf.DeltaAngle(0f, angles.x))}";
+        }
 
         private static void Print(List<string> after, List<string> before)
         {

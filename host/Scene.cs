@@ -98,7 +98,14 @@ namespace Host
             Root<EventSystem>("EventSystem");
             Root<MonoDbCloser>("MonoDbCloser");
             Wire(Root<TourInputMouse>("TourInputMouse"), "actionExitTour", new[] {ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionReference>()});
-            Root<CamBoxController>("CamBox");
+            // The lobby's background: a box around the camera with the lobby's cubemap (branding or the bundled faces).
+            var camBox = new GameObject("camBox");
+            camBox.SetActive(false);
+            camBox.AddComponent<MeshRenderer>();
+            Wire(camBox.AddComponent<CamBox>(), "extra", "lobby");
+            camBox.transform.SetParent(cameraMarker.Camera.transform, false);
+            camBox.SetActive(true);
+            Wire(Root<CamBoxController>("CamBox"), "camboxes", new[] {camBox.GetComponent<CamBox>()});
             Root<test>("XRHelper");
 
             context.Run(Roots);

@@ -5,8 +5,8 @@
 set -e
 cd "$(dirname "$0")/.."
 PORT=${PORT:-5080}
-export XDG_DATA_HOME=${XDG_DATA_HOME:-$PWD/.run/data}
-mkdir -p "$XDG_DATA_HOME" .run
+export XDG_DATA_HOME=${XDG_DATA_HOME:-$PWD/.run/data} XDG_CONFIG_HOME=${XDG_CONFIG_HOME:-$PWD/.run/config}
+mkdir -p "$XDG_DATA_HOME" "$XDG_CONFIG_HOME" .run
 dotnet build host/Host.csproj -nologo -v q > .run/build.log || { cat .run/build.log; exit 1; }
 dotnet build stubs/TourServer/TourServer.csproj -nologo -v q >> .run/build.log || { cat .run/build.log; exit 1; }
 if [ -z "$NO_SERVER" ]; then
