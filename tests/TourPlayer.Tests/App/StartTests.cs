@@ -65,7 +65,7 @@ namespace TourPlayer.Tests.App
                 Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Bedroom")));
                 overlay.Dispatch(new global::UiKit.Overlay.OverlayIntent.Action(new[] {"flat2"}, Vector3.zero));
                 Assert.True(Program.RunUntil(() => statuses.Count(s => s == "GettingMeta") == 2));
-                Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Entrance")));
             });
         }
 
