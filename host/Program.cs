@@ -181,7 +181,7 @@ namespace Host
 
         private static List<string> Snapshot() =>
             Widgets.OpenViews().SelectMany(v => Widgets.Describe(v).Prepend("").Select(line => v.GetType().Name + (line == "" ? "" : ": " + line)))
-                .Concat(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => $"sound: {s.clip.name}, volume {s.volume:0.##}"))
+                .Concat(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => $"sound: {s.clip.name}, volume {s.volume:0.##} (all sound {AudioListener.volume:0.##})"))
                 .Concat(UnityEngine.Object.FindObjectsOfType<App.Violation.CamBox>().Select(box => $"background: {(box.IsCubemapReady ? "cubemap" : "none")}, black {box.Black:0.#}, alpha {box.Alpha:0.#}"))
                 .Concat(UnityEngine.Object.FindObjectsOfType<UiKit.Utils.CameraMarker>().Where(m => m.Camera != null).Select(m => Camera(m.Camera.transform)))
                 .ToList();

@@ -149,7 +149,7 @@ namespace Host
                 .ToArray();
         }
 
-        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, a tour badge's buttons and progress, overlay elements' parts and click colliders, the tooltip's bubble, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin, a floor button's label.</summary>
+        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, a tour badge's buttons and progress, overlay elements' parts and click colliders, the tooltip's bubble, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin, a floor button's label, the volume sliders' 0..100 range.</summary>
         private static void Complete(GameObject prefab)
         {
             foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => p.GetType().Assembly == typeof(BaseView).Assembly))
@@ -190,6 +190,8 @@ namespace Host
                 modifier.gameObject.AddComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>();
             foreach (var selector in prefab.GetComponentsInChildren<UiKit.Minimap.FloorSelector>(true))
                 new GameObject("floor", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)).transform.SetParent(Component(selector, "itemPrefab").transform, false);
+            foreach (var volume in prefab.GetComponentsInChildren<BaseView>(true).Where(v => v is App.Ui.ButtonsBar.ButtonsBarView || v is VolumeSliderView))
+                ((Slider) Component(volume, volume is VolumeSliderView ? "slider" : "volumeSlider")).maxValue = 100f;
             foreach (var creator in prefab.GetComponentsInChildren<BadgesCreator>(true))
             {
                 var badge = creator.name.StartsWith("estate") ? typeof(EstateBadgeView) : typeof(TourBadgeView);
