@@ -65,39 +65,39 @@ namespace CompositionRoot
             Container.Bind<DumbTransformAlignMarkerPosition>().FromInstance(markerPosition).AsSingle();
             Container.Bind<DumbTransformAlignMarkerRotation>().FromInstance(markerRotation).AsSingle();
 
-            // Presenters are made with the scene, so those of the tour see what it publishes at launch.
-            Container.Bind<AuthPresenter>().AsSingle().NonLazy();
-            Container.Bind<LogoutPresenter>().AsSingle().NonLazy();
-            Container.Bind<TabEstatesPresenter>().AsSingle().NonLazy();
-            Container.Bind<FolderPresenter>().AsSingle().NonLazy();
-            Container.Bind<DownloadManagerPresenter>().AsSingle().NonLazy();
-            Container.Bind<OpenDownloadManagerPresenter>().AsSingle().NonLazy();
-            Container.Bind<SettingsPresenter>().AsSingle().NonLazy();
-            Container.Bind<LaunchByIdPresenter>().AsSingle().NonLazy();
-            Container.Bind<BlockPresenter>().AsSingle().NonLazy();
-            Container.Bind<FadePresenter>().AsSingle().NonLazy();
-            Container.Bind<ToastPresenter>().AsSingle().NonLazy();
-            Container.Bind<UpdatePresenter>().AsSingle().NonLazy();
-            Container.Bind<ButtonsBarPresenter>().AsSingle().NonLazy();
-            Container.Bind<VolumeSliderPresenter>().AsSingle().NonLazy();
-            Container.Bind<LoadingPresenter>().AsSingle().NonLazy();
+            Container.Bind<AuthPresenter>().AsSingle();
+            Container.Bind<LogoutPresenter>().AsSingle();
+            Container.Bind<TabEstatesPresenter>().AsSingle();
+            Container.Bind<FolderPresenter>().AsSingle();
+            Container.Bind<DownloadManagerPresenter>().AsSingle();
+            Container.Bind<OpenDownloadManagerPresenter>().AsSingle();
+            Container.Bind<SettingsPresenter>().AsSingle();
+            Container.Bind<LaunchByIdPresenter>().AsSingle();
+            Container.Bind<BlockPresenter>().AsSingle();
+            Container.Bind<FadePresenter>().AsSingle();
+            Container.Bind<ToastPresenter>().AsSingle();
+            Container.Bind<UpdatePresenter>().AsSingle();
+            Container.Bind<ButtonsBarPresenter>().AsSingle();
+            Container.Bind<VolumeSliderPresenter>().AsSingle();
+            Container.Bind<LoadingPresenter>().AsSingle();
+            // Made with the scene, so they see what the tour publishes at launch.
             Container.Bind<MinimapPresenter>().AsSingle().NonLazy();
             Container.Bind<MinimapMarkerPresenter>().AsSingle().NonLazy();
             Container.Bind<ControlPlayerPresenter>().AsSingle().NonLazy();
-            Container.Bind<ReticleTVPresenter>().AsSingle().NonLazy();
-            Container.Bind<OverlayPresenter>().AsSingle().NonLazy();
-            Container.Bind<OverlayTooltipUIPresenter>().AsSingle().NonLazy();
-            Container.Bind<OverlayTooltipWorldPresenter>().AsSingle().NonLazy();
-            Container.Bind<HighlightingPresenter>().AsSingle().NonLazy();
-            Container.Bind<WorldHighlightingPresenter>().AsSingle().NonLazy();
-            Container.Bind<ActionPopupPresenter>().AsSingle().NonLazy();
-            Container.Bind<ActionSoundPresenter>().AsSingle().NonLazy();
-            Container.Bind<ActionVideoPresenter>().AsSingle().NonLazy();
-            Container.Bind<ToggleOverlayPresenter>().AsSingle().NonLazy();
-            Container.Bind<NoticePresenter>().AsSingle().NonLazy();
-            Container.Bind<ExitTourPresenter>().AsSingle().NonLazy();
-            Container.Bind<ShadowPresenter>().AsSingle().NonLazy();
-            Container.Bind<DollhousePresenter>().AsSingle().NonLazy();
+            Container.Bind<ReticleTVPresenter>().AsSingle();
+            Container.Bind<OverlayPresenter>().AsSingle();
+            Container.Bind<OverlayTooltipUIPresenter>().AsSingle();
+            Container.Bind<OverlayTooltipWorldPresenter>().AsSingle();
+            Container.Bind<HighlightingPresenter>().AsSingle();
+            Container.Bind<WorldHighlightingPresenter>().AsSingle();
+            Container.Bind<ActionPopupPresenter>().AsSingle();
+            Container.Bind<ActionSoundPresenter>().AsSingle();
+            Container.Bind<ActionVideoPresenter>().AsSingle();
+            Container.Bind<ToggleOverlayPresenter>().AsSingle();
+            Container.Bind<NoticePresenter>().AsSingle();
+            Container.Bind<ExitTourPresenter>().AsSingle();
+            Container.Bind<ShadowPresenter>().AsSingle();
+            Container.Bind<DollhousePresenter>().AsSingle();
         }
     }
 }
