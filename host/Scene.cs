@@ -177,12 +177,9 @@ namespace Host
                          ("offlineGroup", new[] {"parentOffline", "offlineSize"})})
             foreach (var part in parts)
                 Component(manager, part).transform.SetParent(((GameObject) Field(manager, group)).transform, false);
-            foreach (var manager in prefab.GetComponentsInChildren<DownloadManagerView>(true))
-                Complete(Component(manager, "prefab").gameObject);
-            foreach (var shadows in prefab.GetComponentsInChildren<UiKit.Shadow.ShadowView>(true))
-                Complete(Component(shadows, "shadowListPrefab").gameObject);
-            foreach (var list in prefab.GetComponentsInChildren<UiKit.Shadow.ShadowList>(true))
-                Complete(Component(list, "prefab").gameObject);
+            // The row and list prefabs these views copy are prefab assets of their own.
+            foreach (var owner in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(o => o is DownloadManagerView || o is UiKit.Shadow.ShadowView || o is UiKit.Shadow.ShadowList))
+                Complete(Component(owner, owner is UiKit.Shadow.ShadowView ? "shadowListPrefab" : "prefab").gameObject);
             foreach (var button in prefab.GetComponentsInChildren<UiKit.Shadow.ShadowButton>(true))
                 Wire(button, "shadowUI", Enum.GetValues(typeof(UiKit.Shadow.ShadowButton.TypeShadowUI)).Cast<UiKit.Shadow.ShadowButton.TypeShadowUI>()
                     .Select(type => new UiKit.Shadow.ShadowButton.ShadowUI {typeShadow = type}).ToArray());

@@ -1,6 +1,7 @@
 // Stand-in for the tour server: HTTP on 127.0.0.1 serving the REST endpoints the client calls and
 // the static tour files and previews, from data/server.json and the files under data/.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
@@ -10,6 +11,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace TourServer
@@ -31,7 +33,7 @@ namespace TourServer
         public Action<string> Log { get; set; } = Console.WriteLine;
 
         /// <summary>The price requests received, oldest first.</summary>
-        public System.Collections.Concurrent.ConcurrentQueue<ShadowInvoiceData> Invoices { get; } = new System.Collections.Concurrent.ConcurrentQueue<ShadowInvoiceData>();
+        public ConcurrentQueue<ShadowInvoiceData> Invoices { get; } = new ConcurrentQueue<ShadowInvoiceData>();
 
         /// <summary>Each tour file is answered this much later, like a slow line (0: at once).</summary>
         public int FileDelayMilliseconds { get; set; }
@@ -353,7 +355,7 @@ namespace TourServer
             if (!full.StartsWith(area, StringComparison.Ordinal) || !File.Exists(full))
                 return NotFound();
             if (parts[0] == "tours")
-                System.Threading.Thread.Sleep(FileDelayMilliseconds);
+                Thread.Sleep(FileDelayMilliseconds);
             var type = Path.GetExtension(full).ToLowerInvariant() switch
             {
                 ".png" => "image/png",
