@@ -50,7 +50,7 @@ namespace Host
         {
             var words = System.Text.RegularExpressions.Regex.Matches(line, "(\"[^\"]*\"|\\S)+").Select(m => m.Value.Replace("\"", "")).ToArray();
             if (words.Length == 0) return;
-            shown = Snapshot();
+            PrintChanges();
             try
             {
                 Run(words[0].ToLowerInvariant(), words.Skip(1).ToArray());
@@ -87,6 +87,7 @@ namespace Host
                 case "submit":
                     var input = Widgets.Find<TMP_InputField>(Widgets.View(a[0]), a[1]);
                     input.onSubmit.Invoke(input.text);
+                    input.onEndEdit.Invoke(input.text);
                     break;
                 case "set":
                     Set(Widgets.View(a[0]), a[1], a[2]);
@@ -166,15 +167,21 @@ namespace Host
             while (DateTime.UtcNow < end && Application.ExitCode == null)
             {
                 EngineLoop.RunFrame();
-                if (DateTime.UtcNow >= look || DateTime.UtcNow >= end)
+                if (DateTime.UtcNow >= look)
                 {
-                    var now = Snapshot();
-                    Print(now, shown);
-                    shown = now;
+                    PrintChanges();
                     look = DateTime.UtcNow.AddMilliseconds(250);
                 }
                 Thread.Sleep(15);
             }
+            PrintChanges();
+        }
+
+        private static void PrintChanges()
+        {
+            var now = Snapshot();
+            Print(now, shown);
+            shown = now;
         }
 
         private static List<string> shown = new List<string>();
@@ -183,6 +190,8 @@ namespace Host
             Widgets.OpenViews().SelectMany(v => Widgets.Describe(v).Prepend("").Select(line => v.GetType().Name + (line == "" ? "" : ": " + line)))
                 .Concat(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => $"sound: {s.clip.name}, volume {s.volume:0.##} (all sound {AudioListener.volume:0.##})"))
                 .Concat(UnityEngine.Object.FindObjectsOfType<App.Violation.CamBox>().Select(box => $"background: {(box.IsCubemapReady ? "cubemap" : "none")}, black {box.Black:0.#}, alpha {box.Alpha:0.#}"))
+                .Concat(UnityEngine.Object.FindObjectsOfType<UiKit.CamBox.CamBoxView>().Select(box => box.GetComponent<Renderer>().material)
+                    .Select(m => $"cam box: black {m.GetFloat("_black"):0.#}, alpha {m.GetFloat("_alpha"):0.#}"))
                 .Concat(UnityEngine.Object.FindObjectsOfType<UiKit.Utils.CameraMarker>().Where(m => m.Camera != null).Select(m => Camera(m.Camera.transform)))
                 .ToList();
 

@@ -106,7 +106,17 @@ namespace Host
             camBox.transform.SetParent(cameraMarker.Camera.transform, false);
             camBox.SetActive(true);
             Wire(Root<CamBoxController>("CamBox"), "camboxes", new[] {camBox.GetComponent<CamBox>()});
+            // The cam box that fades by the tour's status, with its material, and the scale of both boxes.
+            var camBoxView = new GameObject("camBoxView", typeof(MeshRenderer), typeof(UiKit.CamBox.CamBoxView), typeof(CamBoxMaterialSetter));
+            Wire(camBoxView.GetComponent<CamBoxMaterialSetter>(), "cambox", camBoxView.GetComponent<UiKit.CamBox.CamBoxView>());
+            camBoxView.transform.SetParent(cameraMarker.Camera.transform, false);
+            var camBoxScale = Root<UiKit.CamBox.CamBoxController>("CamBoxScale");
+            Wire(camBoxScale, "leftCubemap", camBoxView.transform);
+            Wire(camBoxScale, "rightCubemap", camBox.transform);
             Root<test>("XRHelper");
+            var quit = new GameObject("quitButton", typeof(RectTransform));
+            quit.transform.SetParent(lobby.transform, false);
+            Join(quit, lobby, "ApplicationQuit");
 
             context.Run(Roots);
             foreach (var gameObject in Roots.Where(r => r != lobby.gameObject && r != loading.gameObject && r != tourPlayer.gameObject))
@@ -149,7 +159,7 @@ namespace Host
                 .ToArray();
         }
 
-        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, a tour badge's buttons and progress, overlay elements' parts and click colliders, the tooltip's bubble, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin, a floor button's label, the volume sliders' 0..100 range.</summary>
+        /// <summary>What the prefab files wired that blank objects lack: badge prefabs, the finishing variants' lists and buttons, the widgets' handlers, the progress in a badge's and a row's buttons, overlay elements' parts and click colliders, the tooltip's bubble, the marker's input, the exit timer, the popup and video screen, a page view's content, a paginator's pin, a floor button's label, the volume sliders' 0..100 range, the minimap's one marker.</summary>
         private static void Complete(GameObject prefab)
         {
             foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => p.GetType().Assembly == typeof(BaseView).Assembly))
@@ -196,16 +206,11 @@ namespace Host
                 Complete(badgePrefab);
                 Wire(creator, "prefab", badgePrefab.GetComponent(badge));
             }
-            foreach (var row in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(r => RowButtons.ContainsKey(r.GetType())))
+            foreach (var row in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(r => Progress.ContainsKey(r.GetType())))
+            foreach (var (image, button) in Progress[row.GetType()])
             {
-                var (buttons, progress) = RowButtons[row.GetType()];
-                foreach (var (button, handler) in buttons)
-                    InspectorHandler.Add((GameObject) Field(row, button), row, handler);
-                foreach (var (image, button) in progress)
-                {
-                    Component(row, image).transform.SetParent(((GameObject) Field(row, button)).transform, false);
-                    ((Image) Field(row, image)).type = Image.Type.Filled;
-                }
+                Component(row, image).transform.SetParent(((GameObject) Field(row, button)).transform, false);
+                ((Image) Field(row, image)).type = Image.Type.Filled;
             }
             foreach (var scroll in prefab.GetComponentsInChildren<ScrollRect>(true).Where(s => s.content == null))
             {
@@ -253,6 +258,9 @@ namespace Host
                 Wire(marker, "minimapInput", input.GetComponent<UiKit.MinimapMarker.Input.ScreenInput>());
                 var image = (RectTransform) Component(input.GetComponent<UiKit.MinimapMarker.Input.ScreenInput>(), "minimapImageTransform");
                 (image.sizeDelta, image.pivot) = (new Vector2(300f, 300f), Vector2.zero);
+                // One marker: the minimap view sizes the one the marker view moves.
+                foreach (var minimap in prefab.GetComponentsInChildren<MinimapView>(true))
+                    Wire(minimap, "marker", Field(marker, "marker"));
             }
             foreach (var exit in prefab.GetComponentsInChildren<UiKit.ExitTour.ExitTourView>(true))
             {
@@ -285,6 +293,15 @@ namespace Host
                 slider.transform.SetParent(controller.transform, false);
                 Wire(slider.GetComponent<UiKit.Action.Video.VideoSliderController>(), "slider", slider.GetComponent<Slider>());
                 Wire(controller, "videoSliderControllers", new[] {slider.GetComponent<UiKit.Action.Video.VideoSliderController>()});
+                Join((GameObject) Field(slider.GetComponent<VideoSliderController>(), "playButton"), controller, "ChangeStatusPlay", "false");
+                Join((GameObject) Field(slider.GetComponent<VideoSliderController>(), "pauseButton"), controller, "ChangeStatusPlay", "true");
+                // The volume: a slider with its mute button and percentage, which the video's sound follows.
+                var volume = new GameObject("volumeSlider", typeof(RectTransform), typeof(Slider), typeof(ActionVideoSlider), typeof(UiKit.Action.Video.ActionVolumeSlider));
+                volume.transform.SetParent(controller.transform, false);
+                (volume.GetComponent<Slider>().maxValue, volume.GetComponent<Slider>().value) = (100f, 100f);
+                Wire(volume.GetComponent<ActionVideoSlider>(), "slider", volume.GetComponent<Slider>());
+                Wire(volume.GetComponent<UiKit.Action.Video.ActionVolumeSlider>(), "slider", volume.GetComponent<Slider>());
+                Join(volume, Component(video, "audioSource").gameObject.AddComponent<ActionAudioSlider>(), "SetValue");
             }
             foreach (var paginator in prefab.GetComponentsInChildren<Paginator>(true))
             {
@@ -292,16 +309,124 @@ namespace Host
                 pin.AddComponent<ObservablePointerDownTrigger>();
                 new GameObject("image", typeof(RectTransform), typeof(Image)).transform.SetParent(pin.transform, false);
             }
+            foreach (var folder in prefab.GetComponentsInChildren<UiKit.Folder.FolderView>(true))
+                Component(folder, "backTitleText").transform.SetParent(((GameObject) Field(folder, "backButton")).transform, false);
+            foreach (var shadow in prefab.GetComponentsInChildren<UiKit.Shadow.ShadowView>(true))
+                Component(shadow, "shadowPrice").transform.SetParent(Component(shadow, "parent").transform, false);
+            foreach (var price in prefab.GetComponentsInChildren<UiKit.Shadow.ShadowPrice>(true))
+            {
+                Component(price, "priceText").transform.SetParent(((GameObject) Field(price, "priceObj")).transform, false);
+                Component(price, "email").transform.SetParent(((GameObject) Field(price, "invoiceMenu")).transform, false);
+            }
+            foreach (var part in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(p => Joined.Add(p)))
+            foreach (var (_, widget, handler, argument) in Joins.Where(j => j.owner == part.GetType()))
+            {
+                var target = handler.Contains('.') ? Field(part, handler.Split('.')[0]) : part;
+                Join(WidgetObject(part, widget), target, handler.Split('.').Last(), argument);
+            }
         }
 
-        /// <summary>The buttons of a tour's badge and of a download manager row, their handlers, and the progress image in each.</summary>
-        private static readonly Dictionary<Type, ((string, string)[], (string, string)[])> RowButtons = new Dictionary<Type, ((string, string)[], (string, string)[])>
+        /// <summary>
+        /// The widgets the prefabs joined to handlers in the inspector: the owner's widget (its field,
+        /// a child made under it or under its field's object as FIELD/CHILD, or "" for its own object;
+        /// an object that is no toggle, slider or input is a button), the handler (on the owner, or on
+        /// its FIELD.Handler) and a fixed argument.
+        /// </summary>
+        private static readonly (Type owner, string widget, string handler, string argument)[] Joins =
         {
-            [typeof(TourStatusBadge)] = (new[] {("downloadButton", "DownloadClick"), ("resumeButton", "DownloadClick"), ("pauseButton", "PauseClick"), ("updateButton", "UpdateClick")},
-                new[] {("processPause", "pauseButton"), ("processResume", "resumeButton")}),
-            [typeof(DownloadManagerElementUI)] = (new[] {("deleteButton", "MainClick"), ("updateButton", "MainClick"), ("pauseButton", "AdditionalClick"), ("resumeButton", "AdditionalClick")},
-                new[] {("processImageOnPause", "pauseButton"), ("processImageOnResume", "resumeButton")})
+            (typeof(App.Ui.ButtonsBar.ButtonsBarView), "tvVrToggle", "TVVROnValueChanged", null),
+            (typeof(App.Ui.ButtonsBar.ButtonsBarView), "fullscreenToggle", "FullscreenOnValueChanged", null),
+            (typeof(App.Ui.ButtonsBar.ButtonsBarView), "dollhouseToggle", "DollhouseOnValueChanged", null),
+            (typeof(App.Ui.ButtonsBar.ButtonsBarView), "volumeSlider", "VolumeOnValueChanged", null),
+            (typeof(App.Ui.ButtonsBar.ButtonsBarView), "toLobbyButton", "ClickToLobby", null),
+            (typeof(UiKit.TabEstates.TabEstatesView), "portfolioButton", "ClickToPortfolioEstates", null),
+            (typeof(UiKit.TabEstates.TabEstatesView), "userButton", "ClickToUserEstates", null),
+            (typeof(UiKit.Auth.AuthView), "passwordField", "Submit", null),
+            (typeof(AuthDesktopView), "submitButton", "view.Submit", null),
+            (typeof(AuthDesktopView), "closeButton", "ClickClose", null),
+            (typeof(UiKit.LaunchById.LaunchByIdView), "input", "Submit", null),
+            (typeof(App.Ui.LaunchById.LaunchByIdDesktopView), "submitButton", "view.Submit", null),
+            (typeof(App.Ui.LaunchById.LaunchByIdDesktopView), "closeButton", "ClickClose", null),
+            (typeof(UiKit.Fade.FadeView), "closeButton", "ClickClose", null),
+            (typeof(App.Ui.Update.UpdateView), "updateObj/updateButton", "ClickUpdate", null),
+            (typeof(App.Ui.Update.UpdateView), "skipButton", "ClickSkip", null),
+            (typeof(UiKit.Folder.FolderView), "backButton", "BackCkick", null),
+            (typeof(EstateBadgeView), "", "Click", null),
+            (typeof(TourBadgeView), "", "tourStatus.ShowClick", null),
+            (typeof(TourStatusBadge), "downloadButton", "DownloadClick", null),
+            (typeof(TourStatusBadge), "resumeButton", "DownloadClick", null),
+            (typeof(TourStatusBadge), "pauseButton", "PauseClick", null),
+            (typeof(TourStatusBadge), "updateButton", "UpdateClick", null),
+            (typeof(TourStatusBadge), "updateButton/deleteButton", "DeleteClick", null),
+            (typeof(TourStatusBadge), "pauseButton/cancelButton", "CancelAndDeleteClick", null),
+            (typeof(TourStatusBadge), "resumeButton/cancelButton", "CancelAndDeleteClick", null),
+            (typeof(SettingsConnectedView), "closeButton", "ClickClose", null),
+            (typeof(SettingsView), "useAzimuth", "UseAzimuthOnValueChanged", null),
+            (typeof(SettingsView), "teleportToggle", "TeleportToggleOnValueChanged", null),
+            (typeof(SettingsView), "teleportDistance", "TeleportDistanceOnEndEdit", null),
+            (typeof(SettingsView), "teleportDistancePlus", "TeleportDistanceChanged", "true"),
+            (typeof(SettingsView), "teleportDistanceMinus", "TeleportDistanceChanged", "false"),
+            (typeof(VolumeSliderView), "slider", "ChangeValue", null),
+            (typeof(LogoutView), "buttonText", "Click", null),
+            (typeof(OpenDownloadManagerView), "button", "Click", null),
+            (typeof(DownloadManagerView), "closeButton", "ClickClose", null),
+            (typeof(DownloadManagerView), "returnButton", "ClickReturnToSettings", null),
+            (typeof(DownloadManagerView), "downloadingNowGroup/cancelAllButton", "ClickCancelDownloadAndDeleteTourAll", null),
+            (typeof(DownloadManagerView), "availableUpdateGroup/updateAllButton", "ClickUpdateAll", null),
+            (typeof(DownloadManagerView), "offlineGroup/deleteAllButton", "ClickDeleteAll", null),
+            (typeof(DownloadManagerElementUI), "deleteButton", "MainClick", null),
+            (typeof(DownloadManagerElementUI), "updateButton", "MainClick", null),
+            (typeof(DownloadManagerElementUI), "pauseButton", "AdditionalClick", null),
+            (typeof(DownloadManagerElementUI), "resumeButton", "AdditionalClick", null),
+            (typeof(ControlPlayerView), "closeButton", "ClickClose", null),
+            (typeof(MinimapView), "smallTypeObj/expandButton", "ClickExpand", null),
+            (typeof(MinimapView), "largeTypeObj/foldButton", "ClickFold", null),
+            (typeof(UiKit.Action.Sound.ActionSoundView), "closeButton", "ClickClose", null),
+            (typeof(UiKit.Action.Popup.PopupButton), "", "Click", null),
+            (typeof(VideoSliderController), "slider", "OnValueChange", null),
+            (typeof(ActionVideoSlider), "slider", "ChangeValueSlider", null),
+            (typeof(ActionVideoSlider), "buttonPointer", "Click", null),
+            (typeof(UiKit.Action.Video.ActionVolumeSlider), "slider", "ChangeValueSlider", null),
+            (typeof(UiKit.Shadow.ShadowButton), "", "Click", null),
+            (typeof(UiKit.Shadow.ShadowList), "currentShadowButton", "ShowListOrChange", null),
+            (typeof(UiKit.Shadow.ShadowPrice), "priceObj", "ShowInvoiceMenu", null),
+            (typeof(UiKit.Shadow.ShadowPrice), "invoiceMenu/sendButton", "ClickInvoce", null)
         };
+
+        private static readonly HashSet<MonoBehaviour> Joined = new HashSet<MonoBehaviour>();
+
+        /// <summary>The progress image inside each button of a tour's badge and of a download manager row.</summary>
+        private static readonly Dictionary<Type, (string, string)[]> Progress = new Dictionary<Type, (string, string)[]>
+        {
+            [typeof(TourStatusBadge)] = new[] {("processPause", "pauseButton"), ("processResume", "resumeButton")},
+            [typeof(DownloadManagerElementUI)] = new[] {("processImageOnPause", "pauseButton"), ("processImageOnResume", "resumeButton")}
+        };
+
+        private static GameObject WidgetObject(MonoBehaviour owner, string path)
+        {
+            if (path == "") return owner.gameObject;
+            var parts = path.Split('/');
+            var field = FieldsOf(owner.GetType()).FirstOrDefault(f => f.Name == parts[0])?.GetValue(owner);
+            var found = field as GameObject ?? (field as Component)?.gameObject;
+            if (found != null && parts.Length == 1) return found;
+            var widget = new GameObject(parts.Last(), typeof(RectTransform));
+            widget.transform.SetParent(found != null ? found.transform : owner.transform, false);
+            return widget;
+        }
+
+        /// <summary>Joins the widget's event to the target's handler, as the inspector does.</summary>
+        private static void Join(GameObject widget, object target, string handler, string argument = null)
+        {
+            var selectable = widget.GetComponent<Selectable>() ?? widget.AddComponent<Button>();
+            UnityEngine.Events.UnityEventBase raised = selectable switch
+            {
+                Toggle toggle => toggle.onValueChanged,
+                Slider slider => slider.onValueChanged,
+                TMPro.TMP_InputField input => handler.EndsWith("OnEndEdit") ? input.onEndEdit : input.onSubmit,
+                _ => ((Button) selectable).onClick
+            };
+            raised.AddPersistentListener((UnityEngine.Object) target, handler, argument);
+        }
 
         private static object Field(object target, string name) => FieldsOf(target.GetType()).First(f => f.Name == name).GetValue(target);
 
@@ -328,21 +453,5 @@ namespace Host
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     yield return field;
         }
-    }
-
-    /// <summary>A button's handler as the inspector wires it: copies of the prefab call their own object.</summary>
-    internal sealed class InspectorHandler : MonoBehaviour
-    {
-        [SerializeField] private MonoBehaviour target;
-        [SerializeField] private string method;
-
-        public static void Add(GameObject button, MonoBehaviour target, string method)
-        {
-            var handler = button.AddComponent<InspectorHandler>();
-            (handler.target, handler.method) = (target, method);
-            button.AddComponent<Button>();
-        }
-
-        private void Awake() => GetComponent<Button>().onClick.AddListener(() => target.GetType().GetMethod(method).Invoke(target, null));
     }
 }

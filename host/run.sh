@@ -11,7 +11,9 @@ dotnet build host/Host.csproj -nologo -v q > .run/build.log || { cat .run/build.
 dotnet build stubs/TourServer/TourServer.csproj -nologo -v q >> .run/build.log || { cat .run/build.log; exit 1; }
 if [ -z "$NO_SERVER" ]; then
     dotnet stubs/TourServer/bin/Debug/net10.0/TourServer.dll --port "$PORT" --data "${DATA:-stubs/TourServer/data}" --file-delay "${FILE_DELAY:-0}" > .run/server.log 2>&1 &
-    trap 'kill $! 2>/dev/null' EXIT
+    server=$!
+    disown
+    trap 'kill $server 2>/dev/null' EXIT
     for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/"$PORT") 2>/dev/null && break; sleep 0.1; done
 fi
 python3 - "$XDG_DATA_HOME/DefaultCompany/TourPlayer/config.json" "http://127.0.0.1:$PORT/" <<'PY'

@@ -8,23 +8,27 @@ namespace SharedGateways
     using Domain.Contracts;
     using Domain.Contracts.Cache;
     using Domain.Entities;
+    using UniRx;
     using UnityEngine.Networking;
 
     public class TourPersistenceHandleImpl : ITourPersistenceHandle
     {
         private readonly ICache<Uri, byte[]> binaryCache;
         private readonly ICacheLinker linker;
+        private readonly IToursRepository toursRepository;
 
         public TourPersistenceHandleImpl(ICacheLinker linker,
-            ICache<Uri, byte[]> binaryCache)
+            ICache<Uri, byte[]> binaryCache, IToursRepository toursRepository)
         {
             this.linker = linker;
             this.binaryCache = binaryCache;
+            this.toursRepository = toursRepository;
         }
 
         /// <summary>
         /// Stores the downloaded bytes under the file URL, then links that URL to the tour, so a
-        /// link is only made once the bytes are in the cache.
+        /// link is only made once the bytes are in the cache. A file that arrives after the tour
+        /// stopped downloading (paused, or cancelled and deleted) is dropped.
         /// </summary>
         public async UniTask DownloadForTour(int tourId, TourFile file)
         {
@@ -33,6 +37,9 @@ namespace SharedGateways
 
             UnityWebRequest request = UnityWebRequest.Get(uri);
             UnityWebRequest unityWebRequest = await request.SendWebRequest();
+            var tour = await toursRepository.GetTour(tourId).Take(1).ToUniTask();
+            if (!tour.TryGetRight(out var badge) || !(badge.PersistenceStatus is TourPersistenceStatus.Downloading))
+                return;
 
             // The third argument is true here, while preview textures pass false.
             binaryCache.Put(uri, unityWebRequest.downloadHandler.data, true);

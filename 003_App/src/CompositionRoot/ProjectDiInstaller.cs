@@ -158,9 +158,9 @@ namespace CompositionRoot
                     ApiVersion,
                     Configuration.Value<string>(Cfg.Lang));
                 var tourMetaRepository = new TourMetaRepository(imaginaryDatabase);
-                var tourPersistenceHandle = new TourPersistenceHandleImpl(database, binaryCache);
-
                 var toursRepository = new ToursRepositoryImpl(imaginaryDatabase);
+                var tourPersistenceHandle = new TourPersistenceHandleImpl(database, binaryCache, toursRepository);
+
                 var credentialsRepository = new CredentialsRepositoryImpl();
 
                 var getCredentialsUseCase = new GetCredentials(credentialsRepository);

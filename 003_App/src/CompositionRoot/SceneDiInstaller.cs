@@ -84,6 +84,8 @@ namespace CompositionRoot
             Container.Bind<MinimapPresenter>().AsSingle().NonLazy();
             Container.Bind<MinimapMarkerPresenter>().AsSingle().NonLazy();
             Container.Bind<ControlPlayerPresenter>().AsSingle().NonLazy();
+            Container.Bind<ActionSoundPresenter>().AsSingle().NonLazy();
+            Container.Bind<ActionVideoPresenter>().AsSingle().NonLazy();
             Container.Bind<ReticleTVPresenter>().AsSingle();
             Container.Bind<OverlayPresenter>().AsSingle();
             Container.Bind<OverlayTooltipUIPresenter>().AsSingle();
@@ -91,8 +93,6 @@ namespace CompositionRoot
             Container.Bind<HighlightingPresenter>().AsSingle();
             Container.Bind<WorldHighlightingPresenter>().AsSingle();
             Container.Bind<ActionPopupPresenter>().AsSingle();
-            Container.Bind<ActionSoundPresenter>().AsSingle();
-            Container.Bind<ActionVideoPresenter>().AsSingle();
             Container.Bind<ToggleOverlayPresenter>().AsSingle();
             Container.Bind<NoticePresenter>().AsSingle();
             Container.Bind<ExitTourPresenter>().AsSingle();

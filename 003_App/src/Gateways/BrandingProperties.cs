@@ -13,6 +13,7 @@ namespace App.Gateways
         [JsonProperty("LobbyCubemapQuaternion")]
         private float[] lobbyCubemapQuaternion;
 
+        [JsonIgnore]
         public Quaternion LobbyCubemapQuaternion => ToUnitySpaceConverter.Quaternion(
             lobbyCubemapQuaternion[0],
             lobbyCubemapQuaternion[1],

@@ -48,7 +48,7 @@ namespace UiKit.Minimap
             foreach (var pair in floors.OrderByDescending(pair => pair.Key))
             {
                 var item = Object.Instantiate(itemPrefab, layout.transform, false);
-                item.GetComponentInChildren<TextMeshProUGUI>().text = pair.Value;
+                item.GetComponentInChildren<TextMeshProUGUI>(true).text = pair.Value;
                 items.Add(item);
 
                 // Copied into a local so that each handler keeps its own key.

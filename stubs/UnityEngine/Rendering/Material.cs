@@ -39,6 +39,7 @@ namespace UnityEngine
         public void SetMatrix(int id, Matrix4x4 value) => properties[id] = value;
         public void SetMatrix(string name, Matrix4x4 value) => SetMatrix(Shader.PropertyToID(name), value);
 
+        public float GetFloat(string name) => properties.TryGetValue(Shader.PropertyToID(name), out var value) ? (float) value : 0f;
         public Texture GetTexture(int id) => properties.TryGetValue(id, out var value) ? value as Texture : null;
         public Vector4 GetVector(int id) => properties.TryGetValue(id, out var value) ? (Vector4) value : default;
     }

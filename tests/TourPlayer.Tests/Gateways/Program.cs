@@ -76,7 +76,7 @@ namespace TourPlayer.Tests.Gateways
             BadgeChanges = new GetTourBadgeChanges(hierarchy, Tours);
             Cancel = new CancelTourDownloading(Tours);
             Delete = new DeleteTour(Tours, Database, Database, Database);
-            var actualDownloading = new ActualDownloading(new TourPersistenceHandleImpl(Database, new BinaryCache(Database)),
+            var actualDownloading = new ActualDownloading(new TourPersistenceHandleImpl(Database, new BinaryCache(Database), Tours),
                 serverApi, new TourMetaRepository(imaginaryDatabase), Tours, BadgeChanges, GetCredentials);
             Download = new DownloadTour(new ScheduleSystemImpl(), Tours, actualDownloading, Delete);
             PortfolioEstates = new GetPortfolioEstates(estates, hierarchy);

@@ -33,7 +33,7 @@ namespace App.Ui.ButtonsBar
 
         private readonly CompositeDisposable disposable = new CompositeDisposable();
         /// <summary>
-        /// True while Render writes to the controls, so that the value-changed callbacks it
+        /// True while Render writes to the controls, so that the toggles' value-changed callbacks it
         /// triggers do not dispatch intents back.
         /// </summary>
         private bool render;
@@ -115,11 +115,11 @@ namespace App.Ui.ButtonsBar
             Switch(new ButtonsBarIntent.DollhouseValue());
         }
 
+        /// <summary>
+        /// Render setting the slider reaches here too, so the stored volume reaches the listener.
+        /// </summary>
         public void VolumeOnValueChanged(float value)
         {
-            if (render)
-                return;
-
             buttonsBarPresenter.Dispatch(new ButtonsBarIntent.VolumeValue((int)value));
         }
 
