@@ -20,9 +20,10 @@ namespace TourPlayer.Tests.App
                 .SelectMany(v => v.GetComponentsInChildren<TMP_Text>()).Select(t => t.text).ToArray();
 
         /// <summary>Starts the program as the host does, against the server stand-in, and tears the scene down after.</summary>
-        private static void StartProgram(System.Action<Zenject.DiContainer, Program> body)
+        private static void StartProgram(System.Action<Zenject.DiContainer, Program> body, System.Action configure = null)
         {
             using var program = new Program();
+            configure?.Invoke();
             Configuration.Save(new JsonSerializer());
             Host.Scene.Build();
             try
@@ -85,6 +86,45 @@ namespace TourPlayer.Tests.App
                 price.ClickInvoce();
                 Assert.True(Program.RunUntil(() => program.Server.Invoices.Any(i => i.Email == "buyer@example.com" && i.Choices["floor"] == "oak")));
             });
+        }
+
+        private static bool TourSoundPlays() =>
+            Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip.name == "silence.wav");
+
+        [Fact]
+        public void AVideoActionOnTheFirstLaunchPausesTheToursSound()
+        {
+            StartProgram((container, _) =>
+            {
+                container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000, new global::Core.TourBuilder.SkyboxPoint(2, Quaternion.identity));
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Living room") && TourSoundPlays()));
+                container.Resolve<global::UiKit.Overlay.OverlayPresenter>().Dispatch(new global::UiKit.Overlay.OverlayIntent.Action(new[] {"clip"}, Vector3.zero));
+                Assert.True(Program.RunUntil(() => !TourSoundPlays(), 2000));
+            });
+        }
+
+        [Fact]
+        public void ASecondLaunchListsTheMinimapFloors()
+        {
+            StartProgram((container, _) =>
+            {
+                var launch = container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>();
+                launch.Execute(501, 1000);
+                Assert.True(Program.RunUntil(() => Texts("MinimapView").Contains("Ground floor")));
+                container.Resolve<global::Domain.UseCases.CoreCases.StopLaunchedTour>().Execute();
+                Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
+                launch.Execute(501, 1000);
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
+                Assert.True(Program.RunUntil(() => Texts("MinimapView").Contains("Ground floor"), 3000));
+            });
+        }
+
+        [Fact]
+        public void TheSavedVolumeReachesTheListenerAtStart()
+        {
+            AudioListener.volume = 1f;
+            StartProgram((_, _) => Assert.True(Program.RunUntil(() => Mathf.Abs(AudioListener.volume - 0.3f) < 0.001f, 3000)),
+                () => Cfg.Volume.Set(30));
         }
 
         [Fact]

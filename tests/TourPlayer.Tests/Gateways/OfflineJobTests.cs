@@ -44,6 +44,22 @@ namespace TourPlayer.Tests.Gateways
         }
 
         [Fact]
+        public void ACancelledAndDeletedDownloadKeepsNoFileOfTheTour()
+        {
+            using var program = new Program();
+            program.Server.FileDelayMilliseconds = 300;
+            Assert.True(Program.RunUntil(() => program.Badge(501).Id == 501));
+            program.Download.Execute(501, 1024);
+            Assert.True(Program.RunUntil(() => program.Badge(501).PersistenceStatus.DownloadedBytes > 0));
+
+            program.Cancel.Execute(501);
+            LobbyJobTests.Await(DeleteAndWait(program, 501));
+            Program.RunUntil(() => false, 1000);
+
+            Assert.Empty(FilesOf(program, 501));
+        }
+
+        [Fact]
         public void DeleteRemovesTheToursFilesButKeepsTheOnesAnotherTourUses()
         {
             using var program = new Program();
