@@ -48,6 +48,7 @@ namespace Host
 
         private static void Execute(string line)
         {
+            line = System.Text.RegularExpressions.Regex.Replace(line, @"(^|\s)#(\s.*)?$", "");
             var words = System.Text.RegularExpressions.Regex.Matches(line, "(\"[^\"]*\"|\\S)+").Select(m => m.Value.Replace("\"", "")).ToArray();
             if (words.Length == 0) return;
             PrintChanges();
