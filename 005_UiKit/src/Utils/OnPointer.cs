@@ -5,23 +5,23 @@ using UnityEngine.EventSystems;
 
 namespace UiKit.Utils
 {
-    /// <summary>
-    /// Reports the pointer entering (true) and leaving (false) its object.
-    /// </summary>
-    public class OnPointer : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
-    {
-        private readonly Subject<bool> pointer = new Subject<bool>();
+	/// <summary>
+	/// Reports the pointer entering (true) and leaving (false) its object.
+	/// </summary>
+	public class OnPointer : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+	{
+		private readonly Subject<bool> pointer = new Subject<bool>();
 
-        public IObservable<bool> PointerAsObservable => pointer;
+		public IObservable<bool> PointerAsObservable => pointer;
 
-        public void OnPointerEnter(PointerEventData eventData)
-        {
-            pointer.OnNext(true);
-        }
+		public void OnPointerEnter(PointerEventData eventData)
+		{
+			pointer.OnNext(true);
+		}
 
-        public void OnPointerExit(PointerEventData eventData)
-        {
-            pointer.OnNext(false);
-        }
-    }
+		public void OnPointerExit(PointerEventData eventData)
+		{
+			pointer.OnNext(false);
+		}
+	}
 }
