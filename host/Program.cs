@@ -23,6 +23,7 @@ namespace Host
         {
             UnityEngine.Debug.Quiet = !args.Contains("--verbose");
             EngineLoop.Install();
+            UnityEngine.XR.Headset.Switch(args.Contains("--headset"));
             Application.urlOpened += url => Console.WriteLine("browser opens " + url);
             if (args.Contains("--scene=performance")) Scene.BuildPerformance();
             else Scene.Build();
@@ -104,6 +105,9 @@ namespace Host
                     break;
                 case "quit":
                     Application.Quit(0);
+                    break;
+                case var vr when Headset.Commands.Contains(vr):
+                    Headset.Run(command, a);
                     break;
                 default:
                     TourInput.Run(command, a);
@@ -193,11 +197,12 @@ namespace Host
                 .Concat(UnityEngine.Object.FindObjectsOfType<App.Violation.CamBox>().Select(box => $"background: {(box.IsCubemapReady ? "cubemap" : "none")}, black {box.Black:0.#}, alpha {box.Alpha:0.#}"))
                 .Concat(UnityEngine.Object.FindObjectsOfType<UiKit.CamBox.CamBoxView>().Select(box => box.GetComponent<Renderer>().material)
                     .Select(m => $"cam box: black {m.GetFloat("_black"):0.#}, alpha {m.GetFloat("_alpha"):0.#}"))
-                .Concat(UnityEngine.Object.FindObjectsOfType<UiKit.Utils.CameraMarker>().Where(m => m.Camera != null).Select(m => Camera(m.Camera.transform)))
+                .Concat(UnityEngine.Object.FindObjectsOfType<UiKit.Utils.CameraMarker>().Where(m => m.Camera != null && m.Camera.gameObject.activeInHierarchy).Select(m => Camera(m.Camera.transform)))
+                .Concat(Headset.State())
                 .ToList();
 
         /// <summary>Where the view is: position, heading (0 along +z, clockwise) and pitch (up positive).</summary>
-        private static string Camera(Transform camera)
+        public static string Camera(Transform camera)
         {
             var angles = camera.rotation.eulerAngles;
             return $"camera: at ({camera.position.x:0.0}, {camera.position.y:0.0}, {camera.position.z:0.0}) heading {(int) Math.Round(angles.y)} pitch {(int) Math.Round(-Mathf.DeltaAngle(0f, angles.x))}";
@@ -234,6 +239,12 @@ clickat X Y                    in a tour: click the screen at pixel X Y (1920x10
 hover X Y                      in a tour: move the mouse there
 wheel D                        in a tour: turn the mouse wheel
 key NAME [SECONDS]             in a tour: hold a key (exit, move-up/down/left/right, rotate-left/right)
+headset on|off                 switch the headset on or off (or start with --headset)
+look HEADING PITCH             turn the head (degrees: heading clockwise from +z, pitch up)
+aim left|right HEADING PITCH   aim a hand
+trigger left|right [SECONDS]   press a hand's trigger
+stick left|right X Y [SECONDS] push a hand's stick (-1..1; the left one moves, the right one turns)
+minimap left|right down|up     press or release a hand's minimap button
 quit                           quit";
     }
 }

@@ -48,7 +48,7 @@ namespace Host
         {
             [typeof(LoadingConnectedView)] = new[] {typeof(LoadingView)},
             [typeof(ToastConnectedView)] = new[] {typeof(ToastView)},
-            [typeof(MinimapConnectedView)] = new[] {typeof(MinimapView), typeof(MinimapMarkerView), typeof(ControlPlayerView)},
+            [typeof(MinimapConnectedView)] = new[] {typeof(MinimapView), typeof(MinimapMarkerView), typeof(ControlPlayerView), typeof(App.Ui.Minimap.MinimapAttacher)},
             [typeof(SettingsConnectedView)] = new[] {typeof(SettingsView), typeof(VolumeSliderView), typeof(LogoutView), typeof(OpenDownloadManagerView)},
             [typeof(ActionVideoConnectedView)] = new[] {typeof(ActionVideoView)}
         };
@@ -114,6 +114,7 @@ namespace Host
             Wire(camBoxScale, "leftCubemap", camBoxView.transform);
             Wire(camBoxScale, "rightCubemap", camBox.transform);
             Root<test>("XRHelper");
+            BuildVr(project, cameraMarker, tourInput, camBox.transform, camBoxView.transform);
             var quit = new GameObject("quitButton", typeof(RectTransform));
             quit.transform.SetParent(lobby.transform, false);
             Join(quit, lobby, "ApplicationQuit");
@@ -121,6 +122,68 @@ namespace Host
             context.Run(Roots);
             foreach (var gameObject in Roots.Where(r => r != lobby.gameObject && r != loading.gameObject && r != tourPlayer.gameObject))
                 gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// The headset's rig: the VR camera with its eyes and central eye, the two hands (controller, ray, line, mesh,
+        /// reticle, minimap anchor), the VR input and views that use them, and the objects each mode shows.
+        /// </summary>
+        private static void BuildVr(ProjectDiInstaller project, CameraMarker cameraMarker, App.VR.TourInput tourInput, params Transform[] camBoxes)
+        {
+            var rig = Component(tourInput, "rig").transform;
+            // The central eye follows the head in both modes (the exit timer and the notice sit there); the VR camera is in it.
+            var head = cameraMarker.CentralEyePosition.gameObject.AddComponent<UnityEngine.SpatialTracking.TrackedPoseDriver>();
+            var vrCamera = cameraMarker.VRCamera.gameObject;
+            vrCamera.transform.SetParent(head.transform, false);
+            var eyes = Root<CameraPosition>("CameraPosition");
+            foreach (var eye in new[] {"left", "right"})
+            {
+                Component(eyes, eye).transform.SetParent(vrCamera.transform, false);
+                Wire(project, eye + "Eye", Component(eyes, eye).transform);
+            }
+            // Both modes see the cam boxes, so they sit in the rig rather than in the flat camera.
+            foreach (var box in camBoxes)
+                box.SetParent(cameraMarker.transform, false);
+
+            var primary = Root<PrimaryInput>("PrimaryInput");
+            var lines = Root<LineController>("LineController");
+            var reticles = Root<ReticleVRView>("ReticleVRView");
+            var meshes = Root<ChangeViewXRController>("ChangeViewXRController");
+            var hands = new List<GameObject>();
+            foreach (var (side, node) in new[] {("left", UnityEngine.XR.XRNode.LeftHand), ("right", UnityEngine.XR.XRNode.RightHand)})
+            {
+                var hand = new GameObject(side + "Hand", typeof(VelvovexXRController), typeof(VelvovexRayInteractor), typeof(UnityEngine.XR.Interaction.Toolkit.XRInteractorLineVisual));
+                hand.transform.SetParent(rig, false);
+                hands.Add(hand);
+                Wire(hand.GetComponent<VelvovexXRController>(), "controllerNode", node);
+                Wire(hand.GetComponent<VelvovexXRController>(), "trackedPoseDriver", head);
+                var ray = hand.GetComponent<VelvovexRayInteractor>();
+                var mesh = new GameObject("mesh", typeof(MeshRenderer));
+                var reticle = new GameObject("reticle");
+                var anchor = new GameObject("minimapAnchor");
+                foreach (var part in new[] {mesh, reticle, anchor})
+                    part.transform.SetParent(hand.transform, false);
+                var input = Field(primary, side + "Controller");
+                Wire(input, "xrNode", node);
+                Wire(input, "rayInteractor", ray);
+                var line = Field(lines, side);
+                Wire(line, "VelvovexRayInteractor", ray);
+                Wire(line, "lineVisual", hand.GetComponent<UnityEngine.XR.Interaction.Toolkit.XRInteractorLineVisual>());
+                Wire(line, "mesh", mesh.GetComponent<MeshRenderer>());
+                Wire(Field(reticles, side), "rayInteractor", ray);
+                Wire(Field(reticles, side), "reticle", reticle.transform);
+                Wire(meshes, side + "Mesh", mesh);
+                Wire(tourInput, "attachMinimap" + (side == "left" ? "Left" : "Right"), anchor.transform);
+            }
+            foreach (var user in new MonoBehaviour[] {lines, reticles, meshes, tourInput})
+                Wire(user, "primaryInput", primary);
+            // The left stick moves, the right one turns.
+            Wire(tourInput, "actionMoveTour", Field(Field(primary, "leftController"), "actionMove"));
+            Wire(tourInput, "actionRotationTour", Field(Field(primary, "rightController"), "actionMove"));
+            var modes = Root<ChangeModeView>("ChangeModeView");
+            Wire(modes, "vr", hands.Prepend(vrCamera).ToArray());
+            Wire(modes, "tv", new[] {cameraMarker.Camera.gameObject});
+            ((Transform) Field(project, "rootTranfsormForTour")).gameObject.AddComponent<XRTourInteractable>();
         }
 
         /// <summary>The performance scene: the asset access measurement alone.</summary>
@@ -262,6 +325,14 @@ namespace Host
                 foreach (var minimap in prefab.GetComponentsInChildren<MinimapView>(true))
                     Wire(minimap, "marker", Field(marker, "marker"));
             }
+            // In VR the minimap goes into a hand with its frame (the wrapper), pinned to the hand's side.
+            foreach (var attacher in prefab.GetComponentsInChildren<App.Ui.Minimap.MinimapAttacher>(true).Where(a => a.GetComponentInParent<MinimapConnectedView>() != null))
+            {
+                var minimap = prefab.GetComponentInChildren<MinimapView>(true).gameObject;
+                Wire(attacher, "attacher", minimap.AddComponent<Attacher>());
+                Wire(attacher, "bottomAlign", minimap.AddComponent<BottomAlign>());
+                ((GameObject) Field(attacher, "wrapper")).transform.SetParent(minimap.transform, false);
+            }
             foreach (var exit in prefab.GetComponentsInChildren<UiKit.ExitTour.ExitTourView>(true))
             {
                 var timer = new GameObject("loadingTimer", typeof(RectTransform), typeof(UiKit.ExitTour.LoadingTimer));
@@ -285,7 +356,12 @@ namespace Host
                 screen.SetActive(false);
                 Wire(screen.GetComponent<ActionVideoBase>(), "playTvMmode", true);
                 Wire(screen.GetComponent<ActionVideoBase>(), "videoPlayer", Fields<UnityEngine.Video.VideoPlayer>(video).First());
-                Wire(video, "videoView", new[] {screen.GetComponent<ActionVideoBase>()});
+                var vrScreen = new GameObject("videoViewVR", typeof(RectTransform), typeof(ActionVideoVR));
+                vrScreen.transform.SetParent(video.transform, false);
+                vrScreen.SetActive(false);
+                Wire(vrScreen.GetComponent<ActionVideoVR>(), "playVrMode", true);
+                Wire(vrScreen.GetComponent<ActionVideoVR>(), "videoPlayer", Fields<UnityEngine.Video.VideoPlayer>(video).First());
+                Wire(video, "videoView", new[] {screen.GetComponent<ActionVideoBase>(), vrScreen.GetComponent<ActionVideoVR>()});
                 // The controls: one time slider (with its time and play/pause buttons) over the same player.
                 var controller = (UiKit.Action.Video.ActionVideoViewController) Component(video, "controller");
                 Wire(controller, "videoPlayer", Fields<UnityEngine.Video.VideoPlayer>(video).First());

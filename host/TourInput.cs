@@ -83,11 +83,11 @@ namespace Host
             button.Set(false);
         }
 
-        private static void Hold<T>(InputAction action, T value, float seconds) where T : struct
+        public static void Hold<T>(InputAction action, T value, float seconds) where T : struct
         {
             action.Set(value);
-            var end = DateTime.UtcNow.AddSeconds(seconds);
-            do Frames(1); while (DateTime.UtcNow < end);
+            var end = Time.time + seconds;
+            do Frames(1); while (Time.time < end);
             action.Set(default(T));
         }
 

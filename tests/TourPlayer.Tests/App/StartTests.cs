@@ -120,6 +120,46 @@ namespace TourPlayer.Tests.App
         }
 
         [Fact]
+        public void InVrATriggerPressGoesWhereTheHandAimsOnce()
+        {
+            StartProgram((container, _) =>
+            {
+                UnityEngine.XR.Headset.Switch(true);
+                try
+                {
+                    var bar = container.Resolve<global::App.Ui.ButtonsBar.ButtonsBarPresenter>();
+                    Assert.True(Program.RunUntil(() => bar.State.Value.HasHeadset));
+                    bar.Dispatch(new global::App.Ui.ButtonsBar.ButtonsBarIntent.TVVRValue());
+                    var skips = 0;
+                    container.Resolve<global::Domain.UseCases.CoreCases.GetLaunchedTour>().Observe().OfType<TourLaunchStatus, TourLaunchStatus.Playing>()
+                        .Subscribe(playing => playing.TourObject.SkipTransactionObservable.Subscribe(_ => skips++));
+                    container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
+                    Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
+                    var trigger = Field<UnityEngine.InputSystem.InputActionReference>(Field<object>(Object.FindObjectOfType<global::App.VR.PrimaryInput>(), "rightController"), "actionPressUI").action;
+                    void Press(float pitch)
+                    {
+                        UnityEngine.XR.Headset.Turn(UnityEngine.XR.XRNode.RightHand, Quaternion.Euler(-pitch, 0f, 0f));
+                        trigger.Set(true);
+                        Program.RunUntil(() => false, 200);
+                        trigger.Set(false);
+                        Program.RunUntil(() => false, 200);
+                    }
+                    Press(90f);
+                    Press(-20f);
+                    Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Living room")));
+                    Assert.Equal(1, skips);
+                }
+                finally
+                {
+                    UnityEngine.XR.Headset.Switch(false);
+                }
+            });
+        }
+
+        private static T Field<T>(object owner, string name) =>
+            (T) owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+
+        [Fact]
         public void TheSavedVolumeReachesTheListenerAtStart()
         {
             AudioListener.volume = 1f;

@@ -133,11 +133,13 @@ namespace App.VR
             
             primaryInput
                 .IsDownAsObservable()
+                .Where(isDown => isDown)
                 .Subscribe(PressDown);
         }
 
         /// <summary>
-        /// The bool pushed by IsDownAsObservable is ignored; every emission is handled as a click.
+        /// A press of the primary hand's trigger: IsDownAsObservable emits true on the frame it goes
+        /// down and false on the next, which is no click.
         /// </summary>
         private void PressDown(bool obj)
         {

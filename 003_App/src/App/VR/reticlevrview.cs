@@ -193,12 +193,13 @@ namespace App.VR
 
 		private void RightControllerStatus(PrimaryInput.ControllerStatus status)
 		{
-			// A new primary cancels any running cross and resets both reticles to the regular
-			// icon.
+			// A new primary cancels any running cross, resets both reticles to the regular icon and
+			// hides the other hand's.
 			if (status == PrimaryInput.ControllerStatus.primary)
 			{
 				SetRegularTexture();
 				waitTimeToUpdate = -1;
+				left.SetState((IReticleInfo)null);
 				primary = right;
 			}
 			else
@@ -218,6 +219,7 @@ namespace App.VR
 			{
 				SetRegularTexture();
 				waitTimeToUpdate = -1;
+				right.SetState((IReticleInfo)null);
 				primary = left;
 			}
 			else

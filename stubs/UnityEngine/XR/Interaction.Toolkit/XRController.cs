@@ -1,13 +1,19 @@
-// Stand-in for the XR Interaction Toolkit's UnityEngine.XR.Interaction.Toolkit.XRController: a hand controller that never finds its device.
+// Stand-in for the XR Interaction Toolkit's UnityEngine.XR.Interaction.Toolkit.XRController: a hand controller that follows its device's pose.
 namespace UnityEngine.XR.Interaction.Toolkit
 {
-    /// <summary>Update and OnBeforeRender would copy the device pose to the transform; with no device they leave it alone.</summary>
     public class XRController : MonoBehaviour
     {
-        public InputDevice inputDevice => default;
+        [SerializeField] private XRNode controllerNode = XRNode.RightHand;
 
+        public InputDevice inputDevice => InputDevices.GetDeviceAtXRNode(controllerNode);
+
+        /// <summary>Copies the device's position and rotation to the transform; without a device it leaves it alone.</summary>
         protected virtual void Update()
         {
+            if (inputDevice.TryGetFeatureValue(CommonUsages.devicePosition, out Vector3 position))
+                transform.localPosition = position;
+            if (inputDevice.TryGetFeatureValue(CommonUsages.deviceRotation, out Quaternion rotation))
+                transform.localRotation = rotation;
         }
 
         protected virtual void OnBeforeRender()

@@ -1,4 +1,4 @@
-// Stand-in for the XR plug-in management package (UnityEngine.XR.Management): no loader is configured, so none ever starts.
+// Stand-in for the XR plug-in management package (UnityEngine.XR.Management): its one loader starts while the headset stand-in is on.
 using System.Collections;
 
 namespace UnityEngine.XR.Management
@@ -12,14 +12,14 @@ namespace UnityEngine.XR.Management
         public XRManagerSettings Manager { get; } = CreateInstance<XRManagerSettings>();
     }
 
-    /// <summary>Has an empty loader list: initializing finishes at once and leaves activeLoader null.</summary>
+    /// <summary>Initializing finishes at once: the loader is active if the headset is on, else activeLoader stays null.</summary>
     public class XRManagerSettings : ScriptableObject
     {
         public XRLoader activeLoader { get; private set; }
 
         public IEnumerator InitializeLoader()
         {
-            activeLoader = null;
+            activeLoader = XRSettings.isDeviceActive ? CreateInstance<XRLoader>() : null;
             yield break;
         }
 

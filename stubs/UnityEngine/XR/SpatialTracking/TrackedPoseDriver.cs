@@ -1,4 +1,6 @@
-// Stand-in for the legacy input helpers' UnityEngine.SpatialTracking.TrackedPoseDriver: holds its tracking type; with no device it moves nothing.
+// Stand-in for the legacy input helpers' UnityEngine.SpatialTracking.TrackedPoseDriver: moves its object as the head of the headset stand-in.
+using UnityEngine.XR;
+
 namespace UnityEngine.SpatialTracking
 {
     public class TrackedPoseDriver : MonoBehaviour
@@ -11,5 +13,14 @@ namespace UnityEngine.SpatialTracking
         }
 
         public TrackingType trackingType { get; set; }
+
+        private void Update()
+        {
+            var head = InputDevices.GetDeviceAtXRNode(XRNode.CenterEye);
+            if (head.TryGetFeatureValue(CommonUsages.centerEyeRotation, out Quaternion rotation))
+                transform.localRotation = rotation;
+            if (trackingType != TrackingType.RotationOnly && head.TryGetFeatureValue(CommonUsages.centerEyePosition, out Vector3 position))
+                transform.localPosition = position;
+        }
     }
 }

@@ -50,6 +50,14 @@ namespace App.Ui.ButtonsBar
             disposable.Clear();
         }
 
+        /// <summary>
+        /// A headset may come or go at any time; without one the mode goes back to the flat screen.
+        /// </summary>
+        private void Update()
+        {
+            buttonsBarPresenter.Dispatch(new ButtonsBarIntent.UpdateHasHeadset());
+        }
+
         public override void ClickClose()
         {
         }

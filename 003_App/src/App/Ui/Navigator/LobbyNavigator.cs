@@ -37,6 +37,7 @@ using UiKit.Utils;
 using UiKit.ViewController;
 using UiKit.VR;
 using UiKit.WorldHighlighting;
+using UniRx;
 using UnityEngine;
 using Zenject;
 
@@ -59,6 +60,7 @@ namespace App.Ui.Navigator
         [Inject] private CameraMarker cameraMarker;
 
         [Inject] private IDisplayModeRepository displayModeRepository;
+        private System.IDisposable modeSubscription;
         
         public override void Hide()
         {
@@ -73,6 +75,8 @@ namespace App.Ui.Navigator
             // The world-space estate canvas needs a camera for input and rendering; here it is
             // always set to the flat camera.
             tourEstateCanvas.gameObject.GetComponent<Canvas>().worldCamera = cameraMarker.Camera;
+            modeSubscription?.Dispose();
+            modeSubscription = displayModeRepository.DisplayModeAsObservable().Subscribe(ChangeMode);
             // Each panel's parent decides which canvas draws it: transform, window, panel, block
             // or estate canvas.
             uiController.ShowPanel<TabEstatesView>(transform);

@@ -23,6 +23,7 @@ using UiKit.Utils;
 using UiKit.ViewController;
 using UiKit.VR;
 using UiKit.WorldHighlighting;
+using UniRx;
 using UnityEngine;
 using Zenject;
 
@@ -42,6 +43,7 @@ namespace App.Ui.Navigator
         [Inject] private CameraMarker cameraMarker;
 
         [Inject] private IDisplayModeRepository displayModeRepository;
+        private System.IDisposable modeSubscription;
         
         /// <summary>
         /// async void: the ShowPanel call for the buttons bar is awaited, so every later panel
@@ -50,6 +52,8 @@ namespace App.Ui.Navigator
         public override async void Show()
         {
             overlayCanvas.gameObject.GetComponent<Canvas>().worldCamera = cameraMarker.Camera;
+            modeSubscription?.Dispose();
+            modeSubscription = displayModeRepository.DisplayModeAsObservable().Subscribe(ChangeMode);
             // Awaited first because the shadow panel parents under the buttons bar's finishObject.
             var buttonsBarView = await uiController.ShowPanel<ButtonsBarView>(panelCanvas);
             uiController.ShowPanel<LoadingConnectedView>(transform);
