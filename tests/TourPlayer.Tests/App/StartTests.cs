@@ -133,12 +133,12 @@ namespace TourPlayer.Tests.App
                     var skips = 0;
                     container.Resolve<global::Domain.UseCases.CoreCases.GetLaunchedTour>().Observe().OfType<TourLaunchStatus, TourLaunchStatus.Playing>()
                         .Subscribe(playing => playing.TourObject.SkipTransactionObservable.Subscribe(_ => skips++));
-                    container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
+                    container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000, new global::Core.TourBuilder.SkyboxPoint(1, Quaternion.identity));
                     Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
                     var trigger = Field<UnityEngine.InputSystem.InputActionReference>(Field<object>(Object.FindObjectOfType<global::App.VR.PrimaryInput>(), "rightController"), "actionPressUI").action;
                     void Press(float pitch)
                     {
-                        UnityEngine.XR.Headset.Turn(UnityEngine.XR.XRNode.RightHand, Quaternion.Euler(-pitch, 0f, 0f));
+                        UnityEngine.XR.Headset.Turn(UnityEngine.XR.XRNode.RightHand, Quaternion.Euler(-pitch, 90f, 0f));
                         trigger.Set(true);
                         Program.RunUntil(() => false, 200);
                         trigger.Set(false);
