@@ -3,34 +3,16 @@ using System;
 
 namespace UniRx
 {
-    public interface IReactiveCommand<T> : IObservable<T>
-    {
-        IReadOnlyReactiveProperty<bool> CanExecute { get; }
-        bool Execute(T parameter);
-    }
-
-    public class ReactiveCommand<T> : IReactiveCommand<T>, IDisposable
+    public class ReactiveCommand<T> : IObservable<T>, IDisposable
     {
         private readonly Subject<T> trigger = new Subject<T>();
-        private readonly ReactiveProperty<bool> canExecute = new ReactiveProperty<bool>(true);
 
-        public IReadOnlyReactiveProperty<bool> CanExecute => canExecute;
-        public bool IsDisposed { get; private set; }
-
-        public bool Execute(T parameter)
-        {
-            if (!canExecute.Value) return false;
-            trigger.OnNext(parameter);
-            return true;
-        }
+        public void Execute(T parameter) => trigger.OnNext(parameter);
 
         public IDisposable Subscribe(IObserver<T> observer) => trigger.Subscribe(observer);
 
         public void Dispose()
         {
-            if (IsDisposed) return;
-            IsDisposed = true;
-            canExecute.Dispose();
             trigger.OnCompleted();
             trigger.Dispose();
         }
@@ -38,6 +20,5 @@ namespace UniRx
 
     public class ReactiveCommand : ReactiveCommand<Unit>
     {
-        public bool Execute() => Execute(Unit.Default);
     }
 }

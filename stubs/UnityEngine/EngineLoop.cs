@@ -14,11 +14,8 @@ namespace UnityEngine
         private static readonly List<Action> frameCallbacks = new List<Action>();
         private static readonly LoopContext context = new LoopContext();
 
-        public static event Action BeforeUpdate;
         public static event Action Update;
         public static event Action LateUpdate;
-
-        public static SynchronizationContext Context => context;
 
         /// <summary>Runs an action on the loop at the start of the next frame.</summary>
         public static void Post(Action action) => posted.Enqueue(action);
@@ -33,7 +30,6 @@ namespace UnityEngine
             var count = posted.Count;
             for (var i = 0; i < count && posted.TryDequeue(out var action); i++)
                 Run(action);
-            BeforeUpdate?.Invoke();
             SceneLoop.RunStarts();
             SceneLoop.RunUpdates("Update");
             Update?.Invoke();

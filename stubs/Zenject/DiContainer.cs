@@ -30,7 +30,6 @@ namespace Zenject
 
         public BindingBuilder BindInstance<TContract>(TContract instance) => Bind<TContract>().FromInstance(instance);
 
-        public bool HasBinding(Type contract) => bindings.ContainsKey(contract);
 
         public TContract Resolve<TContract>() => (TContract) Resolve(typeof(TContract));
 

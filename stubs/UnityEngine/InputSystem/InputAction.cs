@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.InputSystem: an action reads what the host's keyboard and mouse give it
-// (Set, Perform); until then it is bound to no device, so it stays disabled and reads its default.
+// (Set); until then it is bound to no device, so it stays disabled and reads its default.
 using System;
 using System.Collections.Generic;
 
@@ -35,9 +35,6 @@ namespace UnityEngine.InputSystem
             activeControl = new InputControl(typeof(TValue));
             controls = new[] {activeControl};
         }
-
-        /// <summary>For the host: the device performed the action (a key was pressed).</summary>
-        public void Perform() => performed?.Invoke(default);
 
         /// <summary>What a handler learns about the input that performed the action.</summary>
         public struct CallbackContext

@@ -41,6 +41,5 @@ namespace UnityEngine
 
         public float GetFloat(string name) => properties.TryGetValue(Shader.PropertyToID(name), out var value) ? (float) value : 0f;
         public Texture GetTexture(int id) => properties.TryGetValue(id, out var value) ? value as Texture : null;
-        public Vector4 GetVector(int id) => properties.TryGetValue(id, out var value) ? (Vector4) value : default;
     }
 }

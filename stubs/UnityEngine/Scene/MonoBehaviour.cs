@@ -32,25 +32,10 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine routine) => routine?.Finish();
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var coroutine in SceneLoop.coroutines.ToArray())
-            {
-                if (coroutine.owner == this && coroutine.routine == routine) coroutine.Finish();
-            }
-        }
-
         public void StopAllCoroutines() => SceneLoop.StopCoroutines(this);
 
         /// <summary>Calls the named method after the delay in seconds of game time, unless cancelled or destroyed first.</summary>
         public void Invoke(string methodName, float time) =>
             SceneLoop.invokes.Add(new SceneLoop.PendingInvoke(this, methodName, Time.time + time, Time.frameCount));
-
-        public void CancelInvoke() => SceneLoop.invokes.RemoveAll(i => i.target == this);
-
-        public void CancelInvoke(string methodName) =>
-            SceneLoop.invokes.RemoveAll(i => i.target == this && i.method == methodName);
     }
 }

@@ -70,12 +70,6 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => localRotationValue.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
-        }
-
         /// <summary>Scale relative to the world, ignoring the skew that rotated non-uniform parents give.</summary>
         internal Vector3 lossyScale =>
             parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue);
@@ -95,10 +89,6 @@ namespace UnityEngine
             var inParent = parentTransform == null ? point : parentTransform.InverseTransformPoint(point);
             return Divide(Quaternion.Inverse(localRotationValue) * (inParent - localPosition), localScaleValue);
         }
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 

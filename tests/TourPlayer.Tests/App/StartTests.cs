@@ -153,6 +153,10 @@ namespace TourPlayer.Tests.App
                 {
                     UnityEngine.XR.Headset.Switch(false);
                 }
+            }, () =>
+            {
+                Cfg.Teleport.Set(true);
+                Cfg.TeleportDistance.Set(8f);
             });
         }
 
