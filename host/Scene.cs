@@ -123,11 +123,14 @@ namespace Host
                 gameObject.SetActive(true);
         }
 
-        /// <summary>The performance scene: the asset access measurement alone.</summary>
+        /// <summary>The performance scene: the asset access measurement alone, its images from the configured AppDomain.</summary>
         public static void BuildPerformance()
         {
             Roots.Clear();
-            Root<PerformanceTests.InScene.AssetAccessingInScene>("AssetAccessing").gameObject.SetActive(true);
+            Domain.Entities.Configuration.Load(new JsonConverter<Dictionary<Domain.Entities.Cfg, object>>(), new JsonSerializer());
+            var assets = Root<PerformanceTests.InScene.AssetAccessingInScene>("AssetAccessing");
+            Wire(assets, "mediaHost", Domain.Entities.Configuration.Value<string>(Domain.Entities.Cfg.AppDomain).TrimEnd('/'));
+            assets.gameObject.SetActive(true);
         }
 
         /// <summary>A root object of the scene, inactive until the scene is injected.</summary>

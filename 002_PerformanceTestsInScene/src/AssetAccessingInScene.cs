@@ -8,13 +8,15 @@ namespace PerformanceTests.InScene
 {
     public class AssetAccessingInScene : MonoBehaviour
     {
-        private static IEnumerable<string> GetPaths()
+        [SerializeField] private string mediaHost = "https://media.example";
+
+        private IEnumerable<string> GetPaths()
         {
             for (var i = 0; i < 6; i++)
             {
-                yield return $"https://media.example/footages/files/1536/49-{i}.jpg";
-                yield return $"https://media.example/footages/files/1536/left/49-{i}.jpg";
-                yield return $"https://media.example/footages/files/1536/right/49-{i}.jpg";
+                yield return $"{mediaHost}/footages/files/1536/49-{i}.jpg";
+                yield return $"{mediaHost}/footages/files/1536/left/49-{i}.jpg";
+                yield return $"{mediaHost}/footages/files/1536/right/49-{i}.jpg";
             }
         }
         
@@ -22,7 +24,7 @@ namespace PerformanceTests.InScene
         /// Lazy iterator; each foreach re-runs GetPaths, so both passes request the same 18 URLs (6
         /// indices × 3 folders) in the same order.
         /// </summary>
-        private IEnumerable<string> paths = GetPaths();
+        private IEnumerable<string> paths => GetPaths();
 
         private async UniTask FooAsync()
         {

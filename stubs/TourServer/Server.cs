@@ -1,5 +1,5 @@
 // Stand-in for the tour server: HTTP on 127.0.0.1 serving the REST endpoints the client calls and
-// the static tour files and previews, from data/server.json and the files under data/.
+// the static tour files, previews and footages, from data/server.json and the files under data/.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -343,12 +343,13 @@ namespace TourServer
         }
 
         /// <summary>
-        /// Tour files and previews by path; nothing else under the data folder is served.
+        /// Tour files, previews and the performance scene's footages by path; nothing else under the
+        /// data folder is served.
         /// </summary>
         private Reply StaticFile(string path)
         {
             var parts = path.TrimStart('/').Split('/', 2);
-            if (parts.Length != 2 || parts[0] is not ("tours" or "previews"))
+            if (parts.Length != 2 || parts[0] is not ("tours" or "previews" or "footages"))
                 return NotFound();
             var area = Path.Combine(DataDir, parts[0]) + Path.DirectorySeparatorChar;
             var full = Path.GetFullPath(Path.Combine(area, parts[1]));

@@ -1,6 +1,9 @@
-// Stand-in for UniTask's async method builders over Task: they hand on to the BCL task builders.
+// Stand-in for UniTask's async method builders over Task: they hand on to the BCL task builders; a failure that
+// nobody awaits is logged.
 using System;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using UnityEngine;
 
 namespace Cysharp.Threading.Tasks
 {
@@ -19,7 +22,11 @@ namespace Cysharp.Threading.Tasks
 
         public void SetResult() => inner.SetResult();
 
-        public void SetException(Exception exception) => inner.SetException(exception);
+        public void SetException(Exception exception)
+        {
+            inner.SetException(exception);
+            UnobservedExceptions.Watch(inner.Task, exception);
+        }
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion
@@ -45,7 +52,11 @@ namespace Cysharp.Threading.Tasks
 
         public void SetResult(T result) => inner.SetResult(result);
 
-        public void SetException(Exception exception) => inner.SetException(exception);
+        public void SetException(Exception exception)
+        {
+            inner.SetException(exception);
+            UnobservedExceptions.Watch(inner.Task, exception);
+        }
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : INotifyCompletion
@@ -54,5 +65,29 @@ namespace Cysharp.Threading.Tasks
         public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : ICriticalNotifyCompletion
             where TStateMachine : IAsyncStateMachine => inner.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+    }
+
+    /// <summary>
+    /// A task that fails and is not awaited by the next frame has its exception logged, as the library
+    /// reports unobserved exceptions; cancellations are not reported.
+    /// </summary>
+    internal static class UnobservedExceptions
+    {
+        private static readonly ConditionalWeakTable<Task, object> Observed = new ConditionalWeakTable<Task, object>();
+
+        public static T Observe<T>(T task) where T : Task
+        {
+            Observed.AddOrUpdate(task, null);
+            return task;
+        }
+
+        public static void Watch(Task task, Exception exception)
+        {
+            if (exception is OperationCanceledException) return;
+            EngineLoop.Post(() =>
+            {
+                if (!Observed.TryGetValue(task, out _)) Debug.LogException(exception);
+            });
+        }
     }
 }

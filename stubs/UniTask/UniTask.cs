@@ -15,7 +15,7 @@ namespace Cysharp.Threading.Tasks
             this.task = task;
         }
 
-        internal Task Task => task ?? Task.CompletedTask;
+        internal Task Task => task == null ? Task.CompletedTask : UnobservedExceptions.Observe(task);
 
         public Awaiter GetAwaiter() => new Awaiter(Task);
 

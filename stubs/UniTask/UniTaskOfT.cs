@@ -15,7 +15,7 @@ namespace Cysharp.Threading.Tasks
             this.task = task;
         }
 
-        internal Task<T> Task => task ?? System.Threading.Tasks.Task.FromResult(default(T));
+        internal Task<T> Task => task == null ? System.Threading.Tasks.Task.FromResult(default(T)) : UnobservedExceptions.Observe(task);
 
         public Awaiter GetAwaiter() => new Awaiter(Task);
 

@@ -22,7 +22,7 @@ namespace UiKit.BadgesComponents
             // statuses do not reset the controls.
             if (tour.HasValue)
             {
-                if (tour.Value.Equals(model) && tour.Value.PersistenceStatus.Equals(model.PersistenceStatus))
+                if (tour.Value.Equals(model) && Equals(tour.Value.PersistenceStatus, model.PersistenceStatus))
                 {
                     return;
                 }
