@@ -1,13 +1,10 @@
 using System.Collections.Generic;
-using App.Presentation;
 using App.Ui.ButtonsBar;
 using CompositionRoot;
 using Core.TourModules.DollhouseModule;
 using Domain.Entities;
 using TourPlayer.Tests.Core;
-using UiKit.Settings;
 using UiKit.VR;
-using UnityEngine;
 using Xunit;
 
 namespace TourPlayer.Tests.App
@@ -18,13 +15,12 @@ namespace TourPlayer.Tests.App
         public void TheBarSwitchesDisplayModeFullscreenTheTourDollhouseAndSavesTheVolume()
         {
             using var player = new Player();
-            var ui = new GameObject("UI").AddComponent<UltimateUiController>();
-            var bar = new ButtonsBarPresenter(new ButtonsBarInteractor(player.DisplayMode, player.DisplayMode, ui, new SettingsUseCase()));
+            var bar = player.Resolve<ButtonsBarPresenter>();
 
             bar.Dispatch(new ButtonsBarIntent.UpdateHasHeadset());
             bar.Dispatch(new ButtonsBarIntent.TVVRValue());
             Assert.Equal(DisplayMode.TvMode, bar.State.Value.DisplayMode);
-            player.DisplayMode.Set(DisplayMode.VrMode);
+            player.Resolve<IDisplayModeRepository>().Set(DisplayMode.VrMode);
             bar.Dispatch(new ButtonsBarIntent.TVVRValue());
             Assert.Equal(DisplayMode.TvMode, bar.State.Value.DisplayMode);
 

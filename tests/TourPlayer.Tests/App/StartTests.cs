@@ -1,5 +1,4 @@
 using System.Linq;
-using CompositionRoot;
 using Domain.Entities;
 using TMPro;
 using TourPlayer.Tests.Gateways;
@@ -19,23 +18,15 @@ namespace TourPlayer.Tests.App
             Object.FindObjectsOfType<BaseView>().Where(v => v.GetType().Name == view && v.gameObject.activeInHierarchy)
                 .SelectMany(v => v.GetComponentsInChildren<TMP_Text>()).Select(t => t.text).ToArray();
 
-        /// <summary>Starts the program as the host does, against the server stand-in, and tears the scene down after.</summary>
+        /// <summary>Starts the program in the host's scene, against the server stand-in; disposing it tears the scene down.</summary>
         private static void StartProgram(System.Action<Zenject.DiContainer, Program> body, System.Action configure = null)
         {
-            using var program = new Program();
-            configure?.Invoke();
-            Configuration.Save(new JsonSerializer());
-            Host.Scene.Build();
-            try
+            using var program = new Program(configure: configure, scene: () =>
             {
-                body(Object.FindObjectOfType<Zenject.SceneContext>().Container, program);
-            }
-            finally
-            {
-                foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-                    Object.Destroy(root.gameObject);
-                EngineLoop.RunFrame();
-            }
+                Host.Scene.Build();
+                return Object.FindObjectOfType<Zenject.SceneContext>();
+            });
+            body(program.Container, program);
         }
 
         [Fact]

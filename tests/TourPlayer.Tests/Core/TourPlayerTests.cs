@@ -8,8 +8,11 @@ using Core.TourModules;
 using Core.TourModules.RegularModule;
 using Cysharp.Threading.Tasks;
 using Domain.Entities;
+using Domain.UseCases.CoreCases;
 using SharedGateways.TourLaunch;
 using TourPlayer.Tests.Gateways;
+using UiKit.Overlay;
+using UiKit.Shadow;
 using UniRx;
 using UnityEngine;
 using Xunit;
@@ -26,7 +29,7 @@ namespace TourPlayer.Tests.Core
         }
 
         [Fact]
-        public void LaunchPlaysTheStartPointAndPublishesItsOverlaysActionsAndShadows()
+        public void LaunchPlaysTheStartPointAndPublishesItsOverlaysAndShadows()
         {
             using var player = new Player();
 
@@ -34,11 +37,11 @@ namespace TourPlayer.Tests.Core
             Assert.Equal(1, player.Tour.CurrentTourPoint.Id);
             Assert.Equal(player.Position(1), player.Tour.RealSpectator.Position);
             Assert.Equal(40f, player.Tour.RealSpectator.Rotation.eulerAngles.y, 3);
-            Assert.Equal(new[] {"label", "stairs"}, Latest(player.Overlays.OverlaysAsObservable()).Keys.OrderBy(k => k));
-            Assert.Equal(new[] {"site", "upstairs"}, Latest(player.Actions.ActionsAsObservable()).Keys.OrderBy(k => k));
-            Assert.Contains("oak", Latest(player.Shadows.ShadowsAsObservable()).shadows.Keys);
-            Assert.Equal(new[] {"oak"}, Latest(player.Shadows.AvailableShadowsAsObservable()));
-            Assert.Equal("default", Latest(player.Shadows.CompelledCurrentShadowAsObservable()).id);
+            Assert.Equal(new[] {"label", "stairs"}, Latest(player.Resolve<IOverlayInteractor>().OverlaysAsObservable()).Keys.OrderBy(k => k));
+            var shadows = player.Resolve<IShadowInteractor>();
+            Assert.Contains("oak", Latest(shadows.ShadowsAsObservable()).shadows.Keys);
+            Assert.Equal(new[] {"oak"}, Latest(shadows.AvailableShadowsAsObservable()));
+            Assert.Equal("default", Latest(shadows.CurrentShadowAsObservable()));
             Assert.Equal(new[] {false, true, false}, player.Interruptions);
             Assert.NotNull(player.Tour.GetModule<PointHandlerModule>());
             Assert.True(player.Tour.TryGetModule<global::Gateways.GarbageCollectionModule>(out _));
@@ -62,7 +65,7 @@ namespace TourPlayer.Tests.Core
             Assert.Equal(player.Position(2), tour.RealSpectator.Position);
             Assert.Equal(90f, tour.RealSpectator.Rotation.eulerAngles.y, 3);
             Assert.Equal(new[] {false, true, false}, smooth);
-            Assert.Equal(new[] {"hide", "lamp", "rug", "tv"}, Latest(player.Overlays.OverlaysAsObservable()).Keys.OrderBy(k => k));
+            Assert.Equal(new[] {"hide", "lamp", "rug", "tv"}, Latest(player.Resolve<IOverlayInteractor>().OverlaysAsObservable()).Keys.OrderBy(k => k));
 
             tour.RawPoint.OnNext(new Vector3(4.2f, 0f, 0.3f));
             // A click in the view lands on the model's floor, seen from inside as the regular view sees it.
@@ -86,17 +89,17 @@ namespace TourPlayer.Tests.Core
         }
 
         [Fact]
-        public void AShadowClickRedrawsThePointWithItsFaces()
+        public void AFinishingChoiceRedrawsThePointWithItsVariantsFaces()
         {
             using var player = new Player();
             var oakFace = new Uri(player.Program.Server.BaseUri, "tours/501/1024/p1_oak_f0.png");
-            Assert.False(player.Textures.Has(oakFace));
+            Assert.False(player.Cached(oakFace));
+            var shadows = player.Resolve<IShadowInteractor>();
 
-            player.Shadows.ClickShadow("floor", "oak");
-            player.Tour.TourPointImmediately.OnNext(player.Tour.CurrentTourPoint);
+            shadows.ClickShadow("floor", "oak");
 
-            Assert.Equal("oak", player.Shadows.Current.id);
-            Assert.True(Program.RunUntil(() => player.Textures.Has(oakFace)));
+            Assert.Equal("oak", Latest(shadows.CurrentShadowAsObservable()));
+            Assert.True(Program.RunUntil(() => player.Cached(oakFace)));
         }
 
         [Fact]
@@ -107,7 +110,7 @@ namespace TourPlayer.Tests.Core
             tour.AddModule(new Recorder("a", calls));
             tour.AddModule(new Recorder("b", calls));
 
-            LobbyJobTests.Await(Started(tour));
+            Program.Await(tour.Start(null));
             tour.TargetPoint.OnNext(new TimePoint(3, Quaternion.identity, 1f));
             Assert.True(Program.RunUntil(() => calls.Count == 8));
 
@@ -122,20 +125,14 @@ namespace TourPlayer.Tests.Core
         public void StopTearsTheTourDownAndClearsTheControllers()
         {
             using var player = new Player();
+            var root = ((TourObject) player.Tour).Root.parent;
 
-            player.Stop.Execute();
+            player.Resolve<StopLaunchedTour>().Execute();
 
-            Assert.True(Program.RunUntil(() => player.Status.Get() is TourLaunchStatus.NothingIsHappening && player.Root.childCount == 0));
+            Assert.True(Program.RunUntil(() => player.Status is TourLaunchStatus.NothingIsHappening && root.childCount == 0));
             Assert.Equal(new[] {"Stopping", "NothingIsHappening"}, player.Statuses.Skip(4));
-            Assert.Empty(Latest(player.Overlays.OverlaysAsObservable()));
-            Assert.Empty(Latest(player.Actions.ActionsAsObservable()));
-            Assert.Null(Latest(player.Shadows.ShadowsAsObservable()));
-        }
-
-        private static async UniTask<bool> Started(TourObject tour)
-        {
-            await tour.Start(null);
-            return true;
+            Assert.Empty(Latest(player.Resolve<IOverlayInteractor>().OverlaysAsObservable()));
+            Assert.Null(Latest(player.Resolve<IShadowInteractor>().ShadowsAsObservable()));
         }
 
         private sealed class Recorder : IInterruptorModule, IMoveToPointModule

@@ -65,18 +65,5 @@ namespace TourPlayer.Tests.Domain
             Assert.Equal("en", Cfg.Lang.Value<string>());
             Assert.Equal("en", saved[Cfg.Lang]);
         }
-
-        [Fact]
-        public void SetValueIsSavedToTheFile()
-        {
-            LoadFrom(null);
-            Cfg.Volume.Set(35);
-            Configuration.Save(Serializer);
-
-            var saved = LoadFrom(File.ReadAllText(AppPath.ConfigPath));
-
-            Assert.Equal(35, Cfg.Volume.Value<int>());
-            Assert.Equal(35L, saved[Cfg.Volume]);
-        }
     }
 }

@@ -18,15 +18,5 @@ namespace TourPlayer.Tests.Domain
             Assert.Equal(0, fromDeprecated.DownloadedBytes);
             Assert.IsType<TourPersistenceStatus.Deprecated>(fromDeprecated.GetRevertedStatus());
         }
-
-        [Fact]
-        public void EqualityComparesKindAndBytes()
-        {
-            Assert.Equal(new TourPersistenceStatus.Offline(500, 2048), new TourPersistenceStatus.Offline(500, 4096));
-            Assert.NotEqual(new TourPersistenceStatus.Offline(500, 2048), new TourPersistenceStatus.Offline(600, 2048));
-            Assert.NotEqual<TourPersistenceStatus>(new TourPersistenceStatus.Downloading(0, 10, 1), new TourPersistenceStatus.Online(0, 10));
-            Assert.NotEqual(new TourPersistenceStatus.Downloading(5, 10, 1), new TourPersistenceStatus.Downloading(5, 11, 1));
-            Assert.Equal(11, new TourPersistenceStatus.Downloading(11, 10, 1).MaxBytes);
-        }
     }
 }

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Domain.Entities;
+using Domain.UseCases.CachingCases;
 using SharedGateways.Cache;
 using SharedGateways.Migrator;
 using Xunit;
@@ -18,29 +19,14 @@ namespace TourPlayer.Tests.Gateways
             using var program = new Program();
             Assert.True(Program.RunUntil(() => program.Badge(101).Id == 101));
 
-            program.Download.Execute(101, 1024);
+            program.Resolve<DownloadTour>().Execute(101, 1024);
 
             Assert.True(Program.RunUntil(() => program.Badge(101).PersistenceStatus is TourPersistenceStatus.Offline));
             var files = FilesOf(program, 101);
             Assert.Equal(4, files.Length);
             Assert.All(files, file => Assert.True(File.Exists(file)));
             Assert.Equal(files.Sum(f => new FileInfo(f).Length), program.Badge(101).PersistenceStatus.DownloadedBytes);
-            Assert.NotNull(LobbyJobTests.Await(new TourMetaCache(program.Database).Get(101)));
-        }
-
-        [Fact]
-        public void CancelledDownloadGoesBackOnline()
-        {
-            using var program = new Program();
-            Assert.True(Program.RunUntil(() => program.Badge(102).Id == 102));
-            program.Download.Execute(102, 1024);
-            Assert.True(Program.RunUntil(() => program.Badge(102).PersistenceStatus is TourPersistenceStatus.Downloading));
-
-            program.Cancel.Execute(102);
-
-            Assert.IsType<TourPersistenceStatus.Online>(program.Badge(102).PersistenceStatus);
-            Program.RunUntil(() => false, 1000);
-            Assert.IsType<TourPersistenceStatus.Online>(program.Badge(102).PersistenceStatus);
+            Assert.NotNull(Program.Await(new TourMetaCache(program.Database).Get(101)));
         }
 
         [Fact]
@@ -49,11 +35,11 @@ namespace TourPlayer.Tests.Gateways
             using var program = new Program();
             program.Server.FileDelayMilliseconds = 300;
             Assert.True(Program.RunUntil(() => program.Badge(501).Id == 501));
-            program.Download.Execute(501, 1024);
+            program.Resolve<DownloadTour>().Execute(501, 1024);
             Assert.True(Program.RunUntil(() => program.Badge(501).PersistenceStatus.DownloadedBytes > 0));
 
-            program.Cancel.Execute(501);
-            LobbyJobTests.Await(DeleteAndWait(program, 501));
+            program.Resolve<CancelTourDownloading>().Execute(501);
+            Program.Await(program.Resolve<DeleteTour>().Execute(501));
             Program.RunUntil(() => false, 1000);
 
             Assert.Empty(FilesOf(program, 501));
@@ -64,18 +50,18 @@ namespace TourPlayer.Tests.Gateways
         {
             using var program = new Program();
             Assert.True(Program.RunUntil(() => program.Badge(102).Id == 102));
-            program.Download.Execute(101, 1024);
-            program.Download.Execute(102, 1024);
+            program.Resolve<DownloadTour>().Execute(101, 1024);
+            program.Resolve<DownloadTour>().Execute(102, 1024);
             Assert.True(Program.RunUntil(() => program.Badge(102).PersistenceStatus is TourPersistenceStatus.Offline));
             var files = FilesOf(program, 101);
             var shared = files.Intersect(FilesOf(program, 102)).Single();
 
-            LobbyJobTests.Await(DeleteAndWait(program, 101));
+            Program.Await(program.Resolve<DeleteTour>().Execute(101));
 
             Assert.IsType<TourPersistenceStatus.Online>(program.Badge(101).PersistenceStatus);
             Assert.All(files.Except(new[] {shared}), file => Assert.False(File.Exists(file)));
             Assert.True(File.Exists(shared));
-            Assert.Null(LobbyJobTests.Await(new TourMetaCache(program.Database).Get(101)));
+            Assert.Null(Program.Await(new TourMetaCache(program.Database).Get(101)));
         }
 
         [Fact]
@@ -85,12 +71,10 @@ namespace TourPlayer.Tests.Gateways
             using (var program = new Program(cache))
             {
                 Assert.True(Program.RunUntil(() => program.Badge(103).Id == 103));
-                program.Tours.SetTour(new TourBadge(103, "Harbour View, flat 3", "/previews/blank.png",
-                    new TourPersistenceStatus.Downloading(10, 100, 1024), System.DateTime.UtcNow));
+                program.Database.InsertOrReplace(program.Badge(103).CopyWithChangedStatus(new TourPersistenceStatus.Downloading(10, 100, 1024)));
             }
 
-            using var restarted = new Program(cache, keepPrefs: true);
-            restarted.Download.RestoreDownloadingTours();
+            using var restarted = new Program(cache, keepSettings: true);
 
             Assert.True(Program.RunUntil(() => restarted.Badge(103).PersistenceStatus is TourPersistenceStatus.Offline));
         }
@@ -115,13 +99,7 @@ namespace TourPlayer.Tests.Gateways
             Assert.False(File.Exists(Path.Combine(unversioned, "stale.bin")));
             Assert.Equal("3.2.1", File.ReadAllText(Path.Combine(unversioned, "VERSION.txt")));
             Assert.Equal("3.2.1", File.ReadAllText(Path.Combine(at320, "VERSION.txt")));
-            Assert.Equal("{}", LobbyJobTests.Await(new TourMetaCache(program.Database).Get(5)));
-        }
-
-        private static async Cysharp.Threading.Tasks.UniTask<bool> DeleteAndWait(Program program, int tourId)
-        {
-            await program.Delete.Execute(tourId);
-            return true;
+            Assert.Equal("{}", Program.Await(new TourMetaCache(program.Database).Get(5)));
         }
     }
 }

@@ -1,57 +1,43 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CompositionRoot;
 using Domain.Entities;
-using Domain.UseCases;
-using Domain.UseCases.AuthCases;
-using Domain.UseCases.CachingCases;
-using Domain.UseCases.EstateCases;
-using Domain.UseCases.TourCases;
-using SharedGateways;
-using SharedGateways.Cache;
-using SharedGateways.Migrator;
+using Newtonsoft.Json.Linq;
 using TourServer;
-using UniRx;
 using UnityEngine;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
 
 namespace TourPlayer.Tests.Gateways
 {
     /// <summary>
-    /// The storage, server and lobby use cases joined as the project's installer joins them,
-    /// against a server stand-in on a free loopback port with its own copy of the sample data.
+    /// The program as its installers join it, against a server stand-in on a free loopback port with its own copy
+    /// of the sample data: a bare scene context with the project and scene installers, or the host's whole scene.
     /// </summary>
     internal sealed class Program : IDisposable
     {
         public readonly Server Server;
-        public readonly string DataDir = Path.Combine(TestEnvironment.Root, "server-" + Guid.NewGuid().ToString("N"));
-        public readonly SharedGateways.Database.Database Database = new SharedGateways.Database.Database();
-        public readonly CredentialsRepositoryImpl Credentials;
-        public readonly ToursRepositoryImpl Tours;
-        public readonly HierarchyRepositoryImpl Hierarchy = new HierarchyRepositoryImpl();
-        public readonly GetCredentials GetCredentials;
-        public readonly GetTourBadgeChanges BadgeChanges;
-        public readonly Login Login;
-        public readonly Logout Logout;
-        public readonly GetPortfolioEstates PortfolioEstates;
-        public readonly GetUserEstates UserEstates;
-        public readonly GetToursOfEstate ToursOfEstate;
-        public readonly RefreshDataRenameMePlease Refresh;
-        public readonly DownloadTour Download;
-        public readonly CancelTourDownloading Cancel;
-        public readonly DeleteTour Delete;
-        public readonly AppUpdateUseCase AppUpdate;
+        private readonly string dataDir = Path.Combine(TestEnvironment.Root, "server-" + Guid.NewGuid().ToString("N"));
+        public readonly DiContainer Container;
+        public readonly SharedGateways.Database.Database Database;
 
-        public Program(string cacheFolder = null, bool keepPrefs = false)
+        /// <param name="keepSettings">Starts on the player prefs and settings the last program left, as a restart does.</param>
+        /// <param name="configure">Runs on the settings and player prefs before the program starts.</param>
+        /// <param name="scene">Builds the scene and gives its context; a bare context by default.</param>
+        public Program(string cacheFolder = null, bool keepSettings = false, Action configure = null, Func<SceneContext> scene = null)
         {
             EngineLoop.Install();
-            CopyDirectory(Path.Combine(TestEnvironment.RepoRoot, "stubs", "TourServer", "data"), DataDir);
-            Server = Server.Start(DataDir);
+            CopyDirectory(Path.Combine(TestEnvironment.RepoRoot, "stubs", "TourServer", "data"), dataDir);
+            Server = Server.Start(dataDir);
             Server.Log = null;
-            if (!keepPrefs)
+            if (!keepSettings)
             {
                 Directory.CreateDirectory(AppPath.Local);
                 File.Delete(Path.Combine(AppPath.Local, "playerprefs.json"));
+                File.Delete(AppPath.ConfigPath);
                 PlayerPrefs.Reload();
             }
 
@@ -60,44 +46,79 @@ namespace TourPlayer.Tests.Gateways
             Cfg.ApiDomain.Set(Server.ApiUri.AbsoluteUri);
             Cfg.AppDomain.Set(Server.BaseUri.AbsoluteUri);
             Cfg.FilesDomain.Set(cacheFolder ?? Path.Combine(TestEnvironment.Root, "cache-" + Guid.NewGuid().ToString("N")));
-            CacheMigrator.Execute();
-            Database.Open(new Uri(AppPath.Cache + "/", UriKind.Absolute));
+            configure?.Invoke();
+            Configuration.Save(new JsonSerializer());
 
-            var imaginaryDatabase = new ImaginaryDatabase(new TourMetaCache(Database), Database);
-            var estates = new EstatesRepositoryImpl(imaginaryDatabase);
-            var hierarchy = Hierarchy;
-            var serverApi = new ServerApiImpl(Cfg.ApiDomain.Value<string>(), "windowsplayer", Application.version, "2.0", Cfg.Lang.Value<string>());
-            Tours = new ToursRepositoryImpl(imaginaryDatabase);
-            Credentials = new CredentialsRepositoryImpl();
-            GetCredentials = new GetCredentials(Credentials);
-            Refresh = new RefreshDataRenameMePlease(Tours, estates, hierarchy, serverApi, Credentials);
-            Login = new Login(serverApi, Credentials);
-            Logout = new Logout(Credentials, hierarchy, Tours);
-            BadgeChanges = new GetTourBadgeChanges(hierarchy, Tours);
-            Cancel = new CancelTourDownloading(Tours);
-            Delete = new DeleteTour(Tours, Database, Database, Database);
-            var actualDownloading = new ActualDownloading(new TourPersistenceHandleImpl(Database, new BinaryCache(Database), Tours),
-                serverApi, new TourMetaRepository(imaginaryDatabase), Tours, BadgeChanges, GetCredentials);
-            Download = new DownloadTour(new ScheduleSystemImpl(), Tours, actualDownloading, Delete);
-            PortfolioEstates = new GetPortfolioEstates(estates, hierarchy);
-            UserEstates = new GetUserEstates(estates, hierarchy, Credentials);
-            ToursOfEstate = new GetToursOfEstate(Tours, hierarchy);
-            AppUpdate = new AppUpdateUseCase(new UpdateInfoRepository(serverApi));
+            Container = (scene ?? BareScene)().Container;
+            Database = Container.Resolve<SharedGateways.Database.Database>();
         }
+
+        private static SceneContext BareScene()
+        {
+            var gameObject = new GameObject("SceneContext");
+            var context = gameObject.AddComponent<SceneContext>();
+            context.Installers.Add(gameObject.AddComponent<ProjectDiInstaller>());
+            context.Installers.Add(gameObject.AddComponent<SceneDiInstaller>());
+            context.Run(new[] {gameObject});
+            return context;
+        }
+
+        public T Resolve<T>() => Container.Resolve<T>();
 
         public static bool RunUntil(Func<bool> condition, int timeoutMs = 10000) => EngineLoop.RunUntil(condition, timeoutMs);
 
-        public TourBadge Badge(int tourId)
+        /// <summary>Changes the server's data file and has the server read it again.</summary>
+        public void ChangeServerData(Action<JObject> change)
         {
-            TourBadge badge = default;
-            Tours.GetTour(tourId).Subscribe(either => either.TryGetRight(out badge)).Dispose();
-            return badge;
+            var file = Path.Combine(dataDir, "server.json");
+            var json = JObject.Parse(File.ReadAllText(file));
+            change(json);
+            File.WriteAllText(file, json.ToString());
+            Server.Reload();
         }
 
+        public TourBadge Badge(int tourId) => Database.GetTour(tourId) ?? default;
+
+        /// <summary>Tears the scene down, closes the database and stops the server.</summary>
         public void Dispose()
         {
+            foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+                Object.Destroy(root.gameObject);
+            EngineLoop.RunFrame();
             Database.Close();
             Server.Dispose();
+        }
+
+        internal static T Await<T>(Cysharp.Threading.Tasks.UniTask<T> task)
+        {
+            var done = false;
+            T result = default;
+            Exception error = null;
+            Run();
+            Assert.True(RunUntil(() => done));
+            if (error != null) throw error;
+            return result;
+
+            async void Run()
+            {
+                try
+                {
+                    result = await task;
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                done = true;
+            }
+        }
+
+        internal static void Await(Cysharp.Threading.Tasks.UniTask task) => Await(Done(task));
+
+        private static async Cysharp.Threading.Tasks.UniTask<bool> Done(Cysharp.Threading.Tasks.UniTask task)
+        {
+            await task;
+            return true;
         }
 
         private static void CopyDirectory(string from, string to)

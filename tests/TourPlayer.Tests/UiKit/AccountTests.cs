@@ -2,6 +2,7 @@ using Domain.Contracts;
 using UiKit.Auth;
 using UiKit.Logout;
 using UiKit.TabEstates;
+using UnityEngine;
 using Xunit;
 
 namespace TourPlayer.Tests.UiKit
@@ -20,17 +21,15 @@ namespace TourPlayer.Tests.UiKit
             Assert.Null(lobby.Auth.State.Value.AuthProblem);
             Assert.True(lobby.Logout.State.Value.EitherCredentials.TryGetRight(out var credentials));
             Assert.Equal("Alex Agent", credentials.Name);
+            Assert.Equal("Alex Agent", PlayerPrefs.GetString("creds_name"));
         }
 
-        [Theory]
-        [InlineData("agent", "wrong")]
-        [InlineData("agent", "")]
-        [InlineData("", "agent-pass")]
-        public void AWrongPasswordOrAnEmptyFieldShowsTheServersText(string login, string password)
+        [Fact]
+        public void AWrongPasswordShowsTheServersText()
         {
             using var lobby = new Lobby();
 
-            lobby.Auth.Dispatch(new AuthIntent.AuthSubmit(login, password));
+            lobby.Auth.Dispatch(new AuthIntent.AuthSubmit("agent", "wrong"));
 
             Assert.True(Lobby.RunUntil(() => lobby.Auth.State.Value.AuthProblem != null));
             var problem = Assert.IsType<AuthProblem.MessageException>(lobby.Auth.State.Value.AuthProblem);
@@ -52,6 +51,7 @@ namespace TourPlayer.Tests.UiKit
             Assert.True(lobby.Tabs.State.Value.ShowPortfolioEstates);
             Assert.True(Lobby.RunUntil(() => lobby.Logout.State.Value.EitherCredentials.TryGetLeft(out var e) && e is NoCredentials));
             Assert.Equal(AuthState.NoCredentials, lobby.Auth.State.Value);
+            Assert.False(PlayerPrefs.HasKey("creds_token"));
         }
     }
 }

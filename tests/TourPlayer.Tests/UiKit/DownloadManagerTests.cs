@@ -1,55 +1,50 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.Entities;
+using Domain.UseCases.CachingCases;
+using Newtonsoft.Json.Linq;
 using TMPro;
+using TourPlayer.Tests.Gateways;
 using UiKit.DownloadManager;
-using UiKit.Navigator;
+using UiKit.Folder;
 using UniRx;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 namespace TourPlayer.Tests.UiKit
 {
     public class DownloadManagerTests
     {
-        private static void SetStatus(Lobby lobby, int tourId, TourPersistenceStatus status) =>
-            lobby.Program.Tours.SetTour(lobby.Program.Badge(tourId).CopyWithChangedStatus(status));
+        private static DownloadTour Download(Lobby lobby) => lobby.Program.Resolve<DownloadTour>();
 
-        private sealed class Navigator : ILobbyNavigator
+        /// <summary>Downloads the tours 101 and 102 and waits until the download manager lists both offline.</summary>
+        private static ReactiveProperty<DownloadManagerState> DownloadTwo(Lobby lobby)
         {
-            public void ShowWindow<T>() where T : global::UiKit.Base.BaseView { }
-            public void HideWindowOrPanel<T>() where T : global::UiKit.Base.BaseView { }
-            public void SwitchWindowsSettingsToDownloadManager() { }
-            public void SwitchWindowsDownloadManagerToSettings() { }
-            public void SwitchWindowsSettingsToAuth() { }
-            public void LaunchTour(int tourId) { }
-            public void LaunchTour(TourBadge tour) { }
-            public void ApplicationQuit() { }
+            Assert.True(Lobby.RunUntil(() => lobby.Program.Badge(102).Id == 102));
+            Download(lobby).Execute(101, 1024);
+            Download(lobby).Execute(102, 1024);
+            var state = lobby.DownloadManager.State;
+            Assert.True(Lobby.RunUntil(() => state.Value?.offlineTours.Count == 2 &&
+                                             state.Value.offlineTours.Values.All(t => t.PersistenceStatus is TourPersistenceStatus.Offline)));
+            return state;
         }
 
         private static TourPersistenceStatus Status(Dictionary<int, TourBadge> group, int tourId) =>
             group.TryGetValue(tourId, out var badge) ? badge.PersistenceStatus : null;
 
         [Fact]
-        public void ToursAreGroupedIntoDownloadingUpdatableAndOfflineWithTheirSizes()
+        public void ADownloadedTourTheServerUpdatedIsOfferedForUpdateWithItsNewSize()
         {
             using var lobby = new Lobby();
-            Assert.True(Lobby.RunUntil(() => lobby.Program.Badge(103).Id == 103));
+            var state = DownloadTwo(lobby);
+            lobby.Program.ChangeServerData(json => json["tours"].Single(t => (int) t["id"] == 102)["updated"] = "2024-09-01T10:00:00Z");
 
-            lobby.Program.Download.Execute(101, 1024);
-            SetStatus(lobby, 102, new TourPersistenceStatus.Online(300, 1000));
-            SetStatus(lobby, 103, new TourPersistenceStatus.Deprecated(500, 3 * 1024 * 1024, 1024));
+            lobby.Folder.Dispatch(new FolderIntent.RefreshPortfolioEstates());
 
-            var state = lobby.DownloadManager.State;
-            Assert.True(Lobby.RunUntil(() => state.Value != null && Status(state.Value.offlineTours, 101) is TourPersistenceStatus.Offline));
-            Assert.Equal(new[] {102}, state.Value.downloadingNowTours.Keys);
-            Assert.Equal(new[] {101, 103}, state.Value.offlineTours.Keys.OrderBy(id => id));
-            Assert.Equal(new[] {103}, state.Value.GetTourDeprecated().Select(t => t.Id));
-            Assert.True(state.Value.offlineTours[101].PersistenceStatus.DownloadedBytes > 0);
-            Assert.Equal(1000, ((TourPersistenceStatus.Online) state.Value.downloadingNowTours[102].PersistenceStatus).MaxBytes);
-            Assert.Equal("3MB", TourSize.SizeToString(((TourPersistenceStatus.Deprecated) state.Value.offlineTours[103].PersistenceStatus).TargetSizeAfterUpdate));
+            Assert.True(Lobby.RunUntil(() => state.Value.offlineTours[102].PersistenceStatus is TourPersistenceStatus.Deprecated {TargetSizeAfterUpdate: > 0}));
+            Assert.Equal(new[] {102}, state.Value.GetTourDeprecated().Select(t => t.Id));
+            Assert.IsType<TourPersistenceStatus.Offline>(state.Value.offlineTours[101].PersistenceStatus);
+            Assert.Empty(state.Value.downloadingNowTours);
             Assert.True(lobby.OpenDownloadManager.State.Value.ShowDownloadManagerButton);
         }
 
@@ -79,12 +74,7 @@ namespace TourPlayer.Tests.UiKit
         public void DeleteAllEmptiesTheOfflineGroupBehindTheBlockOverlay()
         {
             using var lobby = new Lobby();
-            Assert.True(Lobby.RunUntil(() => lobby.Program.Badge(102).Id == 102));
-            lobby.Program.Download.Execute(101, 1024);
-            lobby.Program.Download.Execute(102, 1024);
-            var state = lobby.DownloadManager.State;
-            Assert.True(Lobby.RunUntil(() => state.Value?.offlineTours.Count == 2 &&
-                                             state.Value.offlineTours.Values.All(t => t.PersistenceStatus is TourPersistenceStatus.Offline)));
+            var state = DownloadTwo(lobby);
             var blocked = new List<bool>();
             using var record = lobby.Block.State.Subscribe(s => blocked.Add(s.Show));
 
@@ -101,43 +91,27 @@ namespace TourPlayer.Tests.UiKit
         public void TheViewCountsEachGroupAndShowsAReusedRowAgain()
         {
             using var lobby = new Lobby();
-            var container = new DiContainer();
-            container.BindInstance(lobby.DownloadManager);
-            container.Bind<ILobbyNavigator>().FromInstance(new Navigator());
             var view = new GameObject("DownloadManager", typeof(RectTransform)).AddComponent<DownloadManagerView>();
-            container.Inject(view);
+            lobby.Program.Container.Inject(view);
             view.Show();
             string Offline() => view.transform.Find("offlineSize").GetComponent<TextMeshProUGUI>().text;
             int Rows() => view.transform.Find("parentOffline").GetComponentsInChildren<DownloadManagerElementUI>().Length;
             Assert.True(Lobby.RunUntil(() => lobby.Program.Badge(102).Id == 102));
 
-            lobby.Program.Download.Execute(101, 1024);
-            lobby.Program.Download.Execute(102, 1024);
+            Download(lobby).Execute(101, 1024);
+            Download(lobby).Execute(102, 1024);
             Assert.True(Lobby.RunUntil(() => Offline() == "2 (0MB)" && lobby.Program.Badge(102).PersistenceStatus is TourPersistenceStatus.Offline));
             Assert.Equal(2, Rows());
             Assert.False(view.transform.Find("managerIsEmpty").gameObject.activeSelf);
 
-            Await(lobby.Program.Delete.Execute(102));
+            Program.Await(lobby.Program.Resolve<DeleteTour>().Execute(102));
             Assert.True(Lobby.RunUntil(() => Offline() == "1 (0MB)"));
             Assert.Equal(1, Rows());
 
-            lobby.Program.Download.Execute(102, 1024);
+            Download(lobby).Execute(102, 1024);
             Assert.True(Lobby.RunUntil(() => Offline() == "2 (0MB)"));
             Assert.Equal(2, Rows());
             view.Hide();
-        }
-
-        private static void Await(Cysharp.Threading.Tasks.UniTask task)
-        {
-            var done = false;
-            Run();
-            Assert.True(Lobby.RunUntil(() => done));
-
-            async void Run()
-            {
-                await task;
-                done = true;
-            }
         }
     }
 }

@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.Entities;
+using UiKit.Auth;
 using UiKit.Folder;
 using UiKit.TabEstates;
 using UniRx;
@@ -36,18 +36,25 @@ namespace TourPlayer.Tests.UiKit
             Assert.True(Lobby.RunUntil(() => Titles(lobby.Folder.State.Value)?.Length == 2));
             Assert.Equal(new[] {"Elm Street 12", "Birch Lane 3"}, Titles(lobby.Folder.State.Value));
             Assert.False(lobby.Folder.State.Value.Auth);
+
+            lobby.Folder.Dispatch(new FolderIntent.ShowTours(11, "Elm Street 12"));
+            Assert.True(Lobby.RunUntil(() => lobby.Folder.State.Value.Tours?.Length == 2));
+            Assert.Equal(new[] {"Elm Street 12, living room", "Elm Street 12, kitchen"}, lobby.Folder.State.Value.Tours.Select(t => t.Title));
         }
 
         [Fact]
         public void AnInvalidRememberedLoginLogsOutOnce()
         {
-            using var lobby = new Lobby();
+            using var lobby = new Lobby(() =>
+            {
+                PlayerPrefs.SetInt("creds_id", 7);
+                PlayerPrefs.SetString("creds_name", "Alex Agent");
+                PlayerPrefs.SetString("creds_email", "agent@example.com");
+                PlayerPrefs.SetString("creds_token", "stale");
+            });
             lobby.Tabs.Dispatch(new TabEstatesIntent.ChangeTab(false));
-            lobby.Program.Credentials.Set(Either<Exception, Credentials>.From(
-                new Credentials(7, "agent@example.com", "Alex Agent", "stale", DateTime.Now.AddDays(1), true)));
 
-            Assert.True(PlayerPrefs.HasKey("creds_token"));
-
+            Assert.True(lobby.Auth.State.Value.HasCredentials);
             Assert.True(Lobby.RunUntil(() => !PlayerPrefs.HasKey("creds_token")));
             Assert.True(Lobby.RunUntil(() => lobby.Folder.State.Value.Auth));
         }
@@ -94,7 +101,7 @@ namespace TourPlayer.Tests.UiKit
         }
 
         [Fact]
-        public void ADownServerKeepsTheCachedEstatesAndRaisesAToast()
+        public void ADownServerKeepsTheCachedEstatesWithAToastAndFailsASignIn()
         {
             using var lobby = new Lobby();
             Assert.True(Lobby.RunUntil(() => Titles(lobby.Folder.State.Value)?.Length == 2));
@@ -106,6 +113,9 @@ namespace TourPlayer.Tests.UiKit
             Assert.Equal(Localization.Localized(R.BAD_CONNECTION_YES_IT_MY_FAULT_NODE_DEDICATED), lobby.Folder.State.Value.Toast);
             Assert.Equal(2, Titles(lobby.Folder.State.Value).Length);
             Assert.Null(lobby.Folder.State.Value.ProblemEstate);
+
+            lobby.Auth.Dispatch(new AuthIntent.AuthSubmit("agent", "agent-pass"));
+            Assert.True(Lobby.RunUntil(() => lobby.Auth.State.Value.AuthProblem is AuthProblem.NetworkException));
         }
     }
 }

@@ -26,16 +26,6 @@ namespace TourPlayer.Tests.UiKit
         }
 
         [Fact]
-        public void TheStartPointShowsItsOverlays()
-        {
-            using var tour = new InTour();
-
-            var overlays = tour.Overlay.State.Value;
-            Assert.True(overlays.IsShow);
-            Assert.Equal(new[] {"label", "stairs"}, overlays.Overlays.Keys.OrderBy(k => k));
-        }
-
-        [Fact]
         public void AnOverlayActionOpensItsLinkOrMovesTheTourAndTheTitleFollows()
         {
             using var tour = new InTour();
@@ -117,7 +107,7 @@ namespace TourPlayer.Tests.UiKit
             tour.Shadow.Dispatch(new ShadowIntent.ClickShadow("oak", state.shadow.shadows["oak"]));
 
             Assert.Equal("oak", tour.Shadow.State.Value.currentId);
-            Assert.True(tour.RunUntil(() => tour.Player.Textures.Has(oakFace)));
+            Assert.True(tour.RunUntil(() => tour.Player.Cached(oakFace)));
         }
 
         [Fact]

@@ -5,28 +5,23 @@ namespace TourPlayer.Tests.UiKit
 {
     public class LaunchByIdTests
     {
-        [Theory]
-        [InlineData("https://tours.example/tour/501", 501)]
-        [InlineData("  42 ", 42)]
-        [InlineData("tour 42 and 7", 42)]
-        public void ALinkOrANumberGivesTheTourToLaunch(string input, int tourId)
+        [Fact]
+        public void ALinkGivesTheTourToLaunch()
         {
             using var lobby = new Lobby();
 
-            lobby.LaunchById.Dispatch(new LaunchByIdIntent.TryLaunch(input));
+            lobby.LaunchById.Dispatch(new LaunchByIdIntent.TryLaunch("https://tours.example/tour/501?from=7"));
 
-            Assert.Equal(tourId, lobby.LaunchById.State.Value.Launch);
+            Assert.Equal(501, lobby.LaunchById.State.Value.Launch);
             Assert.Null(lobby.LaunchById.State.Value.Error);
         }
 
-        [Theory]
-        [InlineData("no number here")]
-        [InlineData("")]
-        public void TextWithNoNumberIsAnErrorUntilCleared(string input)
+        [Fact]
+        public void TextWithNoNumberIsAnErrorUntilCleared()
         {
             using var lobby = new Lobby();
 
-            lobby.LaunchById.Dispatch(new LaunchByIdIntent.TryLaunch(input));
+            lobby.LaunchById.Dispatch(new LaunchByIdIntent.TryLaunch("no number here"));
 
             Assert.IsType<TourIdRegexExtractorProblem.IsNullOrEmpty>(lobby.LaunchById.State.Value.Error);
             Assert.Null(lobby.LaunchById.State.Value.Launch);

@@ -14,12 +14,11 @@ using UiKit.TabEstates;
 namespace TourPlayer.Tests.UiKit
 {
     /// <summary>
-    /// The lobby's presenters over their interactors and the real use cases, joined as the project's installer
-    /// joins them, against the server stand-in.
+    /// The lobby's presenters as the program's installers join them, against the server stand-in.
     /// </summary>
     internal sealed class Lobby : IDisposable
     {
-        public readonly Program Program = new Program();
+        public readonly Program Program;
         public readonly AuthPresenter Auth;
         public readonly LogoutPresenter Logout;
         public readonly TabEstatesPresenter Tabs;
@@ -31,21 +30,19 @@ namespace TourPlayer.Tests.UiKit
         public readonly BlockPresenter Block;
         public readonly UpdatePresenter Update;
 
-        public Lobby()
+        public Lobby(Action configure = null)
         {
-            var p = Program;
-            var tabEstatesUseCase = new TabEstatesUseCase(true);
-            Auth = new AuthPresenter(new AuthInteractor(p.Login, p.GetCredentials));
-            Logout = new LogoutPresenter(new LogoutInteractor(p.Logout, p.GetCredentials));
-            Tabs = new TabEstatesPresenter(new TabEstatesInteractor(p.Refresh, tabEstatesUseCase));
-            Folder = new FolderPresenter(new FolderInteractor(p.UserEstates, p.PortfolioEstates, p.Refresh, p.Logout,
-                tabEstatesUseCase, p.ToursOfEstate, p.BadgeChanges, p.Delete, p.Download, p.Cancel));
-            DownloadManager = new DownloadManagerPresenter(new DownloadManagerInteractor(p.Download, p.Cancel, p.Delete, p.BadgeChanges));
-            OpenDownloadManager = new OpenDownloadManagerPresenter(new OpenDownloadManagerInteractor(p.BadgeChanges));
-            LaunchById = new LaunchByIdPresenter(new LaunchByIdInteractor(new TourIdRegexExtractor()));
-            Settings = new SettingsPresenter(new SettingsInteractor(new SettingsUseCase()));
-            Block = new BlockPresenter(new BlockInteractor(p.Delete));
-            Update = new UpdatePresenter(new UpdateInteractor(p.AppUpdate));
+            var p = Program = new Program(configure: configure);
+            Auth = p.Resolve<AuthPresenter>();
+            Logout = p.Resolve<LogoutPresenter>();
+            Tabs = p.Resolve<TabEstatesPresenter>();
+            Folder = p.Resolve<FolderPresenter>();
+            DownloadManager = p.Resolve<DownloadManagerPresenter>();
+            OpenDownloadManager = p.Resolve<OpenDownloadManagerPresenter>();
+            LaunchById = p.Resolve<LaunchByIdPresenter>();
+            Settings = p.Resolve<SettingsPresenter>();
+            Block = p.Resolve<BlockPresenter>();
+            Update = p.Resolve<UpdatePresenter>();
         }
 
         public static bool RunUntil(Func<bool> condition, int timeoutMs = 10000) => Program.RunUntil(condition, timeoutMs);

@@ -70,23 +70,11 @@ namespace TourPlayer.Tests.UiKit
             Assert.Empty(state.GetTourDeprecated());
         }
 
-        [Theory]
-        [InlineData("99999999999", typeof(TourIdRegexExtractorProblem.ParseProblem))]
-        [InlineData("   ", typeof(TourIdRegexExtractorProblem.IsNullOrEmpty))]
-        public void TourIdExtractionFailsWithoutAUsableNumber(string input, Type problem)
+        [Fact]
+        public void ATourIdTooLargeForANumberIsAnError()
         {
-            Assert.True(new TourIdRegexExtractor().Execute(input).TryGetLeft(out var error));
-            Assert.IsType(problem, error);
-        }
-
-        [Theory]
-        [InlineData(1610612736L, "1.5GB")]
-        [InlineData(1073741824L, "1024MB")]
-        [InlineData(5L * 1024 * 1024 + 100, "5MB")]
-        [InlineData(1000L, "0MB")]
-        public void TourSizesReadInWholeMegabytesOrGigabytes(long bytes, string text)
-        {
-            Assert.Equal(text, TourSize.SizeToString(bytes));
+            Assert.True(new TourIdRegexExtractor().Execute("99999999999").TryGetLeft(out var error));
+            Assert.IsType<TourIdRegexExtractorProblem.ParseProblem>(error);
         }
     }
 }

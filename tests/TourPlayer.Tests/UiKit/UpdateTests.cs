@@ -1,4 +1,3 @@
-using System.IO;
 using App.Ui.Update;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -8,17 +7,13 @@ namespace TourPlayer.Tests.UiKit
 {
     public class UpdateTests
     {
-        private static void Offer(Lobby lobby, string version, bool critical)
+        private static void Offer(Lobby lobby, string version, bool critical) => lobby.Program.ChangeServerData(json =>
         {
-            var file = Path.Combine(lobby.Program.DataDir, "server.json");
-            var json = JObject.Parse(File.ReadAllText(file));
             var player = json["software"]["windowsplayer"];
             player["current_version"] = version;
             player["critical"] = critical;
             player["message"] = new JObject {["en"] = "Faster downloads"};
-            File.WriteAllText(file, json.ToString());
-            lobby.Program.Server.Reload();
-        }
+        });
 
         private static UpdateState Check(Lobby lobby)
         {
