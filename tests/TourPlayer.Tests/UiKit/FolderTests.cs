@@ -117,5 +117,14 @@ namespace TourPlayer.Tests.UiKit
             lobby.Auth.Dispatch(new AuthIntent.AuthSubmit("agent", "agent-pass"));
             Assert.True(Lobby.RunUntil(() => lobby.Auth.State.Value.AuthProblem is AuthProblem.NetworkException));
         }
+
+        [Fact]
+        public void ABadgeOfAListStillLoadingIsBoundAgainWithoutAStatus()
+        {
+            var badge = new GameObject("badge").AddComponent<global::UiKit.BadgesComponents.TourStatusBadge>();
+            badge.BindTourBadge(default);
+            badge.BindTourBadge(default);
+            Object.Destroy(badge.gameObject);
+        }
     }
 }
