@@ -15,7 +15,7 @@ namespace TourPlayer.Tests.Gateways
             program.Database.GetLinkedRecords(tourId).Select(r => Path.Combine(AppPath.Cache, r.Destination)).ToArray();
 
         [Fact]
-        public void DownloadStoresTheFilesAndMetaAndEndsOffline()
+        public void ADownloadStoresTheFilesAndMetaAndTheTourPlaysWithTheServerDown()
         {
             using var program = new Program();
             Assert.True(Program.RunUntil(() => program.Badge(101).Id == 101));
@@ -28,21 +28,11 @@ namespace TourPlayer.Tests.Gateways
             Assert.All(files, file => Assert.True(File.Exists(file)));
             Assert.Equal(files.Sum(f => new FileInfo(f).Length), program.Badge(101).PersistenceStatus.DownloadedBytes);
             Assert.NotNull(Program.Await(new TourMetaCache(program.Database).Get(101)));
-        }
 
-        [Fact]
-        public void ADownloadedTourPlaysWithTheServerDown()
-        {
-            using var program = new Program();
-            Assert.True(Program.RunUntil(() => program.Badge(101).Id == 101));
-            program.Resolve<DownloadTour>().Execute(101, 1024);
-            Assert.True(Program.RunUntil(() => program.Badge(101).PersistenceStatus is TourPersistenceStatus.Offline));
             program.Server.Stop();
-
             TourLaunchStatus status = null;
             program.Resolve<global::Domain.UseCases.CoreCases.GetLaunchedTour>().Observe().Subscribe(s => status = s);
             program.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(101, 1024);
-
             Assert.True(Program.RunUntil(() => status is TourLaunchStatus.Playing));
             Assert.Equal("Entrance", ((TourLaunchStatus.Playing) status).TourObject.CurrentTourPoint.Title);
             program.Resolve<global::Domain.UseCases.CoreCases.StopLaunchedTour>().Execute();
