@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using App.VR;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using UnityEngine.XR;
 
 namespace Host
@@ -31,21 +30,21 @@ namespace Host
             }
             var left = a[0] == "left" ? true : a[0] == "right" ? false : throw new ArgumentException("say left or right");
             var primary = UnityEngine.Object.FindObjectOfType<PrimaryInput>() ?? throw new ArgumentException("no VR input");
-            var hand = Field(primary, left ? "leftController" : "rightController");
+            var hand = TourInput.Field(primary, left ? "leftController" : "rightController");
             switch (command)
             {
                 case "aim":
                     UnityEngine.XR.Headset.Turn(left ? XRNode.LeftHand : XRNode.RightHand, Direction(a[1], a[2]));
                     break;
                 case "trigger":
-                    TourInput.Hold(Action(hand, "actionPressUI"), true, a.Length > 1 ? float.Parse(a[1]) : 0.1f);
+                    TourInput.Hold(TourInput.Action(hand, "actionPressUI"), true, a.Length > 1 ? float.Parse(a[1]) : 0.1f);
                     break;
                 case "stick":
-                    TourInput.Hold(Action(hand, "actionMove"), new Vector2(float.Parse(a[1]), float.Parse(a[2])), a.Length > 3 ? float.Parse(a[3]) : 0.1f);
+                    TourInput.Hold(TourInput.Action(hand, "actionMove"), new Vector2(float.Parse(a[1]), float.Parse(a[2])), a.Length > 3 ? float.Parse(a[3]) : 0.1f);
                     break;
                 case "minimap":
                     var input = UnityEngine.Object.FindObjectOfType<App.VR.TourInput>();
-                    Action(input, left ? "actionLeftMinimapTour" : "actionRightMinimapTour").Set(a[1] == "down");
+                    TourInput.Action(input, left ? "actionLeftMinimapTour" : "actionRightMinimapTour").Set(a[1] == "down");
                     break;
             }
         }
@@ -70,18 +69,12 @@ namespace Host
             var reticles = UnityEngine.Object.FindObjectOfType<ReticleVRView>();
             foreach (var side in reticles == null ? new string[0] : new[] {"left", "right"})
             {
-                var reticle = (Transform) Field(Field(reticles, side), "reticle");
+                var reticle = (Transform) TourInput.Field(TourInput.Field(reticles, side), "reticle");
                 if (reticle.gameObject.activeInHierarchy)
-                    yield return $"vr reticle ({side}): {((Material) Field(Field(reticles, side), "reticleMaterial")).GetTexture(Shader.PropertyToID("_MainTex"))?.name}";
+                    yield return $"vr reticle ({side}): {((Material) TourInput.Field(TourInput.Field(reticles, side), "reticleMaterial")).GetTexture(Shader.PropertyToID("_MainTex"))?.name}";
             }
             foreach (var attacher in UnityEngine.Object.FindObjectsOfType<UiKit.Utils.Attacher>().Where(a => a.GetComponentInParent<VelvovexXRController>() != null))
                 yield return "vr minimap in " + attacher.GetComponentInParent<VelvovexXRController>().name;
         }
-
-        private static InputAction Action(object owner, string field) => ((InputActionReference) Field(owner, field)).action;
-
-        private static object Field(object owner, string name) =>
-            owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
-                .GetValue(owner);
     }
 }

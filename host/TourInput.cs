@@ -100,11 +100,11 @@ namespace Host
             }
         }
 
-        private static InputAction Action(object owner, string field) => ((InputActionReference) Field(owner, field)).action;
+        internal static InputAction Action(object owner, string field) => ((InputActionReference) Field(owner, field)).action;
 
         private static InputAction Mouse(TourInputMouse input, string field) => Action(Field(input, field), "mouseReference");
 
-        private static object Field(object owner, string name) =>
+        internal static object Field(object owner, string name) =>
             owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
                 .GetValue(owner);
     }

@@ -72,8 +72,8 @@ namespace App.Ui.Navigator
 
         public override void Show()
         {
-            // The world-space estate canvas needs a camera for input and rendering; here it is
-            // always set to the flat camera.
+            // The world-space estate canvas needs a camera for input and rendering: the flat one,
+            // then the one the display mode picks.
             tourEstateCanvas.gameObject.GetComponent<Canvas>().worldCamera = cameraMarker.Camera;
             modeSubscription?.Dispose();
             modeSubscription = displayModeRepository.DisplayModeAsObservable().Subscribe(ChangeMode);
