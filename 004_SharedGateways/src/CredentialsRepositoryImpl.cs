@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Domain.Contracts;
 using Domain.Entities;
 using UniRx;
@@ -64,9 +65,9 @@ namespace SharedGateways
                 : string.Empty;
             if (!string.IsNullOrEmpty(tokenExpiresString))
             {
-                // Parsed with the current culture; Set writes it with ToShortDateString, so the
-                // stored value has no time part and is read back as midnight of that day.
-                var expireDate = DateTime.Parse(tokenExpiresString);
+                // Set writes the round-trip form with its time, which parses in any culture; a
+                // value that does not parse reads as long past, so the login is wiped below.
+                DateTime.TryParse(tokenExpiresString, out var expireDate);
                 // Once the local time is past the stored expiry, the saved login is removed and
                 // the result is NoCredentials.
                 if (DateTime.Now.CompareTo(expireDate) > 0)
@@ -120,7 +121,7 @@ namespace SharedGateways
                 PlayerPrefs.SetString(userCredentialsNameKey, credentials.Name);
                 PlayerPrefs.SetString(userCredentialsEmailKey, credentials.Email);
                 PlayerPrefs.SetString(userCredentialsTokenKey, credentials.Token);
-                PlayerPrefs.SetString(userCredentialsTokenExpiresKey, credentials.Expires.ToShortDateString());
+                PlayerPrefs.SetString(userCredentialsTokenExpiresKey, credentials.Expires.ToString("o", CultureInfo.InvariantCulture));
             }
             else
             {

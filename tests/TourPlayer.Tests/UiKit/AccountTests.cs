@@ -1,4 +1,6 @@
+using System.Globalization;
 using Domain.Contracts;
+using TourPlayer.Tests.Gateways;
 using UiKit.Auth;
 using UiKit.Logout;
 using UiKit.TabEstates;
@@ -52,6 +54,27 @@ namespace TourPlayer.Tests.UiKit
             Assert.True(Lobby.RunUntil(() => lobby.Logout.State.Value.EitherCredentials.TryGetLeft(out var e) && e is NoCredentials));
             Assert.Equal(AuthState.NoCredentials, lobby.Auth.State.Value);
             Assert.False(PlayerPrefs.HasKey("creds_token"));
+        }
+
+        [Fact]
+        public void ARememberedLoginOutlivesALocaleChange()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+                using (var lobby = new Lobby())
+                    lobby.LogIn();
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+
+                using var restarted = new Program(keepSettings: true);
+
+                Assert.True(restarted.Resolve<AuthPresenter>().State.Value.HasCredentials);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
