@@ -79,15 +79,15 @@ namespace SharedGateways
                 {
                     PlayerPrefs.DeleteKey("portfolio_estates");
                     PlayerPrefs.DeleteKey("portfolio_estates_never");
-                    // A null cache removes the key, so reading it back gives an Unsynced state
-                    // with an empty array rather than null.
+                    // A null cache is stored as an empty array, so reading it back gives an
+                    // Unsynced state with an empty array rather than null.
                     if (!(unsynced.CachedEstateIds is null))
                     {
                         Write("portfolio_estates_cached", unsynced.CachedEstateIds);
                     }
                     else
                     {
-                        PlayerPrefs.DeleteKey("portfolio_estates_cached");
+                        Write("portfolio_estates_cached", Array.Empty<int>());
                     }
 
                     break;
