@@ -17,7 +17,7 @@ namespace SharedGateways.Migrator
         {
             // Create is needed because this is the first migration and runs on a fresh, empty
             // cache.
-            var connection = new SQLiteConnection(
+            using var connection = new SQLiteConnection(
                 Path.Combine(cachePath, "cache.db"),
                 SQLiteOpenFlags.Create |
                 SQLiteOpenFlags.ReadWrite);

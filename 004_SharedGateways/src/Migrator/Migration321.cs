@@ -15,7 +15,7 @@ namespace SharedGateways.Migrator
         {
             // Opened without Create, so the database from the earlier migration must already
             // exist.
-            var connection = new SQLiteConnection(
+            using var connection = new SQLiteConnection(
                 Path.Combine(cachePath, "cache.db"),
                 SQLiteOpenFlags.ReadWrite);
 
