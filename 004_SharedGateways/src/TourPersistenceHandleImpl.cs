@@ -35,7 +35,7 @@ namespace SharedGateways
             var uri = ToUri(file);
 
 
-            UnityWebRequest request = UnityWebRequest.Get(uri);
+            using UnityWebRequest request = UnityWebRequest.Get(uri);
             UnityWebRequest unityWebRequest = await request.SendWebRequest();
             var tour = await toursRepository.GetTour(tourId).Take(1).ToUniTask();
             if (!tour.TryGetRight(out var badge) || !(badge.PersistenceStatus is TourPersistenceStatus.Downloading))
