@@ -249,7 +249,7 @@ namespace SharedGateways
                     folderIdValue = $"&folder_id={estateId}";
 
                 string raw = await GetStringAsync(
-                    $"{v3}my/tours?{defaultQueryV3}&$types=virtual,real&statuses=testing,published&fields=id,title,preview,updated&user_id={credentials.Id}{folderIdValue}&auth_token={credentials.Token}");
+                    $"{v3}my/tours?{defaultQueryV3}&types=virtual,real&statuses=testing,published&fields=id,title,preview,updated&user_id={credentials.Id}{folderIdValue}&auth_token={credentials.Token}");
 
                 TourBadgeJson json = JsonConvert.DeserializeObject<TourBadgeJson>(raw);
 
