@@ -413,7 +413,7 @@ namespace SharedGateways
         /// </summary>
         private async UniTask<string> GetStringAsync(string uri)
         {
-            UnityWebRequest request = UnityWebRequest.Get(apiDomain + uri);
+            using UnityWebRequest request = UnityWebRequest.Get(apiDomain + uri);
 
             await request.SendWebRequest();
             // Error responses are thrown here, so callers only ever parse a body from a successful
@@ -474,6 +474,10 @@ namespace SharedGateways
             catch (Exception e)
             {
                 return Either<Exception, Credentials>.From(e);
+            }
+            finally
+            {
+                authResponse.Dispose();
             }
         }
 
