@@ -249,7 +249,7 @@ namespace SharedGateways
                     folderIdValue = $"&folder_id={estateId}";
 
                 string raw = await GetStringAsync(
-                    $"{v3}my/tours?{defaultQueryV3}&$types=virtual,real&statuses=testing,published&fields=id,title,preview,updated&user_id={credentials.Id}{folderIdValue}&auth_token={credentials.Token}");
+                    $"{v3}my/tours?{defaultQueryV3}&types=virtual,real&statuses=testing,published&fields=id,title,preview,updated&user_id={credentials.Id}{folderIdValue}&auth_token={credentials.Token}");
 
                 TourBadgeJson json = JsonConvert.DeserializeObject<TourBadgeJson>(raw);
 
@@ -413,7 +413,7 @@ namespace SharedGateways
         /// </summary>
         private async UniTask<string> GetStringAsync(string uri)
         {
-            UnityWebRequest request = UnityWebRequest.Get(apiDomain + uri);
+            using UnityWebRequest request = UnityWebRequest.Get(apiDomain + uri);
 
             await request.SendWebRequest();
             // Error responses are thrown here, so callers only ever parse a body from a successful
@@ -474,6 +474,10 @@ namespace SharedGateways
             catch (Exception e)
             {
                 return Either<Exception, Credentials>.From(e);
+            }
+            finally
+            {
+                authResponse.Dispose();
             }
         }
 
