@@ -120,17 +120,17 @@ namespace Domain {
             public override void OnCompleted() {
                 // Completion is forwarded only when no inner subscription remains; otherwise only
                 // the source is dropped and the last inner completion finishes the stream.
-                isStopped = true;
-                if (collectionDisposable.Count == 1) {
-                    lock (gate) {
+                lock (gate) {
+                    isStopped = true;
+                    if (collectionDisposable.Count == 1) {
                         try {
                             observer.OnCompleted();
                         } finally {
                             Dispose();
                         }
+                    } else {
+                        sourceDisposable.Dispose();
                     }
-                } else {
-                    sourceDisposable.Dispose();
                 }
             }
 
@@ -157,7 +157,7 @@ namespace Domain {
                         try {
                             observer.OnError(error);
                         } finally {
-                            Dispose();
+                            parent.Dispose();
                         }
                     }
                 }
@@ -165,10 +165,10 @@ namespace Domain {
                 public override void OnCompleted() {
                     // Removing the entry from the composite also disposes it, ending this inner
                     // subscription.
-                    parent.collectionDisposable.Remove(cancel);
+                    lock (parent.gate) {
+                        parent.collectionDisposable.Remove(cancel);
 
-                    if (parent.isStopped && parent.collectionDisposable.Count == 1) {
-                        lock (parent.gate) {
+                        if (parent.isStopped && parent.collectionDisposable.Count == 1) {
                             try {
                                 observer.OnCompleted();
                             } finally {
