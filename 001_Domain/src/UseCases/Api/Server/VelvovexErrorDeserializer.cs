@@ -24,7 +24,7 @@ namespace Domain.UseCases.Api.Server
             {
                 return JsonConvert.DeserializeObject<VelvovexErrorsModel>(json).errors;
             }
-            catch (JsonSerializationException)
+            catch (JsonException)
             {
                 return null;
             }
