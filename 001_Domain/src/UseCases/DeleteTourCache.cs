@@ -21,9 +21,9 @@ namespace Domain.UseCases {
             var records = linker.GetLinkedRecords(tourId);
             linker.UnlinkAll(tourId);
             foreach (var record in records) {
-                // A count of 1 or less means no other tour shares the file, so it can be deleted;
-                // shared files stay.
-                if (linker.LinkCount(record.Id) <= 1) {
+                // A count of 0 means no other tour shares the file, so it can be deleted; shared
+                // files stay.
+                if (linker.LinkCount(record.Id) < 1) {
                     File.Delete(Path.Combine(AppPath.Cache, record.Destination));
                     cacheDatabase.Remove(record.Id);
                 }
