@@ -74,18 +74,21 @@ namespace TourPlayer.Tests.Gateways
         }
 
         [Fact]
-        public void DownloadResumesAfterARestart()
+        public void DownloadsResumeAfterARestartInTheirStoredOrder()
         {
             var cache = Path.Combine(TestEnvironment.Root, "cache-restart");
             using (var program = new Program(cache))
             {
-                Assert.True(Program.RunUntil(() => program.Badge(103).Id == 103));
-                program.Database.InsertOrReplace(program.Badge(103).CopyWithChangedStatus(new TourPersistenceStatus.Downloading(10, 100, 1024)));
+                Assert.True(Program.RunUntil(() => program.Badge(103).Id == 103 && program.Badge(104).Id == 104));
+                foreach (var id in new[] {103, 104})
+                    program.Database.InsertOrReplace(program.Badge(id).CopyWithChangedStatus(new TourPersistenceStatus.Downloading(10, 100, 1024)));
             }
 
             using var restarted = new Program(cache, keepSettings: true);
 
             Assert.True(Program.RunUntil(() => restarted.Badge(103).PersistenceStatus is TourPersistenceStatus.Offline));
+            Assert.IsType<TourPersistenceStatus.Downloading>(restarted.Badge(104).PersistenceStatus);
+            Assert.True(Program.RunUntil(() => restarted.Badge(104).PersistenceStatus is TourPersistenceStatus.Offline));
         }
 
         [Fact]

@@ -143,7 +143,7 @@ namespace Domain.UseCases.CachingCases
             public int Compare(TourPersistenceStatus x, TourPersistenceStatus y)
             {
                 if (x is TourPersistenceStatus.Downloading)
-                    return 1;
+                    return y is TourPersistenceStatus.Downloading ? 0 : 1;
 
                 return y is TourPersistenceStatus.Downloading ? -1 : 0;
             }
