@@ -138,10 +138,10 @@ namespace Domain.UseCases {
             }
 
             var status = (savedTour.PersistenceStatus as TourPersistenceStatus.Deprecated);
-            // Downloaded bytes come from the badge that was passed in, the total size from the
-            // server, and the texture resolution from the stored status.
-            tourRepo.SetTour(tour.CopyWithChangedStatus(new TourPersistenceStatus.Deprecated(
-                tour.PersistenceStatus.DownloadedBytes, files.TotalSize, status.TexturesResolution)));
+            // Downloaded bytes and the texture resolution come from the stored status, the total
+            // size from the server.
+            tourRepo.SetTour(savedTour.CopyWithChangedStatus(new TourPersistenceStatus.Deprecated(
+                status.DownloadedBytes, files.TotalSize, status.TexturesResolution)));
         }
 
         /// <summary>
