@@ -40,7 +40,8 @@ namespace Domain.Entities
 
         private static async Task<IEnumerable<string>> LoadRaw(string langFile)
         {
-            string content = (await UnityWebRequest.Get(langFile).SendWebRequest()).ThrowIfError().downloadHandler.text;
+            using var request = UnityWebRequest.Get(langFile);
+            string content = (await request.SendWebRequest()).ThrowIfError().downloadHandler.text;
             return string.IsNullOrEmpty(content) ? null : content.Split(NewLineSybmols);
         }
 
