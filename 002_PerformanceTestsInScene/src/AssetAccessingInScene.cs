@@ -31,7 +31,7 @@ namespace PerformanceTests.InScene
             // Requests run one at a time; each awaits completion before the next starts.
             foreach (var path in paths)
             {
-                var req = UnityWebRequest.Get(path);
+                using var req = UnityWebRequest.Get(path);
                 await req.SendWebRequest();
                 var tex = new Texture2D(1, 1, TextureFormat.RGBA32, false);
                 // LoadImage resizes the 1×1 placeholder to the decoded image size; passing true
@@ -42,6 +42,7 @@ namespace PerformanceTests.InScene
                     tex.wrapMode = TextureWrapMode.Clamp;
                     tex.filterMode = FilterMode.Bilinear;
                 }
+                Destroy(tex);
             }
         }
         
@@ -49,9 +50,9 @@ namespace PerformanceTests.InScene
         {
             foreach (var path in paths)
             {
-                var req = UnityWebRequestTexture.GetTexture(path);
+                using var req = UnityWebRequestTexture.GetTexture(path);
                 await req.SendWebRequest();
-                DownloadHandlerTexture.GetContent(req);
+                Destroy(DownloadHandlerTexture.GetContent(req));
             }
         }
         
