@@ -151,6 +151,25 @@ namespace TourPlayer.Tests.App
             });
         }
 
+        [Fact]
+        public void ADestroyedTourInteractableTakesNoOverlayColliders()
+        {
+            StartProgram((container, _) =>
+            {
+                var interactable = new GameObject("interactable").AddComponent<global::App.VR.XRTourInteractable>();
+                container.InjectGameObject(interactable.gameObject);
+                Program.RunUntil(() => false, 100);
+                Object.Destroy(interactable.gameObject);
+                global::Core.ITourObject tour = null;
+                container.Resolve<global::Domain.UseCases.CoreCases.GetLaunchedTour>().Observe().OfType<TourLaunchStatus, TourLaunchStatus.Playing>().Subscribe(playing => tour = playing.TourObject);
+                container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
+                tour.MoveTowards.OnNext(Vector3.right);
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Living room")));
+                Assert.Empty(interactable.colliders);
+            });
+        }
+
         private static T Field<T>(object owner, string name) =>
             (T) owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
 

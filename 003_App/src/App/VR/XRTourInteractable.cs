@@ -34,7 +34,7 @@ namespace App.VR
                         colliders.Clear();
                         FixUnityBug();
                     }
-                });
+                }).AddTo(this);
 
             overlayInteractor
                 .ChangeOverlayElementsAsObservable()
@@ -45,7 +45,7 @@ namespace App.VR
                         var collidersList = GetCollidersFromOverlays(elements);
                         AddColliders(collidersList);
                     }
-                });
+                }).AddTo(this);
         }
 
         private System.Collections.Generic.IEnumerable<Collider> GetCollidersFromOverlays(System.Collections.Generic.Dictionary<string, IOverlayElement> elements)
