@@ -34,8 +34,9 @@ namespace App.Presentation
         public virtual void Show()
         {
             OnBeginShow();
-            // Alpha is reset before starting, so Show or Hide always runs the full fade from its
-            // end value; earlier coroutines are not stopped.
+            // A running fade is stopped and alpha reset before starting, so Show or Hide always
+            // runs the full fade from its end value.
+            StopAllCoroutines();
             cvGroup.alpha = 0f;
             gameObject.SetActive(true);
             StartCoroutine(FadeIn());
@@ -44,6 +45,7 @@ namespace App.Presentation
         public virtual void Hide()
         {
             OnBeginHide();
+            StopAllCoroutines();
             cvGroup.alpha = 1f;
             StartCoroutine(FadeOut());
         }
