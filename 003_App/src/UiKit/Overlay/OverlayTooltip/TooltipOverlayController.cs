@@ -96,14 +96,14 @@ namespace UiKit.Overlay.OverlayTooltip
             if (changeActiveWorld != null)
             {
                 changeActiveWorld.SetActiveColorVR(false);
+            }
 
-                // Only clears the TV color the pointer set if the mouse is not also hovering.
-                if (!tvActive)
+            // Only clears the TV color the pointer set if the mouse is not also hovering.
+            if (!tvActive)
+            {
+                if (changeActiveMouse != null)
                 {
-                    if (changeActiveMouse != null)
-                    {
-                        changeActiveMouse.SetActiveColorTV(false);
-                    }
+                    changeActiveMouse.SetActiveColorTV(false);
                 }
             }
         }
