@@ -45,6 +45,8 @@ namespace UniRx
         public static IObservable<IList<T>> CombineLatest<T>(this IEnumerable<IObservable<T>> sources) => Rx.CombineLatest(sources);
         public static IObservable<TR> CombineLatest<TLeft, TRight, TR>(this IObservable<TLeft> left, IObservable<TRight> right,
             Func<TLeft, TRight, TR> selector) => Rx.CombineLatest(left, right, selector);
+        public static IObservable<TR> WithLatestFrom<TLeft, TRight, TR>(this IObservable<TLeft> left, IObservable<TRight> right,
+            Func<TLeft, TRight, TR> selector) => Rx.WithLatestFrom(left, right, selector);
     }
 
     public static class ObservableExtensions

@@ -20,10 +20,9 @@ namespace App.Ui.Notice
         
         public NoticeInteractor(IDisplayModeRepository displayModeRepository, ExecuteActionUseCase executeActionUseCase)
         {
-            // CombineLatest also fires when only the display mode changes, so switching to VR
-            // right after an href action can raise the notice again.
+            // Only a new action fires; the display mode is the one current at that action.
             executeActionUseCase.ExecuteAsObservable()
-                .CombineLatest(displayModeRepository.DisplayModeAsObservable(), 
+                .WithLatestFrom(displayModeRepository.DisplayModeAsObservable(), 
                     (action, mode)=> action.Item1 is ActionHref && mode==DisplayMode.VrMode)
                 .Where(value => value)
                 .Subscribe(value =>
