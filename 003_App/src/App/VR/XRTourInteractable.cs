@@ -63,7 +63,8 @@ namespace App.VR
         {
             foreach (var col in list)
             {
-                colliders.Add(col);
+                if (!colliders.Contains(col))
+                    colliders.Add(col);
             }
 
             // Disabling then re-enabling the interactable after the collider list changes; the
