@@ -54,6 +54,7 @@ namespace App.Violation
                 if (request.isHttpError || request.isNetworkError)
                 {
                     Debug.Log($".png file not found {request.url}. Try .jpg");
+                    request.Dispose();
                     request = UnityWebRequestTexture.GetTexture(Path.Combine(brandingCubemapPath, extra, $"{i}.jpg"));
                     await request.SendWebRequest();
                 }
@@ -62,6 +63,7 @@ namespace App.Violation
                     throw new FileNotFoundException(request.url);
 
                 var texture = DownloadHandlerTexture.GetContent(request);
+                request.Dispose();
                 texture.wrapMode = TextureWrapMode.Clamp;
                 texs[i] = texture;
             }
