@@ -68,7 +68,7 @@ namespace App.Tour
         {
             // displayMode starts as Screen and is replaced whenever the display mode repository
             // emits.
-            changeModeInteractor.DisplayModeAsObservable().Subscribe(ChangeMode);
+            changeModeInteractor.DisplayModeAsObservable().Subscribe(ChangeMode).AddTo(this);
             reticlePresenter.Dispatch(new ReticleTVIntent.DisableReticle());
         
             getLaunchedTour.Observe().Subscribe(status =>
@@ -97,7 +97,7 @@ namespace App.Tour
                     dollModule = null;
                     shouldUpdate = false;
                 }
-            });
+            }).AddTo(this);
         }
 
         private void Update()
@@ -302,6 +302,7 @@ namespace App.Tour
                 reticlePresenter.Dispatch(new ReticleTVIntent.ChangePosition(mousePosition, reticleInfo));
                 highlightingPresenter.Dispatch(
                     new HighlightingIntent.ChangeHighlighting(screenspaceHit.Value.gameObject));
+                hit = null;
             }
             else if (uiHit != null && (worldHit == null || uiHit.Value.distance < worldHit.Value.distance))
             {
