@@ -30,6 +30,7 @@ namespace App.VR
 
 		protected override void OnBeforeRender()
 		{
+			base.OnBeforeRender();
 			UpdateTrackingInputOverride();
 		}
 
