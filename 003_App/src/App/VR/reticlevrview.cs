@@ -168,7 +168,8 @@ namespace App.VR
 				{
 					disposable.Clear();
 				}
-			});
+			}).AddTo(this);
+			disposable.AddTo(this);
 
 			primaryInput.LeftControllerStatusAsObservable().Subscribe(LeftControllerStatus);
 			primaryInput.RightControllerStatusAsObservable().Subscribe(RightControllerStatus);
