@@ -34,7 +34,7 @@ namespace App.VR
                         colliders.Clear();
                         FixUnityBug();
                     }
-                });
+                }).AddTo(this);
 
             overlayInteractor
                 .ChangeOverlayElementsAsObservable()
@@ -45,7 +45,7 @@ namespace App.VR
                         var collidersList = GetCollidersFromOverlays(elements);
                         AddColliders(collidersList);
                     }
-                });
+                }).AddTo(this);
         }
 
         private System.Collections.Generic.IEnumerable<Collider> GetCollidersFromOverlays(System.Collections.Generic.Dictionary<string, IOverlayElement> elements)
@@ -63,7 +63,8 @@ namespace App.VR
         {
             foreach (var col in list)
             {
-                colliders.Add(col);
+                if (!colliders.Contains(col))
+                    colliders.Add(col);
             }
 
             // Disabling then re-enabling the interactable after the collider list changes; the
