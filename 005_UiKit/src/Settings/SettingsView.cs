@@ -142,8 +142,8 @@ namespace UiKit.Settings
         /// </summary>
         public void TeleportDistanceOnEndEdit(string value)
         {
-            // Parsing uses the current culture, unlike the invariant formatting used for display.
-            if(!float.TryParse(value, out var intValue))
+            // Parsing uses the invariant culture, as the display does.
+            if(!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var intValue))
                 return;
 
             if (intValue < 0)
@@ -161,7 +161,7 @@ namespace UiKit.Settings
         /// </summary>
         public void TeleportDistanceChanged(bool plus)
         {
-            if(!float.TryParse(teleportDistance.text, out var intValue))
+            if(!float.TryParse(teleportDistance.text, NumberStyles.Float, CultureInfo.InvariantCulture, out var intValue))
                 return;
 
             if (plus)

@@ -3,6 +3,7 @@ using System.IO;
 using Domain.Entities;
 using Newtonsoft.Json.Linq;
 using UiKit.Settings;
+using UnityEngine;
 using Xunit;
 
 namespace TourPlayer.Tests.UiKit
@@ -24,6 +25,31 @@ namespace TourPlayer.Tests.UiKit
             var saved = JObject.Parse(File.ReadAllText(AppPath.ConfigPath));
             Assert.Equal(distance, saved[nameof(Cfg.TeleportDistance)].Value<float>());
             Assert.Equal(!before.Teleport, saved[nameof(Cfg.Teleport)].Value<bool>());
+        }
+
+        [Fact]
+        public void UnderACommaDecimalLocaleTheFieldsDotDecimalIsReadAsShown()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var lobby = new Lobby();
+                var view = new GameObject("Settings", typeof(RectTransform)).AddComponent<SettingsView>();
+                lobby.Program.Container.Inject(view);
+                view.Show();
+
+                view.TeleportDistanceOnEndEdit("7.5");
+                Assert.Equal("7.5", lobby.Settings.State.Value.TeleportDistance);
+                view.TeleportDistanceChanged(true);
+                Assert.Equal("8.5", lobby.Settings.State.Value.TeleportDistance);
+                Assert.Equal(8.5f, Cfg.TeleportDistance.Value<float>());
+                view.Hide();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
