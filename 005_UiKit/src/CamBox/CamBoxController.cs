@@ -33,6 +33,9 @@ namespace UiKit.CamBox
                     case TourLaunchStatus.Stopping stopping:
                         SetScale(5f);
                         disposable.Clear();
+                        // A smooth move cut short by the stop never reports its end, so the cubemaps
+                        // are shown again here.
+                        MoveSmoothly(false);
                         break;
                 }
             });

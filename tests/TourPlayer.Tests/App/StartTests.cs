@@ -38,8 +38,13 @@ namespace TourPlayer.Tests.App
                 container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000);
                 Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Hall")));
                 Assert.EndsWith("plan_1_small.png", container.Resolve<global::UiKit.Minimap.MinimapPresenter>().State.Value.ImageUri?.AbsoluteUri);
+                var lobbyBox = Object.FindObjectOfType<global::App.Violation.CamBox>().gameObject;
+                container.Resolve<global::Domain.UseCases.CoreCases.GetLaunchedTour>().Observe().OfType<TourLaunchStatus, TourLaunchStatus.Playing>().Take(1)
+                    .Subscribe(playing => playing.TourObject.TargetPoint.OnNext(new global::Core.TimePoint(2, Quaternion.identity, 5f)));
+                Assert.True(Program.RunUntil(() => !lobbyBox.activeSelf));
                 container.Resolve<global::Domain.UseCases.CoreCases.StopLaunchedTour>().Execute();
                 Assert.True(Program.RunUntil(() => OpenViews().Contains("FolderView")));
+                Assert.True(lobbyBox.activeSelf);
             });
         }
 
