@@ -76,9 +76,8 @@ namespace UiKit.Folder
                 return;
             }
             
-            // If any id has no badge yet, Tours is left partly filled and ProblemTour is set. For
-            // example, ids [3, 7] with only badge 3 give a problem, and the view still gets a
-            // Tours array.
+            // If any id has no badge yet, Tours is left null and ProblemTour is set. For example,
+            // ids [3, 7] with only badge 3 give a problem and no Tours array.
             Tours = new TourBadge[toursId.Length];
             for (int i = 0; i < toursId.Length; i++)
             {
@@ -88,6 +87,7 @@ namespace UiKit.Folder
                 }
                 else
                 {
+                    Tours = null;
                     ProblemTour = Localization.Localized(R.NO_TOURS_FOR_DISPLAY);
                     return;
                 }

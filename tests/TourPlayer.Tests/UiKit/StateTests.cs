@@ -24,12 +24,14 @@ namespace TourPlayer.Tests.UiKit
 
             state = FolderState.TourStatusChanged(state, Badge(1, new TourPersistenceStatus.Online()));
             Assert.Equal(Localization.Localized(R.NO_TOURS_FOR_DISPLAY), state.ProblemTour);
+            Assert.Null(state.Tours);
             state = FolderState.TourStatusChanged(state, Badge(2, new TourPersistenceStatus.Offline(10, 1024)));
             Assert.Null(state.ProblemTour);
             Assert.Equal(new[] {1, 2}, state.Tours.Select(t => t.Id));
 
             var unavailable = FolderState.TourUnavailable(state, new TourIsUnavailableForUser(2));
             Assert.Equal(Localization.Localized(R.NO_TOURS_FOR_DISPLAY), unavailable.ProblemTour);
+            Assert.Null(unavailable.Tours);
             Assert.Equal(Localization.Localized(R.SOMETHING_GOES_WRONG_FOR_DISPLAY_TOURS), FolderState.ChangeTours(state, null).ProblemTour);
         }
 
