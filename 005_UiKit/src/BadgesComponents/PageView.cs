@@ -89,6 +89,9 @@ namespace UiKit.BadgesComponents
 
             if (dataSource.PagesCount < 1)
             {
+                // Listeners still learn of the empty source: no pages, and no current page.
+                OnDataRefreshed?.Invoke();
+                OnPageIndexChanged?.Invoke(CurrentPageIndex);
                 return;
             }
 

@@ -87,10 +87,10 @@ namespace UiKit.BadgesComponents
         
         private void UpdateState(int pageIndex)
         {
-            // The forward arrow shows only when a later page exists. The back arrow hides only on
-            // page 0, so it still shows at index -1.
+            // The forward arrow shows only when a later page exists, the back arrow only when an
+            // earlier one does, so neither shows at index -1.
             buttonScrollForward.gameObject.SetActive(pageIndex < dataSource.PagesCount-1);
-            buttonScrollBackward.gameObject.SetActive(pageIndex != 0);
+            buttonScrollBackward.gameObject.SetActive(pageIndex > 0);
             paginator.SetCurrentPage(pageIndex);
         }
         

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UiKit.BadgesComponents;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,6 +30,8 @@ namespace TourPlayer.Tests.UiKit
             pageView.dataSource = pages;
             var shown = new List<int>();
             pageView.OnPageIndexChanged += shown.Add;
+            var refreshed = 0;
+            pageView.OnDataRefreshed += () => refreshed++;
 
             pageView.Refresh();
 
@@ -45,6 +48,11 @@ namespace TourPlayer.Tests.UiKit
             pageView.Refresh();
             Assert.Equal(3, pages.Freed.Count);
             Assert.Equal(0, pageView.CurrentPageIndex);
+
+            pages.PagesCount = 0;
+            pageView.Refresh();
+            Assert.Equal(3, refreshed);
+            Assert.Equal(-1, shown.Last());
         }
     }
 }
