@@ -38,6 +38,7 @@ namespace UiKit.Toast
 				// mid-iteration.
 				element.onHide -= OnHideToast;
 				element.ImmediatelyHide();
+				toastSorter.Remove(element);
 				Destroy(element.gameObject);
 			});
 			toasts.Clear();
