@@ -71,6 +71,11 @@ namespace UiKit.AnimationView
             {
                 foreach (var view in views)
                 {
+                    if (view.CanvasGroup != null)
+                    {
+                        view.CanvasGroup.alpha = active ? 1f : 0f;
+                        view.CanvasGroup.interactable = active;
+                    }
                     view.gameObject.SetActive(active);
                 }
                 return;
