@@ -36,9 +36,13 @@ namespace UiKit.MinimapMarker.Input
             return new Vector2(xPosition, yPosition);
         }
 
+        /// <summary>
+        /// Adding the pivot moves the origin to the image's corner, so the result runs 0..1, as the
+        /// screen input's does.
+        /// </summary>
         private Vector2 NormalizeLocal(Vector2 localClick)
         {
-            return localClick / NormalizeVector2Factor;
+            return localClick / NormalizeVector2Factor + ((RectTransform) minimapImageTransform).pivot;
         }
 
         /// <summary>
