@@ -10,13 +10,13 @@ namespace UiKit.Minimap
     {
         private readonly MinimapImageType defaultType;
 
-        private Subject<MinimapImageType> subject =
-            new Subject<MinimapImageType>();
+        private ReplaySubject<MinimapImageType> subject =
+            new ReplaySubject<MinimapImageType>(1);
         
         public MinimapImageTypeUseCase(MinimapImageType defaultType)
         {
             this.defaultType = defaultType;
-            // Emitted on a plain Subject in the constructor, so nobody receives this first value.
+            // The subject replays the latest type, so later subscribers start from this default.
             SetDefaultType();
         }
 
