@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UiKit.Base;
 using UiKit.Fade;
 using UiKit.Utils;
@@ -41,11 +42,8 @@ namespace UiKit.ExitTour
         {
             // The canvas renders through the VR camera injected by CameraMarker.
             canvas.worldCamera = cameraMarker.VRCamera;
-            foreach (var load in loadingTimer)
-            {
-                // Each timer may fire once per Show; the first one to finish dispatches ExitTour.
-                load.EndTime().Take(1).Subscribe(Exit).AddTo(disposable);
-            }
+            // Only the first timer to finish per Show dispatches ExitTour.
+            loadingTimer.Select(load => load.EndTime()).Merge().Take(1).Subscribe(Exit).AddTo(disposable);
 
             // The parent must be saved before attaching, or Hide would have no place to return to.
             parent = attacher.gameObject.transform.parent;
