@@ -19,6 +19,7 @@ namespace UiKit.Loading
         private const int Spinner_Microlag_Delay = 500;
 
         private bool IsSpinnerRequired;
+        private int spinnerRequest;
 
         public LoadingPresenter([NotNull] ILoadingInteractor interactor) : base(interactor)
         {
@@ -39,13 +40,14 @@ namespace UiKit.Loading
             {
                 Debug.Log("Start");
                 IsSpinnerRequired = true;
+                var request = ++spinnerRequest;
 
                 // If a stop event clears the flag during this wait, the spinner is never shown.
                 await UniTask.Delay(Spinner_Microlag_Delay);
 
-                // A stop followed by a new start within the delay sets the flag again. In that
-                // case the earlier wait also shows the spinner early.
-                if (!IsSpinnerRequired) return;
+                // A stop followed by a new start within the delay sets the flag again; only the
+                // newest start's wait may then show the spinner.
+                if (!IsSpinnerRequired || request != spinnerRequest) return;
 
                 SetState(LoadingState.Show());
             }
