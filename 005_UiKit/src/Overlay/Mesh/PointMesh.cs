@@ -146,7 +146,7 @@ namespace UiKit.Overlay.Mesh
         {
             // Triangle fan: 5 points give 3 triangles (0,1,2), (0,2,3), (0,3,4), which is 9
             // indices.
-            int[] faces = new int[(coords.Length - 2) * 3];
+            int[] faces = new int[Mathf.Max(coords.Length - 2, 0) * 3];
             for (int i = 2; i < coords.Length; i++)
             {
                 faces[3 * (i - 2)] = 0;
