@@ -15,6 +15,7 @@ namespace UiKit.Reticle
         private readonly Subject<(ReticleTVState.IPosition, IReticleInfo)> positionSubject = new Subject<(ReticleTVState.IPosition, IReticleInfo)>();
         private readonly Subject<ReticleType> typeSubject = new Subject<ReticleType>();
         private readonly Subject<Unit> disableSubject = new Subject<Unit>();
+        private IDisposable crossTimer;
 
         public void ChangePosition(ReticleTVState.IPosition position, IReticleInfo reticleInfo)
         {
@@ -22,17 +23,16 @@ namespace UiKit.Reticle
         }
 
         /// <summary>
-        /// A cross reverts to regular after half a second. Each cross starts its own timer, so a
-        /// second cross inside that window is cut short by the earlier timer.
+        /// A cross reverts to regular after half a second. Each new type cancels the earlier
+        /// cross's timer, so a second cross lasts its full half second.
         /// </summary>
         public void ChangeType(ReticleType type)
         {
             typeSubject.OnNext(type);
 
-            // The timer subscription is not kept, so it cannot be cancelled and still fires after
-            // another type has been set.
+            crossTimer?.Dispose();
             if (type == ReticleType.cross)
-                Observable.Timer(TimeSpan.FromSeconds(crossDurationInSeconds)).Subscribe(_ => { typeSubject.OnNext(ReticleType.regular); });
+                crossTimer = Observable.Timer(TimeSpan.FromSeconds(crossDurationInSeconds)).Subscribe(_ => { typeSubject.OnNext(ReticleType.regular); });
         }
 
         public void Disable()
