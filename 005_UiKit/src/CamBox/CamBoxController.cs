@@ -38,7 +38,8 @@ namespace UiKit.CamBox
                         MoveSmoothly(false);
                         break;
                 }
-            });
+            }).AddTo(this);
+            disposable.AddTo(this);
         }
 
         void SetScale(float scale)

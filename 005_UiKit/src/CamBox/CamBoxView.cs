@@ -73,7 +73,7 @@ namespace UiKit.CamBox
                         timer = 0f;
                         break;
                 }
-            });
+            }).AddTo(this);
         }
 
         private void LateUpdate()
