@@ -62,6 +62,12 @@ namespace UiKit.Rounded
             Refresh();
         }
 
+        void OnDestroy()
+        {
+            if (_material != null)
+                Destroy(_material);
+        }
+
         /// <summary>
         /// Without an Image the component logs an error and removes itself; until an Image is found
         /// Refresh does nothing.
