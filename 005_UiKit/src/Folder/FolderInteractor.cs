@@ -126,13 +126,13 @@ namespace UiKit.Folder
         }
         
         /// <summary>
-        /// Cancel runs before delete so the download stops before the tour's data is removed. The
-        /// delete task is not awaited.
+        /// Cancel runs before delete so the download stops before the tour's data is removed. As
+        /// in DeleteTour, async void: a failed delete is not returned to the caller.
         /// </summary>
-        public void CancelAndDeleteTour(int tourId)
+        public async void CancelAndDeleteTour(int tourId)
         {
             cancelTourDownloading.Execute(tourId);
-            deleteTour.Execute(tourId);
+            await deleteTour.Execute(tourId);
         }
 
         public void PauseTour(int tourId)
