@@ -33,9 +33,13 @@ namespace UiKit.CamBox
                     case TourLaunchStatus.Stopping stopping:
                         SetScale(5f);
                         disposable.Clear();
+                        // A smooth move cut short by the stop never reports its end, so the cubemaps
+                        // are shown again here.
+                        MoveSmoothly(false);
                         break;
                 }
-            });
+            }).AddTo(this);
+            disposable.AddTo(this);
         }
 
         void SetScale(float scale)
