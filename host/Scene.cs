@@ -342,15 +342,20 @@ namespace Host
                 timer.transform.SetParent(exit.transform, false);
                 Wire(exit, "loadingTimer", new[] {timer.GetComponent<UiKit.ExitTour.LoadingTimer>()});
             }
+            // A popup for the screen and one for the headset; each shows in its display mode.
             foreach (var popups in prefab.GetComponentsInChildren<UiKit.Action.Popup.ActionPopupView>(true))
             {
-                var popup = new GameObject("popup", typeof(RectTransform), typeof(UiKit.Action.Popup.Popup));
-                popup.transform.SetParent(popups.transform, false);
-                var entry = new UiKit.Action.Popup.ActionPopupView.PopupObj();
-                Wire(entry, "playTvMode", true);
-                Wire(entry, "popup", popup.GetComponent<UiKit.Action.Popup.Popup>());
-                Wire(entry, "parent", popup);
-                Wire(popups, "popups", new[] {entry});
+                var entries = new[] {("popup", "playTvMode"), ("popupVR", "playVrMode")}.Select(variant =>
+                {
+                    var popup = new GameObject(variant.Item1, typeof(RectTransform), typeof(UiKit.Action.Popup.Popup));
+                    popup.transform.SetParent(popups.transform, false);
+                    var entry = new UiKit.Action.Popup.ActionPopupView.PopupObj();
+                    Wire(entry, variant.Item2, true);
+                    Wire(entry, "popup", popup.GetComponent<UiKit.Action.Popup.Popup>());
+                    Wire(entry, "parent", popup);
+                    return entry;
+                }).ToArray();
+                Wire(popups, "popups", entries);
             }
             foreach (var video in prefab.GetComponentsInChildren<ActionVideoView>(true))
             {

@@ -4,6 +4,7 @@ using SharedGateways.PreviewImage;
 using System;
 using UiKit.Base;
 using UiKit.Utils;
+using UiKit.VR;
 using UniRx;
 using UnityEngine;
 using Zenject;
@@ -21,11 +22,12 @@ namespace UiKit.Action.Popup
             [SerializeField] private GameObject parent;
 
             /// <summary>
-            /// Shows the parent object only when the state is marked isShow.
+            /// Shows the parent object only when the state is marked isShow and its display mode is
+            /// one this entry plays in.
             /// </summary>
             public void Render(ActionPopupState state, Func<Uri, bool, UniTask<Sprite>> getTextureFunc)
             {
-                if ((state != null) && state.isShow)
+                if ((state != null) && state.isShow && (state.displayMode == DisplayMode.VrMode ? playVrMode : playTvMode))
                 {
                     parent.SetActive(true);
                     popup.Render(state, getTextureFunc);

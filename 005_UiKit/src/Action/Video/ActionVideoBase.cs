@@ -20,11 +20,11 @@ namespace UiKit.Action.Video
         protected RawImage image;
 
         /// <summary>
-        /// Always returns true for every display mode; the serialized mode flags are not read.
+        /// Whether this screen plays in the display mode, as its serialized mode flags say.
         /// </summary>
         public bool CanPlay(DisplayMode displayMode)
         {
-            return true;
+            return displayMode == DisplayMode.VrMode ? playVrMode : playTvMmode;
         }
 
         public virtual void Play()
@@ -48,7 +48,7 @@ namespace UiKit.Action.Video
         
         /// <summary>
         /// Keeps the aspect ratio; smaller sources stay at native size unless forceToStretch is
-        /// set. 1920x1080 into 1366x768: 1366*1080/1920 = 768, not below 1080, so it becomes
+        /// set. 1920x1080 into 1366x768: 1366*1080/1920 = 768, not below 768, so it becomes
         /// 768*1920/1080 = 1365 by 768.
         /// </summary>
         protected Vector2Int ScaleResolution(int width, int height, int maxWidth, int maxHeight, bool forceToStretch)
@@ -57,7 +57,7 @@ namespace UiKit.Action.Video
                 return new Vector2Int(width, height);
 
             // Integer division truncates; a zero width divides by zero.
-            if (maxWidth * height / width < height)
+            if (maxWidth * height / width < maxHeight)
                 return new Vector2Int(maxWidth, maxWidth * height / width);
 
             return new Vector2Int(maxHeight * width / height, maxHeight);
