@@ -94,6 +94,78 @@ namespace TourPlayer.Tests.App
             });
         }
 
+        private static string[] Shown<T>() where T : Component =>
+            Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy).Select(c => c.name).ToArray();
+
+        private static void LaunchInLivingRoom(Zenject.DiContainer container)
+        {
+            container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000, new global::Core.TourBuilder.SkyboxPoint(2, Quaternion.identity));
+            Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Living room")));
+        }
+
+        private static void Click(Zenject.DiContainer container, string action) =>
+            container.Resolve<global::UiKit.Overlay.OverlayPresenter>().Dispatch(new global::UiKit.Overlay.OverlayIntent.Action(new[] {action}, Vector3.zero));
+
+        [Fact]
+        public void OnTheScreenAPopupAndAVideoShowOnlyTheirScreenVariants()
+        {
+            StartProgram((container, _) =>
+            {
+                LaunchInLivingRoom(container);
+                Click(container, "info");
+                Assert.True(Program.RunUntil(() => Texts("ActionPopupView").Contains("Wool rug")));
+                Assert.Equal(new[] {"popup"}, Shown<global::UiKit.Action.Popup.Popup>());
+                Click(container, "clip");
+                Assert.True(Program.RunUntil(() => Shown<global::UiKit.Action.Video.ActionVideoBase>().Any()));
+                Assert.Equal(new[] {"videoView"}, Shown<global::UiKit.Action.Video.ActionVideoBase>());
+            });
+        }
+
+        [Fact]
+        public void ASecondSoundStartedWhileTheFirstPlaysIsHeard()
+        {
+            StartProgram((container, _) =>
+            {
+                container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000, new global::Core.TourBuilder.SkyboxPoint(4, Quaternion.identity));
+                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Bathroom")));
+                bool ChimePlays() => Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip.name == "chime.wav");
+                Click(container, "music");
+                Assert.True(Program.RunUntil(ChimePlays));
+                Click(container, "music2");
+                Assert.True(Program.RunUntil(ChimePlays, 3000));
+            });
+        }
+
+        [Fact]
+        public void InVrATallVideoFitsTheScreensLimit()
+        {
+            StartProgram((container, program) =>
+            {
+                var clip = System.IO.File.ReadAllBytes(System.IO.Path.Combine(TestEnvironment.RepoRoot, "stubs", "TourServer", "data", "tours", "501", "video", "clip.mp4"));
+                clip[^8] = 0x07;
+                clip[^7] = 0xD0;
+                clip[^4] = 0x0B;
+                clip[^3] = 0xB8;
+                new global::SharedGateways.Cache.BinaryCache(program.Database).Put(new System.Uri(program.Server.BaseUri, "tours/501/video/clip.mp4"), clip, true);
+                UnityEngine.XR.Headset.Switch(true);
+                try
+                {
+                    var bar = container.Resolve<global::App.Ui.ButtonsBar.ButtonsBarPresenter>();
+                    Assert.True(Program.RunUntil(() => bar.State.Value.HasHeadset));
+                    bar.Dispatch(new global::App.Ui.ButtonsBar.ButtonsBarIntent.TVVRValue());
+                    LaunchInLivingRoom(container);
+                    Click(container, "clip");
+                    Assert.True(Program.RunUntil(() => Shown<global::UiKit.Action.Video.ActionVideoVR>().Any()));
+                    var screen = Object.FindObjectOfType<global::UiKit.Action.Video.ActionVideoVR>();
+                    Assert.Equal(new Vector2(512f, 768f), Field<UnityEngine.UI.RawImage>(screen, "image").GetComponent<RectTransform>().rect.size);
+                }
+                finally
+                {
+                    UnityEngine.XR.Headset.Switch(false);
+                }
+            });
+        }
+
         [Fact]
         public void ASecondLaunchListsTheMinimapFloors()
         {

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Core;
 using Core.TourModules.ModelModule;
 using Domain.Entities;
+using SharedGateways.Cache;
+using UiKit.Action.Video;
 using UiKit.Minimap;
 using UiKit.MinimapMarker;
 using UiKit.Overlay;
@@ -67,6 +70,29 @@ namespace TourPlayer.Tests.UiKit
             Assert.False(tour.Popup.State.Value.isShow);
             Click(tour, "rugs");
             Assert.Empty(tour.ToggleOverlay.State.Value.HideOverlay);
+        }
+
+        [Fact]
+        public void TwoCachedVideosEndingInTheSameNameOpenTheirOwnFiles()
+        {
+            using var tour = new InTour();
+            GoTo(tour, 2);
+            var video = tour.Player.Resolve<ActionVideoPresenter>();
+            var cache = new BinaryCache(tour.Player.Program.Database);
+            var videos = new Uri(tour.Player.Program.Server.BaseUri, "tours/501/video/");
+            cache.Put(new Uri(videos, "clip.mp4"), new byte[] {1}, true);
+            cache.Put(new Uri(videos, "clip.mp4?take=2"), new byte[] {2}, true);
+
+            Click(tour, "clip");
+            Assert.True(tour.RunUntil(() => video.State.Value.Video != null));
+            var first = video.State.Value.Video;
+            video.Dispatch(new ActionVideoIntent.Close());
+            GoTo(tour, 4);
+            Click(tour, "clip2");
+            Assert.True(tour.RunUntil(() => video.State.Value.Video != null));
+
+            Assert.NotEqual(first, video.State.Value.Video);
+            Assert.Equal(new byte[] {1}, File.ReadAllBytes(first));
         }
 
         [Fact]
