@@ -73,7 +73,7 @@ namespace UiKit.Action.Sound
             }
 
             // The URL is the key, so the same URL arriving again does not restart the sound.
-            if (state.ActionSound != null && audioKey != state.ActionSound.url.AbsoluteUri)
+            if (state?.ActionSound != null && audioKey != state.ActionSound.url.AbsoluteUri)
             {
                 // Any earlier sound is paused before the new one starts.
                 if(!string.IsNullOrEmpty(audioKey))
@@ -81,11 +81,12 @@ namespace UiKit.Action.Sound
                 audioModule?.AddAnotherSource(this);
                 audioKey = state.ActionSound.url.AbsoluteUri;
                 audioSourcesManager.AddTourAudio(audioKey, new TourAudio(state.ActionSound.url, audioOptions), false);
-                // Because of the await, audioSource stays null until playback begins, which keeps
-                // Update from closing the sound too early.
+                // audioSource stays null until playback begins, which keeps Update from closing the
+                // sound too early on the earlier, paused source.
+                audioSource = null;
                 audioSource = await audioSourcesManager.Play(audioKey);
             }
-            else if (state.ActionSound == null && !string.IsNullOrEmpty(audioKey))
+            else if (state?.ActionSound == null && !string.IsNullOrEmpty(audioKey))
             {
                 audioSourcesManager.Pause(audioKey);
                 audioKey = null;

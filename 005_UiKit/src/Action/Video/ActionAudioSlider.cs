@@ -20,8 +20,8 @@ namespace UiKit.Action.Video
         
         void Update()
         {
-            // The value is an int, so only 0 and 1 and values at or above 1 reach the volume.
-            source.volume = Value;
+            // The value is the slider's percent, 0 to 100; the volume runs from 0 to 1.
+            source.volume = Value / 100f;
         }
 
         public void SetValue(int vol)

@@ -123,15 +123,15 @@ namespace UiKit.Action.Video
             if (binaryCache.Has(url))
             {
                 var vidDate = await binaryCache.Get(url);
-                // The last path segment becomes the file name, so two URLs ending in the same
-                // segment write to the same file in the cache folder.
-                var fileName = url.Segments[url.Segments.Length - 1];
+                // The last path segment, after a hash of the whole URL, becomes the file name, so two
+                // URLs ending in the same segment write to different files in the cache folder.
+                var fileName = $"{(uint) url.AbsoluteUri.GetHashCode():x8}_{url.Segments[url.Segments.Length - 1]}";
                 var savePath = SaveVideoFile(fileName, vidDate);
                 if (!string.IsNullOrEmpty(savePath))
                 {
-                    // Add throws on a duplicate key. This holds only while the ContainsKey check
-                    // above runs first for the same url.
-                    videoFilesPath.Add(url, savePath);                  
+                    // A second click on the same url that passed the check above while the first
+                    // read was pending saved the same file, so it sets the same entry again.
+                    videoFilesPath[url] = savePath;                  
                     actionSubject.OnNext((savePath, action.Item2));
                     return;
                 }
@@ -160,17 +160,19 @@ namespace UiKit.Action.Video
         {
             try
             {
-                // If any delete throws, the loop stops and Clear is skipped, so the remaining
-                // paths stay in the map.
+                // If any delete throws, the loop stops; the map is cleared all the same.
                 foreach (var path in videoFilesPath.Values)
                 {
                     File.Delete(path);
                 }
-                videoFilesPath.Clear();
             }
             catch (Exception)
             {
                 // ignored
+            }
+            finally
+            {
+                videoFilesPath.Clear();
             }
         }
 
@@ -180,7 +182,7 @@ namespace UiKit.Action.Video
 
             try
             {
-                var fileStream = new FileStream(savedPath, FileMode.Create);
+                using var fileStream = new FileStream(savedPath, FileMode.Create);
                 fileStream.Write(vidData, 0, vidData.Length);
                 fileStream.Close();
                 return savedPath;

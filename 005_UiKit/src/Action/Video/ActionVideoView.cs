@@ -107,7 +107,7 @@ namespace UiKit.Action.Video
             }
 
             //1. Start and update video
-            if (!string.IsNullOrEmpty(state.Video) && state.Video != uri)
+            if (!string.IsNullOrEmpty(state?.Video) && state.Video != uri)
             {
                 audioModule?.AddAnotherSource(this);
                 uri = state.Video;
@@ -117,7 +117,7 @@ namespace UiKit.Action.Video
             }
 
             //2. Close video
-            if (string.IsNullOrEmpty(state.Video) && !string.IsNullOrEmpty(uri))
+            if (string.IsNullOrEmpty(state?.Video) && !string.IsNullOrEmpty(uri))
             {
                 //Stop and clear all
                 StopAllCoroutines();

@@ -50,11 +50,12 @@ namespace UiKit.Action.Video
 
         /// <summary>
         /// Expects a prepared player, since length is passed to the sliders. Subscriptions stay
-        /// until Deactivate clears them.
+        /// until Deactivate or the next Activate clears them.
         /// </summary>
         public void Activate()
         {
             playStatus = PlayStatus.Play;
+            disposable.Clear();
 
             foreach (VideoSliderController videoSlider in videoSliderControllers)
             {
