@@ -27,14 +27,16 @@ namespace UiKit.Action.Popup
         [Inject] private DiContainer container;
 
         private readonly List<PopupButton> buttons = new List<PopupButton>();
+        private ActionPopupState renderedState;
 
         /// <summary>
         /// async void: a caller cannot await the image load, and an exception thrown after the
-        /// await is not passed back to the caller. A second Render issued while an image is loading
-        /// can be overwritten when the first load finishes.
+        /// await is not passed back to the caller. An image load that finishes after a later Render
+        /// is dropped, so it does not overwrite the newer popup.
         /// </summary>
         public async void Render(ActionPopupState state, Func<Uri, bool, UniTask<Sprite>> getTextureFunc)
         {
+            renderedState = state;
             bg.color = state.bg;
 
             titleObj.SetActive(!string.IsNullOrEmpty(state.title));
@@ -51,6 +53,8 @@ namespace UiKit.Action.Popup
             {
                 imageLayoutElement.gameObject.SetActive(true);
                 var sprite = await getTextureFunc(state.image, false);
+                if (renderedState != state)
+                    return;
                 image.sprite = sprite;
                 // Scales the image to fit the layout width and keeps its aspect ratio. A narrower
                 // texture stays at its native size. Example: with width 400, a 800x600 texture

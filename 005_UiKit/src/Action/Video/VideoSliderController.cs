@@ -29,10 +29,10 @@ namespace UiKit.Action.Video
         private CompositeDisposable disposable = new ();
         public void Activate(double timeLenght)
         {
-            // Activate and Deactivate are meant to be paired, because each Activate adds another
-            // handle subscription to the disposable.
+            // The handle subscription of an earlier Activate is dropped before it is added again.
             foreach (GameObject obj in videoObject)
                 obj.SetActive(true);
+            disposable.Clear();
             handleClick.PointerAsObservable().Subscribe(IsPointerDown).AddTo(disposable);
             slider = GetComponent<Slider>();
             // The slider range is the clip length in seconds as a float, so a length of 90.5 gives
