@@ -92,9 +92,9 @@ namespace TourPlayer.Tests.App
         {
             StartProgram((container, _) =>
             {
-                container.Resolve<global::Domain.UseCases.CoreCases.LaunchTour>().Execute(501, 1000, new global::Core.TourBuilder.SkyboxPoint(2, Quaternion.identity));
-                Assert.True(Program.RunUntil(() => Texts("ControlPlayerView").Contains("Living room") && TourSoundPlays()));
-                container.Resolve<global::UiKit.Overlay.OverlayPresenter>().Dispatch(new global::UiKit.Overlay.OverlayIntent.Action(new[] {"clip"}, Vector3.zero));
+                LaunchInLivingRoom(container);
+                Assert.True(Program.RunUntil(TourSoundPlays));
+                Click(container, "clip");
                 Assert.True(Program.RunUntil(() => !TourSoundPlays(), 2000));
             });
         }
