@@ -144,10 +144,9 @@ namespace App.VR
 
 		void Awake()
 		{
-			// Both calls reset the left controller; the right one keeps its serialized state until
-			// its first status event.
+			// Both controllers start reset, until their first status event.
 			left.ChangeStatus(PrimaryInput.ControllerStatus.disconnected);
-			left.ChangeStatus(PrimaryInput.ControllerStatus.disconnected);
+			right.ChangeStatus(PrimaryInput.ControllerStatus.disconnected);
 
 			primaryInput.LeftControllerStatusAsObservable().Subscribe(LeftControllerStatus);
 			primaryInput.RightControllerStatusAsObservable().Subscribe(RightControllerStatus);
