@@ -78,12 +78,7 @@ namespace TourServer
         /// </summary>
         public void Reload() => data = ServerData.Load(dataFile);
 
-        public void Stop()
-        {
-            if (listener.IsListening)
-                listener.Stop();
-            listener.Close();
-        }
+        public void Stop() => listener.Close();
 
         public void Dispose() => Stop();
 

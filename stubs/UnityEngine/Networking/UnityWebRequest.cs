@@ -8,7 +8,8 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        private static readonly HttpClient client = new HttpClient();
+        // Keeps no idle connection: a stopped server stand-in's listener would answer one with an empty 200.
+        private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler {PooledConnectionLifetime = TimeSpan.Zero});
 
         public Uri uri { get; set; }
 
