@@ -105,6 +105,7 @@ namespace TourPlayer.Tests.Core
         [Fact]
         public void EachMoveRunsTheInterruptionsThenTheMoveHooksInOrder()
         {
+            EngineLoop.Install();
             var calls = new List<string>();
             using var tour = new TourObject(MetaTests.Sample(), new GameObject("Root").transform, float.PositiveInfinity);
             tour.AddModule(new Recorder("a", calls));
