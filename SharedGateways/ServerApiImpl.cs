@@ -134,8 +134,8 @@ namespace SharedGateways
             {
                 string raw = await GetStringAsync(
                     $"{v3}tours/{tourId}?fields=id,title,baseurls,meta_full&{defaultQueryV3}{AsString(credentials)}");
-                TourMeta TourMeta = new TourMeta(raw);
-                return Either<UnableToGetMeta, TourMeta>.From(TourMeta);
+                TourMeta tourMeta = new TourMeta(raw);
+                return Either<UnableToGetMeta, TourMeta>.From(tourMeta);
             }
             catch (Exception e)
             {
@@ -269,9 +269,9 @@ namespace SharedGateways
                 string raw = await GetStringAsync(
                     $"portfolio.getTours?{defaultQuery}&estate_id={estateId}");
                 
-                TourBadge[] TourBadge = JsonConvert.DeserializeObject<TourBadge[]>(raw);
+                TourBadge[] tourBadges = JsonConvert.DeserializeObject<TourBadge[]>(raw);
 
-                return Either<Exception, EstateToursChange>.From(new EstateToursChange(estateId, TourBadge));
+                return Either<Exception, EstateToursChange>.From(new EstateToursChange(estateId, tourBadges));
             }
             catch (Exception e)
             {
@@ -359,47 +359,47 @@ namespace SharedGateways
                     !message.Contains("]}"))
                     return new ServerErrors(message);
 
-                if (Deserialize(message).TryGetRight(out ServerErrors Error))
-                    return Error;
+                if (Deserialize(message).TryGetRight(out ServerErrors serverErrors))
+                    return serverErrors;
 
                 // When the full message fails to parse, scan for the last "{\"errors\":[\"" opener
                 // and cut from there, so surrounding text no longer breaks the JSON.
-                char[] m = message.ToCharArray();
+                char[] chars = message.ToCharArray();
                 var startIndex = 0;
-                // The 13 spare characters keep every m[i + 11] lookup inside the array; startIndex
+                // The 13 spare characters keep every chars[i + 11] lookup inside the array; startIndex
                 // stays 0 when no opener is found.
-                for (int i = 0; i < m.Length - 13; i++)
+                for (int i = 0; i < chars.Length - 13; i++)
                 {
-                    if (m[i] == '{')
-                        if (m[i + 1] == '\"')
-                            if (m[i + 2] == 'e')
-                                if (m[i + 3] == 'r')
-                                    if (m[i + 4] == 'r')
-                                        if (m[i + 5] == 'o')
-                                            if (m[i + 6] == 'r')
-                                                if (m[i + 7] == 's')
-                                                    if (m[i + 8] == '\"')
-                                                        if (m[i + 9] == ':')
-                                                            if (m[i + 10] == '[')
-                                                                if (m[i + 11] == '\"')
+                    if (chars[i] == '{')
+                        if (chars[i + 1] == '\"')
+                            if (chars[i + 2] == 'e')
+                                if (chars[i + 3] == 'r')
+                                    if (chars[i + 4] == 'r')
+                                        if (chars[i + 5] == 'o')
+                                            if (chars[i + 6] == 'r')
+                                                if (chars[i + 7] == 's')
+                                                    if (chars[i + 8] == '\"')
+                                                        if (chars[i + 9] == ':')
+                                                            if (chars[i + 10] == '[')
+                                                                if (chars[i + 11] == '\"')
                                                                     startIndex = i;
                 }
 
-                var length = m.Length - startIndex;
+                var length = chars.Length - startIndex;
                 // Walking backwards and overwriting length leaves the earliest "\"]}" after the
                 // opener as the end; for "x{\"errors\":[\"a\"]}" startIndex is 1 and length is 16.
-                for (int i = m.Length - 1; i > Mathf.Max(13, startIndex); i--)
+                for (int i = chars.Length - 1; i > Mathf.Max(13, startIndex); i--)
                 {
-                    if (m[i] == '}')
-                        if (m[i - 1] == ']')
-                            if (m[i - 2] == '\"')
+                    if (chars[i] == '}')
+                        if (chars[i - 1] == ']')
+                            if (chars[i - 2] == '\"')
                             {
                                 length = i - startIndex + 1;
                             }
                 }
 
-                if (Deserialize(message.Substring(startIndex, length)).TryGetRight(out Error))
-                    return Error;
+                if (Deserialize(message.Substring(startIndex, length)).TryGetRight(out serverErrors))
+                    return serverErrors;
 
 
                 // Falls back to the raw message as one error so callers always get some text.
@@ -424,8 +424,8 @@ namespace SharedGateways
         
         private async UniTask<Either<Exception, Credentials>> LoginAsync(string login, string pass, bool remember)
         {
-            string s = JsonConvert.SerializeObject(new {login, password = pass});
-            var content = new StringContent(s, Encoding.UTF8, "application/json");
+            string body = JsonConvert.SerializeObject(new {login, password = pass});
+            var content = new StringContent(body, Encoding.UTF8, "application/json");
 
             HttpResponseMessage authResponse;
             // The client is disposed right after the post; only the response object is read
