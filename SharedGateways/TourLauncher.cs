@@ -19,7 +19,7 @@ namespace SharedGateways
 
 		public async UniTask<ITourObject> Launch(TourMetaData meta, int resolution, IStartPoint startPoint = null)
 		{
-			var tld = new TourLaunchPayload
+			var payload = new TourLaunchPayload
 			{
 				Meta = meta,
 				Fov = fov,
@@ -30,7 +30,7 @@ namespace SharedGateways
 			// The change observation is set up before the launch, so a change raised during Launch
 			// is not missed.
 			var task = defaultTourLauncher.OnTourChanged.ToUniTask(true);
-			await defaultTourLauncher.Launch(tld);
+			await defaultTourLauncher.Launch(payload);
 			return await task;
 		}
 
