@@ -64,8 +64,7 @@ namespace SharedGateways
                 linker.Link(tourId, ToUri(cached).AbsoluteUri);
             var forRemove = Array.Empty<TourFile>();
             var forUpdate = Array.Empty<TourFile>();
-            var diff = new Diff(forAdd, forRemove, forUpdate);
-            return diff;
+            return new Diff(forAdd, forRemove, forUpdate);
         }
 
         /// <summary>
