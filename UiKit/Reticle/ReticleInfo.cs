@@ -134,9 +134,9 @@ namespace UiKit.Reticle
                     var y1 = values[i].Item2;
                     // Slope and intercept of the segment; for points (10, 0.3) and (300, 5),
                     // distance 155 gives 2.65.
-                    var out1 = (values[i + 1].Item2 - y1) / (x2 - x1);
-                    var in1 = y1 - out1 * x1;
-                    return out1 * distance + in1;
+                    var slope = (values[i + 1].Item2 - y1) / (x2 - x1);
+                    var intercept = y1 - slope * x1;
+                    return slope * distance + intercept;
                 }
             }
             
