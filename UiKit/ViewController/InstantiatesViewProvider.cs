@@ -28,15 +28,15 @@ namespace UiKit.ViewController
         public T GetView<T>(Transform transform = null) where T : BaseView
         {
             // Takes the first prefab in the list that is a T, and a subclass of T also matches.
-            T temp = scriptableObj.view.Find(x => x is T) as T;
+            T prefab = scriptableObj.view.Find(x => x is T) as T;
             T result;
             if (transform != null)
             {
-                result = Object.Instantiate(temp, transform);
+                result = Object.Instantiate(prefab, transform);
             }
             else
             {
-                result = Object.Instantiate(temp);
+                result = Object.Instantiate(prefab);
             }
             container.Inject(result);
 
