@@ -143,17 +143,17 @@ namespace UiKit.Settings
         public void TeleportDistanceOnEndEdit(string value)
         {
             // Parsing uses the invariant culture, as the display does.
-            if(!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var intValue))
+            if(!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var distance))
                 return;
 
-            if (intValue < 0)
+            if (distance < 0)
             {
                 teleportDistance.text = "0";
                 settingsPresenter.Dispatch(new SettingsIntent.ChangeTeleportDistance(0));
                 return;
             }
 
-            settingsPresenter.Dispatch(new SettingsIntent.ChangeTeleportDistance(intValue));
+            settingsPresenter.Dispatch(new SettingsIntent.ChangeTeleportDistance(distance));
         }
         
         /// <summary>
@@ -161,21 +161,21 @@ namespace UiKit.Settings
         /// </summary>
         public void TeleportDistanceChanged(bool plus)
         {
-            if(!float.TryParse(teleportDistance.text, NumberStyles.Float, CultureInfo.InvariantCulture, out var intValue))
+            if(!float.TryParse(teleportDistance.text, NumberStyles.Float, CultureInfo.InvariantCulture, out var distance))
                 return;
 
             if (plus)
-                intValue++;
+                distance++;
             else
             {
-                intValue--;
+                distance--;
 
-                if (intValue < 0)
-                    intValue = 0;
+                if (distance < 0)
+                    distance = 0;
             }
             
-            teleportDistance.text = intValue.ToString(CultureInfo.InvariantCulture);
-            settingsPresenter.Dispatch(new SettingsIntent.ChangeTeleportDistance(intValue));
+            teleportDistance.text = distance.ToString(CultureInfo.InvariantCulture);
+            settingsPresenter.Dispatch(new SettingsIntent.ChangeTeleportDistance(distance));
         }
 
         string GetLangIsoFromName(System.Collections.Generic.IDictionary<string, string> langTable, string langName)
