@@ -187,7 +187,7 @@ namespace UiKit.Settings
 
         private void ShowToast()
         {
-            var toast = Toast.Toast.InfoToast(Localization.Localized(R.ContentWasChangeByLanguage), 5f);
+            var toast = Toast.Toast.InfoToast(Localization.Localized(R.ContentWasChangeByLanguage), Toast.Toast.Long);
 
             toastPresenter.Dispatch(new ToastIntent.ShowToast(toast));
         }
