@@ -32,7 +32,7 @@ namespace UiKit.Shadow
         [Inject] private LogoutPresenter logoutPresenter;
 
         /// <summary>
-        /// This constant is not read by the code shown here.
+        /// This constant is not read.
         /// </summary>
         private const bool MULTIMENU = false;
 
