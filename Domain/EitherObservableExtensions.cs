@@ -10,8 +10,8 @@ namespace Domain {
             obs.Select(either => {
                 // Anything not Left is treated as Right; a third Either subtype would fail the
                 // cast.
-                if (either is LeftEither<T, TR> leftEither1) {
-                    return leftEither(leftEither1.Value);
+                if (either is LeftEither<T, TR> left) {
+                    return leftEither(left.Value);
                 }
 
                 return rightEither(((RightEither<T, TR>) either).Value);

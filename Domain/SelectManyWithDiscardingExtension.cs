@@ -87,8 +87,8 @@ namespace Domain {
                     new IdentifiedSingleAssignmentDisposable(nextObservableIdentifier);
                 // Only the first match is removed, which is enough because each identifier is
                 // replaced before its new entry is added, so at most one entry per key exists.
-                var previousDisposable = collectionDisposable.FirstOrDefault(disposable1 =>
-                    disposable1 is IdentifiedSingleAssignmentDisposable identifiedAssignmentDisposable
+                var previousDisposable = collectionDisposable.FirstOrDefault(disposable =>
+                    disposable is IdentifiedSingleAssignmentDisposable identifiedAssignmentDisposable
                     && identifiedAssignmentDisposable.Identifier == nextObservableIdentifier);
 
                 if (previousDisposable != null) {
