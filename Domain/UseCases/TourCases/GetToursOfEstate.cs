@@ -22,8 +22,8 @@ namespace Domain.UseCases.TourCases
         /// </summary>
         public IObservable<Either<GetToursOfEstateProblems, int[]>> Observe(int estateId)
         {
-            return hierarchy.GetTourIdsOfEstate(estateId).Select(estateIds => estateIds is {Length: >= 1}
-                ? Either<GetToursOfEstateProblems, int[]>.From(estateIds)
+            return hierarchy.GetTourIdsOfEstate(estateId).Select(tourIds => tourIds is {Length: >= 1}
+                ? Either<GetToursOfEstateProblems, int[]>.From(tourIds)
                 : Either<GetToursOfEstateProblems, int[]>.From(
                     new GetToursOfEstateProblems.EstateIsEmpty()));
         }
