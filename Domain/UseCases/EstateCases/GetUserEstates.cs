@@ -78,8 +78,7 @@ namespace Domain.UseCases.EstateCases
             {
                 ObserveUserEstatesProblem.NoAuthData or ObserveUserEstatesProblem.UserBanned => Observable.Return(
                     Either<GetUserEstatesProblem, Estate[]>.From(new GetUserEstatesProblem.NoAuth())),
-                _ => ((IObservable<Either<GetUserEstatesProblem, Estate[]>>)
-                    (unsynced.CachedEstateIds != null
+                _ => unsynced.CachedEstateIds != null
                         ? repo.GetEstates(unsynced.CachedEstateIds).Take(1).SelectEither(
                             exception =>
                                 Either<GetUserEstatesProblem, Estate[]>.From(new GetUserEstatesProblem.NotFound()),
@@ -88,7 +87,7 @@ namespace Domain.UseCases.EstateCases
                                     new GetUserEstatesProblem.SyncProblem(unsynced.Problem, estates)))
                         : Observable.Return(
                             Either<GetUserEstatesProblem, Estate[]>.From(
-                                new GetUserEstatesProblem.SyncProblem(unsynced.Problem, Array.Empty<Estate>())))))
+                                new GetUserEstatesProblem.SyncProblem(unsynced.Problem, Array.Empty<Estate>())))
             };
         }
     }
