@@ -26,7 +26,7 @@ namespace PerformanceTests.InScene
         /// </summary>
         private IEnumerable<string> paths => GetPaths();
 
-        private async UniTask FooAsync()
+        private async UniTask DecodeManuallyAsync()
         {
             // Requests run one at a time; each awaits completion before the next starts.
             foreach (var path in paths)
@@ -46,7 +46,7 @@ namespace PerformanceTests.InScene
             }
         }
         
-        private async UniTask Foo2Async()
+        private async UniTask DownloadTexturesAsync()
         {
             foreach (var path in paths)
             {
@@ -58,11 +58,11 @@ namespace PerformanceTests.InScene
         
         private async void Start()
         {
-            await FooAsync();
+            await DecodeManuallyAsync();
             // One-second gap separates the manual-decode pass from the engine-download pass so
             // their costs don't overlap.
             await UniTask.Delay(TimeSpan.FromSeconds(1));
-            await Foo2Async();
+            await DownloadTexturesAsync();
         }
     }
 }
