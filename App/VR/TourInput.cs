@@ -162,12 +162,12 @@ namespace App.VR
 
             if (!raycastHit.HasValue) return;
 
-            var td = raycastHit.Value.collider.gameObject.GetComponent<IReticleChangeClick>();
+            var reticleChangeClick = raycastHit.Value.collider.gameObject.GetComponent<IReticleChangeClick>();
             // Objects with IReticleChangeClick handle the click themselves and the point is not
             // passed on to the tour.
-            if (td != null)
+            if (reticleChangeClick != null)
             {
-                td.Click();
+                reticleChangeClick.Click();
                 return;
             }
 
