@@ -82,7 +82,7 @@ namespace App.Violation
             return texs;
         }
 
-        private Material m;
+        private Material material;
         [SerializeField] private string extra;
 
         private DefaultStrategyShaderState stA;
@@ -120,7 +120,7 @@ namespace App.Violation
         {
             set
             {
-                m.SetFloat(prop_black, value);
+                material.SetFloat(prop_black, value);
                 black = value;
             }
             get => black;
@@ -130,7 +130,7 @@ namespace App.Violation
         {
             set
             {
-                m.SetFloat(prop_alpha, value);
+                material.SetFloat(prop_alpha, value);
                 alpha = value;
             }
             get => alpha;
@@ -140,14 +140,14 @@ namespace App.Violation
 
         private void Update()
         {
-            m.SetVector(prop_position, transform.position);
+            material.SetVector(prop_position, transform.position);
         }
 
         /// <summary>
         /// Steps the value toward the target once per frame, then snaps to the target exactly.
         /// Finish is not called when the value is already at the target.
         /// </summary>
-        private IEnumerator Foo(Action<float> set, Func<float> get, float target, float step, Action finish = null)
+        private IEnumerator Fade(Action<float> set, Func<float> get, float target, float step, Action finish = null)
         {
             float value = get();
             if (value > target)
@@ -184,7 +184,7 @@ namespace App.Violation
         /// Returns null when no fade is needed. Cubemap and Black differ only in Black; Clear
         /// differs in Alpha, so the other value is set at once before the fade.
         /// </summary>
-        public IEnumerator GetE(BoxState state)
+        public IEnumerator GetFade(BoxState state)
         {
             if (currentState == state)
                 return null;
@@ -194,14 +194,14 @@ namespace App.Violation
                 switch (currentState)
                 {
                     case BoxState.Black:
-                        return Foo(
+                        return Fade(
                             val => Black = val,
                             () => Black,
                             0,
                             Time.deltaTime);
                     case BoxState.Clear:
                         Black = 0;
-                        return Foo(
+                        return Fade(
                             val => Alpha = val,
                             () => Alpha,
                             1,
@@ -214,14 +214,14 @@ namespace App.Violation
                 switch (currentState)
                 {
                     case BoxState.Cubemap:
-                        return Foo(
+                        return Fade(
                             val => Black = val,
                             () => Black,
                             1,
                             Time.deltaTime);
                     case BoxState.Clear:
                         Black = 1;
-                        return Foo(
+                        return Fade(
                             val => Alpha = val,
                             () => Alpha,
                             1,
@@ -235,14 +235,14 @@ namespace App.Violation
                 {
                     case BoxState.Cubemap:
                         Black = 0;
-                        return Foo(
+                        return Fade(
                             val => Alpha = val,
                             () => Alpha,
                             0,
                             Time.deltaTime);
                     case BoxState.Black:
                         Black = 1;
-                        return Foo(
+                        return Fade(
                             val => Alpha = val,
                             () => Alpha,
                             0,
@@ -297,14 +297,14 @@ namespace App.Violation
         public async UniTask To(BoxState state)
         {
             SafeCancel();
-            var baseE = GetE(state);
-            if (baseE == null)
+            var fade = GetFade(state);
+            if (fade == null)
                 return;
             try
             {
                 cts = new CancellationTokenSource();
                 nextState = state;
-                await baseE.ToUniTask(cancellationToken: cts.Token);
+                await fade.ToUniTask(cancellationToken: cts.Token);
                 // Only reached if not cancelled; a cancelled fade gets its state from SafeCancel.
                 currentState = nextState;
             }
@@ -320,14 +320,14 @@ namespace App.Violation
         /// </summary>
         private async void Awake()
         {
-            m = new Material(Shader.Find("Velvovex/LobbyBoxShader"));
-            GetComponent<Renderer>().material = m;
+            material = new Material(Shader.Find("Velvovex/LobbyBoxShader"));
+            GetComponent<Renderer>().material = material;
 
             stA = new DefaultStrategyShaderState("A");
             // Material settings the lobby shader expects; queue 2001 draws just after default
             // geometry.
-            m.SetInt("_Cull", 1); 
-            m.renderQueue = 2001;
+            material.SetInt("_Cull", 1); 
+            material.renderQueue = 2001;
 
             ImmediatelyTo(BoxState.Black);
 			
@@ -371,11 +371,11 @@ namespace App.Violation
             stA.position = position;
             for (int i = 0; i < 6; i++)
             {
-                m.SetTexture(stA.prop_textureArray[i], stA.textureArray[i]);
+                material.SetTexture(stA.prop_textureArray[i], stA.textureArray[i]);
             }
 
-            m.SetMatrix(stA.prop_matrix, stA.matrix);
-            m.SetVector(stA.prop_position, stA.position);
+            material.SetMatrix(stA.prop_matrix, stA.matrix);
+            material.SetVector(stA.prop_position, stA.position);
         }
 
     }
