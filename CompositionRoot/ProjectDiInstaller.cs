@@ -311,8 +311,8 @@ namespace CompositionRoot
                         .AsSingle()
                     .NonLazy();
 
-                var volumeCtrlUseCase = new SettingsUseCase();
-                var settingsInteractor = new SettingsInteractor(volumeCtrlUseCase);
+                var settingsUseCase = new SettingsUseCase();
+                var settingsInteractor = new SettingsInteractor(settingsUseCase);
                 Container.Bind<ISettingsInteractor>()
                     .FromInstance(settingsInteractor)
                         .AsSingle()
@@ -448,7 +448,7 @@ namespace CompositionRoot
                     displayModeRepository,
                     displayModeRepository,
                     ultUi,
-                    volumeCtrlUseCase
+                    settingsUseCase
                 );
                 Container
                     .Bind<IButtonsBarInteractor>()
@@ -462,7 +462,7 @@ namespace CompositionRoot
                 var overlayInteractor = new OverlayInteractor(
                     overlayController,
                     dollhouseUseCase,
-                    volumeCtrlUseCase,
+                    settingsUseCase,
                     executeAction,
                     getLaunchedTourUseCase);
                 Container
@@ -531,7 +531,7 @@ namespace CompositionRoot
                     .FromInstance(toggleOverlayInteractor)
                         .AsSingle();
 
-                var volumeInteractor = new VolumeInteractor(volumeCtrlUseCase);
+                var volumeInteractor = new VolumeInteractor(settingsUseCase);
                 Container
                     .Bind<IVolumeInteractor>()
                     .FromInstance(volumeInteractor)
