@@ -200,7 +200,7 @@ namespace App.VR
 			{
 				SetRegularTexture();
 				waitTimeToUpdate = -1;
-				left.SetState((IReticleInfo)null);
+				left.SetState(null);
 				primary = right;
 			}
 			else
@@ -209,7 +209,7 @@ namespace App.VR
 				if (primary == right)
 				{
 					primary = null;
-					right.SetState((IReticleInfo)null);
+					right.SetState(null);
 				}
 			}
 		}
@@ -220,7 +220,7 @@ namespace App.VR
 			{
 				SetRegularTexture();
 				waitTimeToUpdate = -1;
-				right.SetState((IReticleInfo)null);
+				right.SetState(null);
 				primary = left;
 			}
 			else
@@ -228,7 +228,7 @@ namespace App.VR
 				if (primary == left)
 				{
 					primary = null;
-					left.SetState((IReticleInfo)null);
+					left.SetState(null);
 				}
 			}
 		}

@@ -20,8 +20,7 @@ namespace App.Ui.Notice
             }
             
             /// <summary>
-            /// Raw text or null; views pass a cast null to clear the notice without the call being
-            /// ambiguous with the R overload.
+            /// Raw text or null; views pass null to clear the notice.
             /// </summary>
             public NoticeText(string text)
             {

@@ -32,7 +32,7 @@ namespace App.Ui.Notice
         {
             // Clearing the text before unsubscribing stops an old notice from showing on the next
             // Show.
-            noticePresenter.Dispatch(new NoticeIntent.NoticeText((string)null));
+            noticePresenter.Dispatch(new NoticeIntent.NoticeText(null));
             // Reparents back under this view so the notice does not stay on the camera after
             // hiding.
             attachToCamera.SetParent(transform);
@@ -74,7 +74,7 @@ namespace App.Ui.Notice
                 if (timer < 0)
                 {
                     timer = -1;
-                    noticePresenter.Dispatch(new NoticeIntent.NoticeText((string)null));
+                    noticePresenter.Dispatch(new NoticeIntent.NoticeText(null));
                 }
             }
         }
