@@ -84,7 +84,7 @@ namespace UiKit.Overlay {
 
             // Sets the longer side to widget.size / 0.001, keeping aspect ratio; size 0.2 and a
             // 400x200 sprite give 200x100.
-            button.sizeDelta = GetSize(image.sprite.rect.width, image.sprite.rect.height, widget.size / 0.001f);
+            button.sizeDelta = GetSize(image.sprite.rect.width, image.sprite.rect.height, widget.size / OverlayView.CANVASSCALE);
         }
 
         private Vector2 GetSize(float width, float height, float max) {

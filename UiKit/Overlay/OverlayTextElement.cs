@@ -175,7 +175,7 @@ namespace UiKit.Overlay
             this.barImage.color = bar.color;
             // Padding is in world units and is divided by the canvas scale of 0.001, so 0.01 gives
             // 10 layout pixels; the cast truncates.
-            int padding = (int)(bar.padding / 0.001f);
+            int padding = (int)(bar.padding / OverlayView.CANVASSCALE);
             this.buttonLayout.padding = new RectOffset(padding, padding, padding, padding);
 
             // A border is drawn only if it exists, is not fully transparent and has positive
@@ -187,10 +187,10 @@ namespace UiKit.Overlay
                 var rect = this.borderImage.GetComponent<RectTransform>();
                 // The border rect grows outward by the border width on every side, in canvas
                 // units.
-                var padd = bar.border.width / 0.001f * Vector2.one;
+                var padd = bar.border.width / OverlayView.CANVASSCALE * Vector2.one;
                 rect.offsetMin = -padd;
                 rect.offsetMax = padd;
-                float radius2 = bar.border.width / 0.001f;
+                float radius2 = bar.border.width / OverlayView.CANVASSCALE;
                 // One extra pixel so the border stroke overlaps the bar edge.
                 this.borderImage.BorderWidth = radius2+1;
             }
@@ -246,7 +246,7 @@ namespace UiKit.Overlay
                 if (widget.bar.border != null && widget.bar.border.color.a > float.Epsilon && widget.bar.border.width > float.Epsilon)
                 {
                     this.borderRounded.Radius = curRadius;
-                    float radius = widget.bar.border.width  / 0.001f;
+                    float radius = widget.bar.border.width  / OverlayView.CANVASSCALE;
                     // The inner bar radius is reduced by the border width so both curves stay
                     // concentric, clamped at 0.
                     this.barRounded.SetRound(Mathf.Max(curRadius - radius, 0));
