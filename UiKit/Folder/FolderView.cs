@@ -79,8 +79,8 @@ namespace UiKit.Folder
             // or showing a problem.
             if (state != null && !string.IsNullOrEmpty(state.Toast))
             {
-                var a = Toast.Toast.ErrorToast(state.Toast, 2f);
-                toastPresenter.Dispatch(new ToastIntent.ShowToast(a));
+                var toast = Toast.Toast.ErrorToast(state.Toast, 2f);
+                toastPresenter.Dispatch(new ToastIntent.ShowToast(toast));
             }
 
             if (state != null)
@@ -191,14 +191,14 @@ namespace UiKit.Folder
                 // follows estates.
                 var payloadEstates = await estates.Select(async estate =>
                 {
-                    var estateBadgeCreator1 = estateBadgeCreator;
+                    var badgeCreator = estateBadgeCreator;
                     var title = estate.Title;
                     var img = String.IsNullOrEmpty(estate.Preview)
                         ? null
                         : await getPreviewImageUseCase.GetPreview(this, new Uri(baseUri, estate.Preview), true);
                     // An estate with no Preview gets a null image.
                     return new
-                        EstateBadgeBindPayload(estateBadgeCreator1, title, img, estate);
+                        EstateBadgeBindPayload(badgeCreator, title, img, estate);
                 }).ToArray();
 
                 this.payloadEstates = payloadEstates;
@@ -217,12 +217,12 @@ namespace UiKit.Folder
             {
                 var payloadTours = await tours.Select(async tour =>
                 {
-                    var estateBadgeCreator1 = tourBadgeCreator;
+                    var badgeCreator = tourBadgeCreator;
                     var title = tour.Title;
                     var img = String.IsNullOrEmpty(tour.Preview)
                         ? null
                         : await getPreviewImageUseCase.GetPreview(this, new Uri(baseUri, tour.Preview), true);
-                    return new TourBadgeBindPayload(estateBadgeCreator1, title, img, tour);
+                    return new TourBadgeBindPayload(badgeCreator, title, img, tour);
                 }).ToArray();
 
                 this.payloadTours = payloadTours;

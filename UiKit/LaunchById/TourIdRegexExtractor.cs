@@ -11,15 +11,15 @@ namespace UiKit.LaunchById
     {
         public Either<TourIdRegexExtractorProblem, int> Execute(string input)
         {
-            var methodOne = MethodOne(input);
+            var fromLink = ExtractFromTourLink(input);
             // A failed link match is discarded, and the digit search runs on the same input.
-            if (methodOne.TryGetRight(out _))
-                return methodOne;
+            if (fromLink.TryGetRight(out _))
+                return fromLink;
 
-            return MethodTwo(input);
+            return ExtractFirstNumber(input);
         }
 
-        private Either<TourIdRegexExtractorProblem, int> MethodOne(string input)
+        private Either<TourIdRegexExtractorProblem, int> ExtractFromTourLink(string input)
         {
             Match match = Regex.Match(input, @"\s*https?:\/\/velvovex.com\/tour\/(\d+)\s*");
 
@@ -30,14 +30,14 @@ namespace UiKit.LaunchById
                     new TourIdRegexExtractorProblem.GroupCollectionCountProblem());
 
             // Digits too large for an int fail here and produce ParseProblem.
-            if (int.TryParse(match.Groups[1].Value, out var int_))
-                return Either<TourIdRegexExtractorProblem, int>.From(int_);
+            if (int.TryParse(match.Groups[1].Value, out var tourId))
+                return Either<TourIdRegexExtractorProblem, int>.From(tourId);
 
             return Either<TourIdRegexExtractorProblem, int>.From(
                 new TourIdRegexExtractorProblem.ParseProblem());
         }
 
-        private Either<TourIdRegexExtractorProblem, int> MethodTwo(string input)
+        private Either<TourIdRegexExtractorProblem, int> ExtractFirstNumber(string input)
         {
             // Takes the first digit run. For example, "tour 42 and 7" gives 42.
             Match match = Regex.Match(input, @"\d+");
@@ -47,8 +47,8 @@ namespace UiKit.LaunchById
                 return Either<TourIdRegexExtractorProblem, int>.From(
                     new TourIdRegexExtractorProblem.IsNullOrEmpty());
 
-            if (int.TryParse(match.Value, out var int_))
-                return Either<TourIdRegexExtractorProblem, int>.From(int_);
+            if (int.TryParse(match.Value, out var tourId))
+                return Either<TourIdRegexExtractorProblem, int>.From(tourId);
 
             return Either<TourIdRegexExtractorProblem, int>.From(
                 new TourIdRegexExtractorProblem.ParseProblem());
