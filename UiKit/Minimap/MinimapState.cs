@@ -44,28 +44,28 @@ namespace UiKit.Minimap
         }
 
         [NotNull]
-        public static MinimapState ChangeFloors([NotNull] MinimapState state, [NotNull] Dictionary<int, string> obj)
+        public static MinimapState ChangeFloors([NotNull] MinimapState state, [NotNull] Dictionary<int, string> floors)
         {
             // The floors dictionary is passed by reference and is not copied.
-            return new MinimapState(obj, state.Floor, state.ImageType, state.ImageUri);
+            return new MinimapState(floors, state.Floor, state.ImageType, state.ImageUri);
         }
 
         [NotNull]
-        public static MinimapState ChangeCurrentFloor([NotNull] MinimapState state, [NotNull] int obj)
+        public static MinimapState ChangeCurrentFloor([NotNull] MinimapState state, [NotNull] int floor)
         {
-            return new MinimapState(state.Floors, obj, state.ImageType, state.ImageUri);
+            return new MinimapState(state.Floors, floor, state.ImageType, state.ImageUri);
         }
 
         [NotNull]
-        public static MinimapState ChangeImageType([NotNull] MinimapState state, [NotNull] MinimapImageType obj)
+        public static MinimapState ChangeImageType([NotNull] MinimapState state, [NotNull] MinimapImageType imageType)
         {
-            return new MinimapState(state.Floors, state.Floor, obj, state.ImageUri);
+            return new MinimapState(state.Floors, state.Floor, imageType, state.ImageUri);
         }
 
         [NotNull]
-        public static MinimapState ChangeImageUri([NotNull] MinimapState state, [NotNull] Uri obj)
+        public static MinimapState ChangeImageUri([NotNull] MinimapState state, [NotNull] Uri imageUri)
         {
-            return new MinimapState(state.Floors, state.Floor, state.ImageType, obj);
+            return new MinimapState(state.Floors, state.Floor, state.ImageType, imageUri);
         }
     }
 }

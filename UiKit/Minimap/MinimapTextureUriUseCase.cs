@@ -23,15 +23,15 @@ namespace UiKit.Minimap
             if (meta == null || !meta.Floor.ContainsKey(floorId))
                 return null;
 
-            Floor flooring = meta.Floor[floorId];
+            Floor floor = meta.Floor[floorId];
 
             switch (imageType)
             {
                 case MinimapImageType.Large:
-                    return flooring.BigImage;
+                    return floor.BigImage;
                 // Every type other than Large falls back to the small image.
                 default:
-                    return flooring.SmallImage;
+                    return floor.SmallImage;
             }
         }
 

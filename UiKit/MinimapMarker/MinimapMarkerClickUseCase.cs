@@ -54,14 +54,14 @@ namespace UiKit.MinimapMarker
 			
 			// Maps a 0..1 click onto the XZ plane of the bounds, e.g. min.x -5 and size 10 with
 			// click x 0.3 gives -5 + 0.3*10 = -2.
-			clickSubject.Select(v2 =>
-				(new Vector2(startPosition.x + v2.position.x * basis.x, startPosition.z + v2.position.y * basis.z), v2.floor)
+			clickSubject.Select(click =>
+				(new Vector2(startPosition.x + click.position.x * basis.x, startPosition.z + click.position.y * basis.z), click.floor)
 			).Select(tuple =>
 			{
 				return new IndirectPoint { position = tuple.Item1, floorId = tuple.Item2 };
-			}).Subscribe(tuple =>
+			}).Subscribe(point =>
 			{
-				tourObject.RawPoint2D.OnNext(tuple);
+				tourObject.RawPoint2D.OnNext(point);
 			}).AddTo(disposable);
 		}
 

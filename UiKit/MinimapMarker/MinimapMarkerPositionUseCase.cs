@@ -51,14 +51,14 @@ namespace UiKit.MinimapMarker
 			var basis = bounds.extents * 2;
 			var startPosition = bounds.min;
 			// ObserveEveryValueChanged polls every frame and emits only when Position changes.
-			spectator.ObserveEveryValueChanged(s => s.Position).Subscribe(vector3 =>
+			spectator.ObserveEveryValueChanged(s => s.Position).Subscribe(position =>
 			{
 				// Inverse of the click mapping, e.g. x -2 with min -5 and size 10 gives 0.3.
-				var clampPosition = vector3 - startPosition;
-				var normalPositionX = clampPosition.x / basis.x;
+				var relativePosition = position - startPosition;
+				var normalPositionX = relativePosition.x / basis.x;
 				// World Z becomes minimap Y. A bounds size of zero on an axis gives infinity or
 				// NaN.
-				var normalPositionY = clampPosition.z / basis.z;
+				var normalPositionY = relativePosition.z / basis.z;
 				subjectMinimapPosition.OnNext(new Vector2(normalPositionX, normalPositionY));
 			}).AddTo(disposable);
 		}
