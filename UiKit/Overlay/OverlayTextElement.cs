@@ -190,9 +190,9 @@ namespace UiKit.Overlay
                 var padd = bar.border.width / OverlayView.CANVASSCALE * Vector2.one;
                 rect.offsetMin = -padd;
                 rect.offsetMax = padd;
-                float radius2 = bar.border.width / OverlayView.CANVASSCALE;
+                float borderWidth = bar.border.width / OverlayView.CANVASSCALE;
                 // One extra pixel so the border stroke overlaps the bar edge.
-                this.borderImage.BorderWidth = radius2+1;
+                this.borderImage.BorderWidth = borderWidth+1;
             }
             else
             {
@@ -211,32 +211,32 @@ namespace UiKit.Overlay
             {
                 if (this.widget.bar.aspect_ratio != null)
                 {
-                    float widhtRecr;
-                    float heightRecr;
+                    float shortSide;
+                    float longSide;
                     bool isVert;
                     // The short and long sides are normalised so the aspect ratio always means
                     // long over short, whatever the orientation.
                     if (this.button.rect.width < this.button.rect.height)
                     {
-                        widhtRecr = this.button.rect.width;
-                        heightRecr = this.button.rect.height;
+                        shortSide = this.button.rect.width;
+                        longSide = this.button.rect.height;
                         isVert = true;
                     }
                     else
                     {
-                        widhtRecr = this.button.rect.height;
-                        heightRecr = this.button.rect.width;
+                        shortSide = this.button.rect.height;
+                        longSide = this.button.rect.width;
                         isVert = false;
                     }
                     // Only grows a side, never shrinks it: e.g. 100x40 with ratio 2 gives a long
                     // side of 100, so the short side becomes 50.
-                    if (widhtRecr * widget.bar.aspect_ratio > heightRecr)
-                        heightRecr = widhtRecr * (float)widget.bar.aspect_ratio;
+                    if (shortSide * widget.bar.aspect_ratio > longSide)
+                        longSide = shortSide * (float)widget.bar.aspect_ratio;
                     else
-                        widhtRecr = heightRecr / (float)widget.bar.aspect_ratio;
+                        shortSide = longSide / (float)widget.bar.aspect_ratio;
                     var buttonElement = this.button.gameObject.GetComponent<LayoutElement>();
-                    buttonElement.minWidth = isVert ? widhtRecr : heightRecr;
-                    buttonElement.minHeight = isVert ? heightRecr : widhtRecr;
+                    buttonElement.minWidth = isVert ? shortSide : longSide;
+                    buttonElement.minHeight = isVert ? longSide : shortSide;
                 }
             }
             if (widget.bar != null)
@@ -246,10 +246,10 @@ namespace UiKit.Overlay
                 if (widget.bar.border != null && widget.bar.border.color.a > float.Epsilon && widget.bar.border.width > float.Epsilon)
                 {
                     this.borderRounded.Radius = curRadius;
-                    float radius = widget.bar.border.width  / OverlayView.CANVASSCALE;
+                    float borderWidth = widget.bar.border.width  / OverlayView.CANVASSCALE;
                     // The inner bar radius is reduced by the border width so both curves stay
                     // concentric, clamped at 0.
-                    this.barRounded.SetRound(Mathf.Max(curRadius - radius, 0));
+                    this.barRounded.SetRound(Mathf.Max(curRadius - borderWidth, 0));
                 }
                 else
                 {

@@ -33,8 +33,8 @@ namespace UiKit.Overlay
                 this.cashDistance = distance;
                 // 1.5 or nearer gives 0.15, 4.8 or farther gives 0.45, linear between: 3.15 gives
                 // 0.30.
-                float val = PerspectiveText.Perspective(distance, perspectiveMinScale, perspectiveMinDistance, perspectiveMaxScale, perspectiveMaxDistance);
-                target.localScale = val*Vector3.one;
+                float scale = PerspectiveText.Perspective(distance, perspectiveMinScale, perspectiveMinDistance, perspectiveMaxScale, perspectiveMaxDistance);
+                target.localScale = scale*Vector3.one;
             }
         }
     }
