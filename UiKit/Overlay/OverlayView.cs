@@ -94,29 +94,24 @@ namespace UiKit.Overlay
                     IOverlayElement element = null;
                     if (entity.Value.widget is Core.TourModules.OverlayModule.Overlay.OverlayPolylineWidget)
                     {
-                        var prefab = this.polylinePrefab;
-                        element = Instantiate(prefab, this.transform);
+                        element = Instantiate(this.polylinePrefab, this.transform);
                     }
                     else if (entity.Value.widget is Core.TourModules.OverlayModule.Overlay.OverlayPolygonWidget)
                     {
-                        var prefab = this.polygonPrefab;
-                        element = Instantiate(prefab, this.transform);
+                        element = Instantiate(this.polygonPrefab, this.transform);
                     }
                     else if (entity.Value.widget is Core.TourModules.OverlayModule.Overlay.OverlayEllipseWidget)
                     {
-                        var prefab = this.ellipsePrefab;
-                        element = Instantiate(prefab, this.transform);
+                        element = Instantiate(this.ellipsePrefab, this.transform);
                     }
                     else if (entity.Value.widget is Core.TourModules.OverlayModule.Overlay.OverlayImageWidget)
                     {
-                        var prefab = this.imagePrefab;
-                        element = Instantiate(prefab, this.transform);
+                        element = Instantiate(this.imagePrefab, this.transform);
                         ((OverlayImageElement)element).GetTextureFunc = this.GetPreview;
                     }
                     else if (entity.Value.widget is Core.TourModules.OverlayModule.Overlay.OverlayTextWidget)
                     {
-                        var prefab = this.textPrefab;
-                        element = Instantiate(prefab, this.transform);
+                        element = Instantiate(this.textPrefab, this.transform);
                     }
                     if (element != null)
                     {

@@ -21,8 +21,7 @@ namespace UiKit.MinimapMarker.Input
         /// </summary>
         public override IObservable<Vector2> Click => trigger.OnPointerClickAsObservable().Select(data =>
         {
-            var localPoint = GetLocalNormalPosition2(data.position, minimapImageTransform);
-            return localPoint;
+            return GetLocalNormalPosition2(data.position, minimapImageTransform);
         });
 
         private static Vector2 GetLocalNormalPosition
