@@ -49,9 +49,9 @@ namespace UiKit.Auth
             }
         }
 
-        private void AuthSubmit(AuthIntent.AuthSubmit obj)
+        private void AuthSubmit(AuthIntent.AuthSubmit intent)
         {
-            interactor.ExecuteAuth(obj.Login, obj.Pass);
+            interactor.ExecuteAuth(intent.Login, intent.Pass);
         }
     }
     

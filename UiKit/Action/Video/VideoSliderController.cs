@@ -54,13 +54,13 @@ namespace UiKit.Action.Video
             pointerSubject.OnNext((false, this));
         }
 
-        private void IsPointerDown(bool obj)
+        private void IsPointerDown(bool isDown)
         {
             // On release, the final slider value is emitted once as the seek target.
-            if(!obj)
+            if(!isDown)
                 sliderValueSubject.OnNext(slider.value);
-            isPointerDown = obj;
-            pointerSubject.OnNext((obj, this));
+            isPointerDown = isDown;
+            pointerSubject.OnNext((isDown, this));
         }
 
         public void SetTime(float time, string textInfo)
