@@ -82,8 +82,8 @@ namespace UiKit.BadgesComponents
                     {
                         if (!data[i].HasValue)
                             continue;
-                        if (badges[i] is TourBadgeView estateBadgeView)
-                            estateBadgeView.BindTourStatusBadge(data[i].Value);
+                        if (badges[i] is TourBadgeView tourBadgeView)
+                            tourBadgeView.BindTourStatusBadge(data[i].Value);
                     }
                 }
             }

@@ -253,10 +253,10 @@ namespace UiKit.DownloadManager
         public void ClickUpdateAll()
         {
             if(presenter.State.HasValue == false) return;
-            var deprecatedTourIds = presenter.State.Value.GetTourDeprecated();
+            var deprecatedTours = presenter.State.Value.GetTourDeprecated();
             // Nothing is dispatched when there is no outdated tour.
-            if(deprecatedTourIds == null || deprecatedTourIds.Length == 0) return;
-            presenter.Dispatch(new DownloadManagerIntent.UpdateAll(deprecatedTourIds.Select(tour=>tour.Id).ToArray(), Configuration.Value<int>(Cfg.TargetCubemapFaceResolution)));
+            if(deprecatedTours == null || deprecatedTours.Length == 0) return;
+            presenter.Dispatch(new DownloadManagerIntent.UpdateAll(deprecatedTours.Select(tour=>tour.Id).ToArray(), Configuration.Value<int>(Cfg.TargetCubemapFaceResolution)));
         }
 
         public void ClickReturnToSettings()
