@@ -122,11 +122,11 @@ namespace UiKit.Action.Video
             // Save cache files
             if (binaryCache.Has(url))
             {
-                var vidDate = await binaryCache.Get(url);
+                var vidData = await binaryCache.Get(url);
                 // The last path segment, after a hash of the whole URL, becomes the file name, so two
                 // URLs ending in the same segment write to different files in the cache folder.
                 var fileName = $"{(uint) url.AbsoluteUri.GetHashCode():x8}_{url.Segments[url.Segments.Length - 1]}";
-                var savePath = SaveVideoFile(fileName, vidDate);
+                var savePath = SaveVideoFile(fileName, vidData);
                 if (!string.IsNullOrEmpty(savePath))
                 {
                     // A second click on the same url that passed the check above while the first
@@ -144,8 +144,8 @@ namespace UiKit.Action.Video
         {
             switch (status)
             {
-                case TourLaunchStatus.Playing playint:
-                    tourObjectSubject.OnNext(playint.TourObject);
+                case TourLaunchStatus.Playing playing:
+                    tourObjectSubject.OnNext(playing.TourObject);
                     break;
                 // The tour ending removes every saved video file before the view learns that the
                 // tour is gone.
