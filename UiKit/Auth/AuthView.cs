@@ -86,7 +86,7 @@ namespace UiKit.Auth
             {
                 switch (state.AuthProblem)
                 {
-                    case AuthProblem.NetworkException noName:
+                    case AuthProblem.NetworkException _:
                         errorText.text = Localization.Localized(R.AUTH_WARNING_NETWORK);
                         break;
                     case AuthProblem.VelvovexErrorException exception:
