@@ -79,7 +79,7 @@ namespace UiKit.Folder
             // or showing a problem.
             if (state != null && !string.IsNullOrEmpty(state.Toast))
             {
-                var toast = Toast.Toast.ErrorToast(state.Toast, 2f);
+                var toast = Toast.Toast.ErrorToast(state.Toast, Toast.Toast.Short);
                 toastPresenter.Dispatch(new ToastIntent.ShowToast(toast));
             }
 
